@@ -1,0 +1,9 @@
+using System;
+
+namespace Brirolin.Shared.Data.Remote.Models
+{
+    public class SocketErrorEventArgs : EventArgs
+    {
+        public string ErrorMessage { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+
+namespace Brirolin.Shared.Data.Wss.Commands
+{
+    /// <summary>
+    /// Sends one key code to the current box.
+    /// </summary>
+    public interface IRcSendKeyPressCommand
+    {
+        Task ExecuteAsync(int key);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Brirolin.Shared.Data.Wss
+{
+	public class SocketErrorEventArgs : EventArgs
+	{
+		public string ErrorMessage { get; set; }
+	}
+}
