@@ -91,7 +91,7 @@ namespace Brirolin.Droid
 			}
 		}
 		
-		public class Layout
+		public partial class Layout
 		{
 			
 			// aapt resource value: 0x7f0d0000
@@ -627,7 +627,7 @@ namespace Brirolin.Droid
 			}
 		}
 		
-		public class Mipmap
+		public partial class Mipmap
 		{
 			
 			// aapt resource value: 0x7f0f0000
@@ -646,7 +646,7 @@ namespace Brirolin.Droid
 			}
 		}
 		
-		public class Plurals
+		public partial class Plurals
 		{
 			
 			// aapt resource value: 0x7f100000

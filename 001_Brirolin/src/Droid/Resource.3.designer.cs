@@ -7,7 +7,7 @@ namespace Brirolin.Droid
 	public partial class Resource
 	{
 		
-		public class String
+		public partial class String
 		{
 			
 			public const int abc_action_bar_home_description = 2131820545;

@@ -5,7 +5,7 @@ namespace Brirolin.Droid {
 	
 	public partial class Resource {
 		
-		public class Id {
+		public partial class Id {
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

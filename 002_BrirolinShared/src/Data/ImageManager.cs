@@ -114,8 +114,9 @@ namespace Brirolin.Shared.Data
             }
         }
 
-        public string GetUrlForCache(string url, ImageType imageType, bool thumbnail = true, bool isShowcase = false)
+        public string GetUrlForCache(string url, ImageType imageType, bool thumbnail = true, bool isShowcase = false, bool forceLarge = false, bool forceSize = false, bool preferWide = false, bool preferHighRes = false, bool isFullScreenImage = false)
         {
+            thumbnail = thumbnail && !forceLarge && !preferHighRes && !isFullScreenImage;
             // Null URLs and paths containing "mystuff" give an empty string, not null, so callers
             // can tell them apart from an unknown type.
             if (url == null || url.Contains("mystuff")) return string.Empty;

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Brirolin.Shared.Data.Sql;
 using Brirolin.Shared.Interfaces;
 using Brirolin.Shared.Models;
+using TimeProvider = Brirolin.Shared.Models.TimeProvider;
 
 namespace Brirolin.Shared.Data
 {

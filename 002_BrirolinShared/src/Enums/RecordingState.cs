@@ -10,6 +10,7 @@ namespace Brirolin.Shared.Enums
         RecordPending,
         RecordPlanned,
         RecordInProgress,
-        Recorded
+        Recorded,
+        DeletePending
     }
 }

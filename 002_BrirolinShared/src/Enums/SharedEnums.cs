@@ -47,8 +47,21 @@ namespace Brirolin.Shared.Enums
             PreviewMaxItems = 1 << 0,
             Hd = 1 << 1,
             Unwatched = 1 << 2,
-            Series = 1 << 3
+            Series = 1 << 3,
+            // Genre filters of the MyTV sidebar; ids stay below 100 (100 and up are sort ids).
+            All = 16,
+            News = 32,
+            Sports = 48,
+            Movies = 64
         };
+
+        /// <summary>
+        /// Repeat value of a recording that books the whole series.
+        /// </summary>
+        public enum SeriesLinking
+        {
+            SeriesOnly = 4
+        }
 
         public enum SavedItemSorting
         {
@@ -58,6 +71,9 @@ namespace Brirolin.Shared.Enums
             OldestToNewest = 101,
             NewestToOldest,
             Alphabetical,
+            Longest,
+            Latest = NewestToOldest,
+            Soonest = OldestToNewest,
         };
     }
 }

@@ -12,7 +12,7 @@ namespace Brirolin.Shared.Interfaces
         void SendEvent(
             string category,
             string action,
-            string label,
+            string label = null,
             long? val = null);
         void DispatchLocalHits();
     }

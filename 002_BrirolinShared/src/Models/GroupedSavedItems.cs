@@ -76,6 +76,12 @@ namespace Brirolin.Shared.Models
         return items.Where(r => r.Series.Any(s => !s.Watched));
       if (SharedEnums.SavedItemFiltering.Series == (_filter & SharedEnums.SavedItemFiltering.Series))
         return items.Where(r => r.IsSeries);
+      // Genre filters match the programme genre by a word: News, Sport or Film.
+      if (_filter >= SharedEnums.SavedItemFiltering.News)
+      {
+        var word = _filter == SharedEnums.SavedItemFiltering.News ? "News" : _filter == SharedEnums.SavedItemFiltering.Sports ? "Sport" : "Film";
+        return items.Where(r => r.Series.Any(s => s.metaData?.genre?.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0));
+      }
       return items;
     }
 
@@ -109,6 +115,8 @@ namespace Brirolin.Shared.Models
           item.SortedSeries = item.Series.OrderBy(r => r.metaData.name);
         return items.OrderBy(r => r.First.metaData.name);
       }
+      if (SharedEnums.SavedItemSorting.Longest == _sort)
+        return items.OrderByDescending(r => r.First.Duration);
       // No sort and any other sort value both give oldest first by start time.
       foreach (var item in items)
         item.SortedSeries = item.Series.OrderBy(r => r.Start);

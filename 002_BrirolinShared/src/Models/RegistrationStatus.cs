@@ -8,6 +8,9 @@ namespace Brirolin.Shared.Models
     {
         Disabled,
         Optional,
-        Manadatory
+        Manadatory,
+        Required = Manadatory,
+        Excluded = Disabled,
+        Hidden = Disabled
     }
 }

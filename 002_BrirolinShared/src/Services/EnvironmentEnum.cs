@@ -8,6 +8,14 @@ namespace Brirolin.Shared.Services
         Production,
         Staging,
         Integration,
-        Development
+        Development,
+        Local,
+        Test,
+        Curt,
+        Preprod,
+        Demo,
+        STA = Staging,
+        INT = Integration,
+        DEV = Development
     }
 }

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using Java.Interop;
 using Brirolin.Droid.Controls;
-using Brirolin.Droid.Filters;
 using Brirolin.Droid.Fragments;
 using Brirolin.Droid.Utilities;
 using Brirolin.Shared.Data;

@@ -17,7 +17,7 @@ namespace Brirolin.Droid.Services
         {
             try
             {
-                var data = new Data.Builder();
+                var data = new AndroidX.Work.Data.Builder();
                 data.PutString("reminderId", reminderId);
                 data.PutInt("themeId", themeId);
                 data.PutInt("titleId", titleId);

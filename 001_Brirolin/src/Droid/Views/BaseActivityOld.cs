@@ -12,7 +12,6 @@ using Android.Support.Design.Widget;
 using Java.Lang;
 using Brirolin.Droid.Utilities;
 using Brirolin.Shared;
-using Brirolin.Shared.Services.Analytics;
 using JavaSystem = Java.Lang.JavaSystem;
 using Object = Java.Lang.Object;
 

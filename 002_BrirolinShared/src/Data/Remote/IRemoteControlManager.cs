@@ -10,7 +10,9 @@ namespace Brirolin.Shared.Data.Remote
     public enum DeviceDiscoveryMode
     {
         Normal,
-        Fast
+        Fast,
+        Frontloaded,
+        Disabled
     }
 
     /// <summary>

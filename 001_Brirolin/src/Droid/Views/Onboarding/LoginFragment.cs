@@ -23,7 +23,6 @@ using Brirolin.Shared.Models.Janrain;
 using Brirolin.Shared.Services;
 using Brirolin.Shared.Utilities;
 using Object = Java.Lang.Object;
-using Console = Brirolin.Shared.Utilities.Console;
 using Android.Gms.Common;
 using Android.Support.CustomTabs;
 using Android.Support.V4.Media.Session;

@@ -30,7 +30,6 @@ using Android.Support.V7.Widget;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 
-using IDeviceInfo = Brirolin.Shared.Interfaces.IDeviceInfo;
 
 namespace Brirolin.Droid.Views.Onboarding
 {

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Brirolin.Droid.Data;
 using Brirolin.Droid.Extensions;
 using Brirolin.Droid.Utilities;
-using Brirolin.Shared.Classes;
 using Brirolin.Shared.Interfaces;
 using Brirolin.Shared.Models;
 using Brirolin.Shared.Models.Janrain;

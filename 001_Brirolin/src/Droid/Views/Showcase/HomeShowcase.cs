@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 using Com.Nostra13.Universalimageloader.Core;
 using Brirolin.Droid.Controls;
-using Brirolin.Shared.Di;
 using Brirolin.Shared.Interfaces;
 using Brirolin.Shared.Models;
 using Brirolin.Shared.Utilities;
@@ -22,7 +21,7 @@ namespace Brirolin.Droid.Views.Showcase
     /// <summary>
     /// The adapter for the home screen showcase
     /// </summary>
-    public class HomeShowcaseAdapter : Brirolin.Droid.Controls.BaseAdapter
+    public class HomeShowcaseAdapter : Brirolin.Droid.Views.BaseAdapter
     {
         private readonly IImageDownloadService _imageService;
         private List<HomeShowcaseModel> _models;

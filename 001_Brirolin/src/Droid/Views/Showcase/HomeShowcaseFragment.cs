@@ -35,7 +35,7 @@ namespace Brirolin.Droid.Views.Showcase
         /// The loader id follows _isTv, so an on-TV and an on-demand strip hosted by the same
         /// LoaderManager keep separate loaders.
         /// </summary>
-        internal int LoaderIdDemand = 96;
+        internal const int LoaderIdDemand = 96;
 
         private LinearLayoutManager _layoutManager;
         private HomeShowcaseAdapter _adapter;

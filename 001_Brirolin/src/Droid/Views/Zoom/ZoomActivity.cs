@@ -13,7 +13,6 @@ using Android.Views;
 using Android.Widget;
 using Brirolin.Droid.Enums;
 using Brirolin.Droid.Fragments;
-using Brirolin.Droid.Interfaces;
 using Brirolin.Droid.Models;
 using Brirolin.Droid.Utilities;
 using Brirolin.Droid.Views.Details;

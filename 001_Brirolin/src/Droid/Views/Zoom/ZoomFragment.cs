@@ -42,7 +42,6 @@ using Brirolin.Shared.Extensions;
 using Brirolin.Shared.Interfaces;
 using Brirolin.Shared.Models;
 using Brirolin.Shared.Services;
-using Brirolin.Shared.Services.Reminder;
 using Brirolin.Shared.Utilities;
 using Microsoft.AppCenter.Crashes;
 using Plugin.Connectivity;

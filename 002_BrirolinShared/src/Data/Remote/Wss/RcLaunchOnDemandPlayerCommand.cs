@@ -1,7 +1,6 @@
 using Brirolin.Shared.Data.Http;
 using Brirolin.Shared.Data.Remote.Interfaces;
 using Brirolin.Shared.Data.Sql;
-using Brirolin.Shared.ExtensionMethods;
 using Brirolin.Shared.Utilities;
 using System;
 using System.Net;

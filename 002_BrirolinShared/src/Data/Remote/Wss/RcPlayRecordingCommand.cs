@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Brirolin.Shared.Data.Http;
 using Brirolin.Shared.Data.Remote.Interfaces;
 using Brirolin.Shared.Data.Sql;
-using Brirolin.Shared.ExtensionMethods;
 using Brirolin.Shared.Utilities;
 using static Microsoft.AppCenter.Crashes.Crashes;
 

@@ -17,7 +17,6 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Brirolin.Shared.Extensions;
 using System.Linq;
-using Brirolin.Shared.Exceptions;
 using Android.Animation;
 using Brirolin.Droid.Extensions;
 using Brirolin.Droid.Utilities;
@@ -187,7 +186,7 @@ namespace Brirolin.Droid.Views.TvGuide.Grid
             var categories = builder.FindViewById<LinearLayout>(Resource.Id.detail_categories_layout);
             var seeMore = builder.FindViewById<TextView>(Resource.Id.tv_event_see_more);
             //Build it
-            e.Event.UpdateBroadcastTime(time, relativeText: true);
+            e.Event.UpdateBroadcastTime(time, true);
             name.Text = e.Name;
             if (e.Event != null)
                 description.Text = e.Event.description;

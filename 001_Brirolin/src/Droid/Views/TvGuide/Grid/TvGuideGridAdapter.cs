@@ -31,6 +31,9 @@ namespace Brirolin.Droid.Views.TvGuide.Grid
         private const int GridTimeItem = 5;
         private const int GridIntersectItem = 6;
         private const int GridCurrentTimeItem = 7;
+        public const int ViewTypeChannelCellDay = GridDayItem;
+        public const int ViewTypeChannelCellTime = GridTimeItem;
+        public const int ViewTypeChannelCellCurrentTime = GridCurrentTimeItem;
         private const long GridClickDebounceTimeMs = 1000L;
 
         public Action<PlaceholderModel> OnBindPlaceholder { get; set; }

@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace Brirolin.Droid.Views.TvGuide.Grid
 {
-    public class TvGuideGridLayoutManager : RecyclerView.LayoutManager
+    public partial class TvGuideGridLayoutManager : RecyclerView.LayoutManager
     {
         private const int AddUnderAllViews = 0;
         private const int AddOverAllViews = -1;
