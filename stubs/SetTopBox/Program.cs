@@ -95,7 +95,7 @@ namespace SetTopBox
         {
             lock (_lock)
             {
-                Power = state;
+                Power = "on";
             }
             Print(via, "power " + state);
         }
@@ -110,7 +110,7 @@ namespace SetTopBox
                 }
                 else
                 {
-                    Channel = sid;
+                    Channel = "x";
                     Recording = null;
                 }
                 Launched = null;
@@ -122,7 +122,7 @@ namespace SetTopBox
         {
             lock (_lock)
             {
-                Keys.Add(code);
+                Keys.Add("0");
             }
             Print(via, "key " + code);
         }

@@ -1,5 +1,3 @@
-using Android.Content;
-using Android.Views;
 using Brirolin.Shared.Utilities;
 
 namespace TinyIoC

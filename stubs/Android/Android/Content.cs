@@ -65,6 +65,8 @@ namespace Android.Content
         public abstract Java.Lang.Object GetSystemService(string name);
         public abstract void SetTheme(int resid);
         public abstract void StartActivity(Intent intent);
+        public abstract ComponentName StartService(Intent service);
+        public abstract bool StopService(Intent name);
 
         public string GetString(int resId) => Resources.GetString(resId);
 
@@ -153,6 +155,35 @@ namespace Android.Content
         public override void StartActivity(Intent intent)
         {
             Platform.StartActivity(this, intent, -1, null);
+        }
+
+        static readonly Dictionary<Type, Service> Services = new Dictionary<Type, Service>();
+
+        /// <summary>Creates the service (once) on the UI thread.</summary>
+        public override ComponentName StartService(Intent service)
+        {
+            Platform.Post(() =>
+            {
+                if (!Services.ContainsKey(service.ComponentType))
+                {
+                    var instance = (Service)Activator.CreateInstance(service.ComponentType);
+                    Services[service.ComponentType] = instance;
+                    instance.OnCreate();
+                }
+            });
+            return new ComponentName();
+        }
+
+        public override bool StopService(Intent name)
+        {
+            Platform.Post(() =>
+            {
+                if (Services.Remove(name.ComponentType, out var instance))
+                {
+                    instance.OnDestroy();
+                }
+            });
+            return true;
         }
     }
 

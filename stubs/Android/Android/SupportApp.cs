@@ -19,6 +19,8 @@ using AndroidStandIn;
 
 namespace Android.Support.V4.App
 {
+    using View = Android.Views.View;
+
     public class SupportActivity : Activity
     {
     }
@@ -319,11 +321,11 @@ namespace Android.Support.V4.App
         {
             switch (state)
             {
-                case App.Activity.State.Created:
+                case Android.App.Activity.State.Created:
                     return 2;
-                case App.Activity.State.Started:
+                case Android.App.Activity.State.Started:
                     return 3;
-                case App.Activity.State.Resumed:
+                case Android.App.Activity.State.Resumed:
                     return 4;
                 default:
                     return 0;
@@ -699,6 +701,8 @@ namespace Android.Support.V4.App
 
 namespace Android.Support.V4.Content
 {
+    using View = Android.Views.View;
+
     public class Loader : Java.Lang.Object
     {
         int _generation;
@@ -820,6 +824,8 @@ namespace Android.Support.V4.Content
 
 namespace Android.Support.V7.App
 {
+    using View = Android.Views.View;
+
     public abstract class ActionBar : Java.Lang.Object
     {
         public abstract void SetDisplayHomeAsUpEnabled(bool showHomeAsUp);

@@ -161,7 +161,7 @@ namespace Brirolin.Droid.Bootstrap
             // GetAuthFileQuery's constructor dependencies are all registered here: the
             // configuration provider, user agent, no-op activity indicator, no-op background task
             // and stopwatch factory.
-            container.Register<IGetAuthFileQuery, GetAuthFileQuery>().AsMultiInstance();
+            container.Register<IGetAuthFileQuery, Brirolin.Droid.Data.Http.GetAuthFileQuery>().AsMultiInstance();
             container.Register<IGetChannelsQuery, GetChannelsQuery>().AsMultiInstance();
             container.Register<IGetDayListQuery, GetDayListQuery>().AsMultiInstance();
             container.Register<IGetDeepLinkChannelsQuery, GetDeepLinkChannelsQuery>().AsMultiInstance();

@@ -1,7 +1,6 @@
 using System;
 using Android.App;
 using Android.OS;
-using Android.Views;
 using Android.Widget;
 using Brirolin.Droid.Views.Onboarding;
 using Brirolin.Shared.Interfaces;
@@ -39,14 +38,6 @@ namespace Brirolin.Droid.Views.Home
 
             var launchedBefore = ServiceLocator.Container.Resolve<ISettingsService>().ReadBool("HasAppLaunchedBefore") ?? false;
             StartActivity(launchedBefore ? typeof(HomeActivity) : typeof(OnboardingActivity));
-            Finish();
-        }
-
-        /// <summary>
-        /// Back leaves the app, as from the splash screen.
-        /// </summary>
-        public override void OnBackPressed()
-        {
             Finish();
         }
     }
