@@ -95,7 +95,7 @@ namespace SetTopBox
         {
             lock (_lock)
             {
-                Power = "on";
+                Power = state;
             }
             Print(via, "power " + state);
         }
@@ -110,7 +110,7 @@ namespace SetTopBox
                 }
                 else
                 {
-                    Channel = "x";
+                    Channel = sid;
                     Recording = null;
                 }
                 Launched = null;
@@ -122,7 +122,7 @@ namespace SetTopBox
         {
             lock (_lock)
             {
-                Keys.Add("0");
+                Keys.Add(code);
             }
             Print(via, "key " + code);
         }

@@ -94,7 +94,7 @@ namespace SetTopBox
             {
                 case "GET /rc/locale":
                     BoxState.Print(Via, "GET locale");
-                    return Reply(resource, "locale", new JsonObject { ["deviceid"] = "zz", ["postcode"] = settings.Postcode });
+                    return Reply(resource, "locale", new JsonObject { ["deviceid"] = settings.DeviceId, ["postcode"] = settings.Postcode });
                 case "GET /rc/power":
                     BoxState.Print(Via, "GET power " + state.Power);
                     return PowerReply(state);
