@@ -36,6 +36,10 @@ namespace AndroidHost
             }
             var dataDir = Environment.GetEnvironmentVariable("BRIROLIN_DATA")
                 ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "brirolin");
+            // The app's private files folder: on Android, Xamarin maps SpecialFolder.Personal there.
+            var home = Path.Combine(dataDir, "files");
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", home);
             var resolver = new AssemblyDependencyResolver(appPath);
             AssemblyLoadContext.Default.Resolving += (context, name) =>
             {
@@ -50,7 +54,14 @@ namespace AndroidHost
             var app = AssemblyLoadContext.Default.LoadFromAssemblyPath(appPath);
             Platform.Init(app, dataDir);
             Platform.StartUiThread();
-            Platform.Invoke(() => Start(app));
+            try
+            {
+                Platform.Invoke(() => Start(app));
+            }
+            catch (TargetInvocationException ex)
+            {
+                Platform.Print("EXCEPTION at start-up: " + ex.InnerException);
+            }
             Platform.Drain();
 
             string line;

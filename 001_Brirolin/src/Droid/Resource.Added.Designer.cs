@@ -518,6 +518,10 @@ namespace Brirolin.Droid
             public const int versionText = 2131362769;
             public const int vibration = 2131362770;
             public const int yes = 2131362771;
+            public const int retry_button = 2131362772;
+            public const int my_tv_tabs = 2131362773;
+            public const int on_demand_watch_tv = 2131362774;
+            public const int on_demand_open_app = 2131362775;
         }
 
         public partial class Layout

@@ -11,6 +11,17 @@ namespace Brirolin.Shared.Enums
         RecordPlanned,
         RecordInProgress,
         Recorded,
-        DeletePending
+        DeletePending,
+
+        // Other names the screens use for the same states.
+        NONE = NotRecorded,
+        SETTING = RecordPending,
+        Processing = RecordPending,
+        PLANNED = RecordPlanned,
+        Planned = RecordPlanned,
+        RECORDING = RecordInProgress,
+        Recording = RecordInProgress,
+        RECORDED = Recorded,
+        ClipSaved = Recorded
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Android.Animation: animators run to their end value at once (on the next loop turn).
 using System;
 using Android.Runtime;
+using Android.Views;
 using AndroidStandIn;
 
 namespace Android.Animation
@@ -72,8 +73,26 @@ namespace Android.Animation
         {
         }
 
+        /// <summary>A child appeared or went: the change animates to its end at once.</summary>
+        internal void Run(ViewGroup container, View view, LayoutTransitionType type)
+        {
+            Platform.Post(() => EndTransition?.Invoke(this, new EndTransitionEventArgs(this, container, view, type)));
+        }
+
         public class EndTransitionEventArgs : EventArgs
         {
+            internal EndTransitionEventArgs(LayoutTransition transition, ViewGroup container, View view, LayoutTransitionType transitionType)
+            {
+                Transition = transition;
+                Container = container;
+                View = view;
+                TransitionType = transitionType;
+            }
+
+            public LayoutTransition Transition { get; }
+            public ViewGroup Container { get; }
+            public View View { get; }
+            public LayoutTransitionType TransitionType { get; }
         }
     }
 }

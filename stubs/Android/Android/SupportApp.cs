@@ -223,6 +223,7 @@ namespace Android.Support.V4.App
                 OnDestroy();
                 OnDetach();
                 State = 0;
+                Manager = null;
             }
         }
     }

@@ -347,3 +347,11 @@ namespace Android.Gms.Auth.Api.Credentials
         }
     }
 }
+
+namespace Android.Gms.Common.Data
+{
+    // The app's RegisterFragment imports this namespace (data buffers) without using a type of it.
+    internal static class NamespaceMarker
+    {
+    }
+}

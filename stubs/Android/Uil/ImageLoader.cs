@@ -319,6 +319,11 @@ namespace Com.Nostra13.Universalimageloader.Core
         void Load(string uri, View view, DisplayImageOptions options, IImageLoadingListener listener)
         {
             listener?.OnLoadingStarted(uri, view);
+            if (string.IsNullOrEmpty(uri))
+            {
+                listener?.OnLoadingComplete(uri, view, null);
+                return;
+            }
             Task.Run(() =>
             {
                 System.Exception error = null;
@@ -356,10 +361,6 @@ namespace Com.Nostra13.Universalimageloader.Core
         /// <summary>Downloads the image unless the disk cache has it.</summary>
         void Fetch(string uri, DisplayImageOptions options)
         {
-            if (string.IsNullOrEmpty(uri))
-            {
-                throw new ArgumentException("Empty image URI");
-            }
             var path = _diskCache.PathFor(uri);
             if (File.Exists(path))
             {

@@ -10,7 +10,11 @@ using System.IO;
 using Brirolin.Shared.Data;
 using Brirolin.Shared.Data.Http;
 using Brirolin.Shared.Data.Sql;
+#if RALSATIX
+using Ralsatix.Droid;
+#else
 using Cynotix.Droid;
+#endif
 using Brirolin.Shared.Models.Janrain;
 using Brirolin.Shared.Data.Files;
 using Brirolin.Shared.Data.Remote.Interfaces;
@@ -21,7 +25,11 @@ using Brirolin.Shared.Data.Remote;
 using Brirolin.Shared.Data.Remote.Wss;
 using Brirolin.Droid.Data.Http;
 using Brirolin.Shared.Data.Remote.Http;
+#if RALSATIX
+using Ralsatix.Shared;
+#else
 using Cynotix.Shared;
+#endif
 
 namespace Brirolin.Droid.Bootstrap
 {

@@ -357,7 +357,7 @@ namespace Brirolin.Droid.Fragments
             Activity.RunOnUiThread(() =>
             {
                 _dayListScrollListener.Reset(daystoLoadTemp);
-                ScrollPosition.Set(position);  
+                ScrollPosition.Set(position, 0);
                 _eventFragmentParent.HideLoading();
             });
         }

@@ -133,6 +133,11 @@ namespace Brirolin.Droid.Views.Home
         /// </summary>
         public void SetFilter(bool hasFilter)
         {
+            if (_filterOff == null)
+            {
+                return;
+            }
+
             var filterable = _section != HomeTag;
             _filterOff.Visibility = filterable && !hasFilter ? ViewStates.Visible : ViewStates.Gone;
             _filterOn.Visibility = filterable && hasFilter ? ViewStates.Visible : ViewStates.Gone;
