@@ -1,0 +1,142 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+namespace Brirolin.Tests
+{
+    /// <summary>
+    /// Runs the app as the user does: the backend and the set-top box stand-ins in the
+    /// background, and the app in the host, fed with host commands; returns what the host printed.
+    /// </summary>
+    public sealed class AppServers : IDisposable
+    {
+        // The app's Assets/auth.json names the auth file on this port.
+        private const int AuthFilePort = 5443;
+
+        private readonly Process _backend;
+        private readonly Process _box;
+        private readonly StringBuilder _boxOutput = new StringBuilder();
+
+        public AppServers()
+        {
+            Root = FindRoot();
+            Work = Directory.CreateTempSubdirectory("brirolin-app-").FullName;
+            CertPath = Path.Combine(Work, "backend-cert.pem");
+            SsdpPort = FreePort();
+            _backend = Start(Stub("Backend", "Brirolin.Backend.dll"), null,
+                ("BRIROLIN_BACKEND_PORT", FreePort().ToString()),
+                ("BRIROLIN_BACKEND_HTTPS_PORT", AuthFilePort.ToString()),
+                ("BRIROLIN_BACKEND_CERT", CertPath));
+            _box = Start(Stub("SetTopBox", "SetTopBox.dll"), _boxOutput,
+                ("BRIROLIN_SSDP_PORT", SsdpPort.ToString()),
+                ("BRIROLIN_STB_HTTP_PORT", FreePort().ToString()),
+                ("BRIROLIN_STB_WSS_PORT", FreePort().ToString()));
+            for (var i = 0; i < 150 && !File.Exists(CertPath); i++)
+                Thread.Sleep(200);
+            Thread.Sleep(500);
+        }
+
+        public string Root { get; }
+        public string Work { get; }
+        public string CertPath { get; }
+        public int SsdpPort { get; }
+
+        public string BoxOutput
+        {
+            get { lock (_boxOutput) return _boxOutput.ToString(); }
+        }
+
+        /// <summary>A new data folder, i.e. a first run of a newly installed app.</summary>
+        public string NewDataDir() => Directory.CreateTempSubdirectory("brirolin-data-").FullName;
+
+        /// <summary>Starts the app on the data folder, runs the host commands, and returns the output.</summary>
+        public string Run(string dataDir, params string[] commands) => Run(dataDir, CertPath, commands);
+
+        /// <summary>Runs the app on a device that does not trust the backend's certificate.</summary>
+        public string RunUntrusted(string dataDir, params string[] commands) =>
+            Run(dataDir, Path.Combine(Work, "no-such-cert.pem"), commands);
+
+        private string Run(string dataDir, string certPath, string[] commands)
+        {
+            var host = Start(Stub("AndroidHost", "AndroidHost.dll"), null,
+                ("BRIROLIN_APP", Path.Combine(Root, "001_Brirolin", "src", "Droid", "bin", Configuration, "net10.0", "Brirolin.Droid.dll")),
+                ("BRIROLIN_DATA", dataDir),
+                ("BRIROLIN_BACKEND_CERT", certPath),
+                ("BRIROLIN_SSDP_PORT", SsdpPort.ToString()));
+            var output = new StringBuilder();
+            host.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            host.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            host.BeginOutputReadLine();
+            host.BeginErrorReadLine();
+            foreach (var command in commands)
+                host.StandardInput.WriteLine(command);
+            host.StandardInput.WriteLine("quit");
+            if (!host.WaitForExit(180000))
+                host.Kill(true);
+            host.WaitForExit();
+            lock (output) return output.ToString();
+        }
+
+        public void Dispose()
+        {
+            foreach (var process in new[] { _backend, _box })
+            {
+                try { process.Kill(true); } catch (InvalidOperationException) { }
+            }
+        }
+
+        private static string Configuration => new DirectoryInfo(AppContext.BaseDirectory).Parent!.Name;
+
+        private string Stub(string folder, string dll) =>
+            Path.Combine(Root, "stubs", folder, "bin", Configuration, "net10.0", dll);
+
+        private Process Start(string dll, StringBuilder sink, params (string Name, string Value)[] settings)
+        {
+            var info = new ProcessStartInfo("dotnet", $"\"{dll}\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                WorkingDirectory = Work
+            };
+            foreach (var (name, value) in settings)
+                info.Environment[name] = value;
+            var process = Process.Start(info)!;
+            if (sink != null)
+            {
+                process.OutputDataReceived += (s, e) => { lock (sink) sink.AppendLine(e.Data); };
+                process.ErrorDataReceived += (s, e) => { lock (sink) sink.AppendLine(e.Data); };
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
+            }
+            return process;
+        }
+
+        private static string FindRoot()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "Brirolin.sln")))
+                dir = dir.Parent;
+            return dir.FullName;
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+
+    [CollectionDefinition("App")]
+    public class AppCollection : ICollectionFixture<AppServers>
+    {
+    }
+}
