@@ -15,9 +15,6 @@ namespace Brirolin.Tests
     /// </summary>
     public sealed class AppServers : IDisposable
     {
-        // The app's Assets/auth.json names the auth file on this port.
-        private const int AuthFilePort = 5443;
-
         private readonly Process _backend;
         private readonly Process _box;
         private readonly StringBuilder _boxOutput = new StringBuilder();
@@ -28,9 +25,11 @@ namespace Brirolin.Tests
             Work = Directory.CreateTempSubdirectory("brirolin-app-").FullName;
             CertPath = Path.Combine(Work, "backend-cert.pem");
             SsdpPort = FreePort();
+            var authFilePort = FreePort();
+            AppPath = CopyApp(authFilePort);
             _backend = Start(Stub("Backend", "Brirolin.Backend.dll"), null,
                 ("BRIROLIN_BACKEND_PORT", FreePort().ToString()),
-                ("BRIROLIN_BACKEND_HTTPS_PORT", AuthFilePort.ToString()),
+                ("BRIROLIN_BACKEND_HTTPS_PORT", authFilePort.ToString()),
                 ("BRIROLIN_BACKEND_CERT", CertPath));
             _box = Start(Stub("SetTopBox", "SetTopBox.dll"), _boxOutput,
                 ("BRIROLIN_SSDP_PORT", SsdpPort.ToString()),
@@ -42,6 +41,7 @@ namespace Brirolin.Tests
         }
 
         public string Root { get; }
+        public string AppPath { get; }
         public string Work { get; }
         public string CertPath { get; }
         public int SsdpPort { get; }
@@ -52,7 +52,7 @@ namespace Brirolin.Tests
         }
 
         /// <summary>A new data folder, i.e. a first run of a newly installed app.</summary>
-        public string NewDataDir() => Directory.CreateTempSubdirectory("brirolin-data-").FullName;
+        public string NewDataDir() => Directory.CreateDirectory(Path.Combine(Work, "data-" + Guid.NewGuid().ToString("N"))).FullName;
 
         /// <summary>Starts the app on the data folder, runs the host commands, and returns the output.</summary>
         public string Run(string dataDir, params string[] commands) => Run(dataDir, CertPath, commands);
@@ -64,7 +64,7 @@ namespace Brirolin.Tests
         private string Run(string dataDir, string certPath, string[] commands)
         {
             var host = Start(Stub("AndroidHost", "AndroidHost.dll"), null,
-                ("BRIROLIN_APP", Path.Combine(Root, "001_Brirolin", "src", "Droid", "bin", Configuration, "net10.0", "Brirolin.Droid.dll")),
+                ("BRIROLIN_APP", AppPath),
                 ("BRIROLIN_DATA", dataDir),
                 ("BRIROLIN_BACKEND_CERT", certPath),
                 ("BRIROLIN_SSDP_PORT", SsdpPort.ToString()));
@@ -88,9 +88,29 @@ namespace Brirolin.Tests
             {
                 try { process.Kill(true); } catch (InvalidOperationException) { }
             }
+            try { Directory.Delete(Work, true); } catch (IOException) { }
         }
 
         private static string Configuration => new DirectoryInfo(AppContext.BaseDirectory).Parent!.Name;
+
+        /// <summary>
+        /// A copy of the built app whose Assets/auth.json names this run's auth-file port, as the
+        /// device's own setting, so that several runs can share the machine.
+        /// </summary>
+        private string CopyApp(int authFilePort)
+        {
+            var source = Path.Combine(Root, "001_Brirolin", "src", "Droid", "bin", Configuration, "net10.0");
+            var target = Path.Combine(Work, "app");
+            foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                var copy = Path.Combine(target, Path.GetRelativePath(source, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy)!);
+                File.Copy(file, copy);
+            }
+            var authFile = Path.Combine(target, "Assets", "auth.json");
+            File.WriteAllText(authFile, File.ReadAllText(authFile).Replace("127.0.0.1:5443", "127.0.0.1:" + authFilePort));
+            return Path.Combine(target, "Brirolin.Droid.dll");
+        }
 
         private string Stub(string folder, string dll) =>
             Path.Combine(Root, "stubs", folder, "bin", Configuration, "net10.0", dll);
