@@ -386,9 +386,15 @@ namespace AndroidHost
                     current.PerformClick();
                     return;
                 }
-                if (current.ParentGroup is AdapterView list && list.PerformItemClick(current, list.IndexOfChild(current)))
+                if (current.ParentGroup is AdapterView list)
                 {
-                    return;
+                    // A finger first touches the list (down, up), then the item is clicked.
+                    list.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, 0, 0));
+                    list.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, 0, 0));
+                    if (list.PerformItemClick(current, list.IndexOfChild(current)))
+                    {
+                        return;
+                    }
                 }
             }
             if (view != null && (view.ParentGroup is RecyclerView || view is ViewGroup))

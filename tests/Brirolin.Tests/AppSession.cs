@@ -19,7 +19,12 @@ namespace Brirolin.Tests
         private readonly Process _box;
         private readonly StringBuilder _boxOutput = new StringBuilder();
 
-        public AppServers()
+        public AppServers() : this(null)
+        {
+        }
+
+        /// <summary>Servers whose backend answers from the given data file in place of its own.</summary>
+        internal AppServers(string backendData)
         {
             Root = FindRoot();
             Work = Directory.CreateTempSubdirectory("brirolin-app-").FullName;
@@ -30,7 +35,8 @@ namespace Brirolin.Tests
             _backend = Start(Stub("Backend", "Brirolin.Backend.dll"), null,
                 ("BRIROLIN_BACKEND_PORT", FreePort().ToString()),
                 ("BRIROLIN_BACKEND_HTTPS_PORT", authFilePort.ToString()),
-                ("BRIROLIN_BACKEND_CERT", CertPath));
+                ("BRIROLIN_BACKEND_CERT", CertPath),
+                ("BRIROLIN_BACKEND_DATA", backendData ?? Path.Combine(Path.GetDirectoryName(Stub("Backend", "Brirolin.Backend.dll"))!, "data.json")));
             _box = Start(Stub("SetTopBox", "SetTopBox.dll"), _boxOutput,
                 ("BRIROLIN_SSDP_PORT", SsdpPort.ToString()),
                 ("BRIROLIN_STB_HTTP_PORT", FreePort().ToString()),

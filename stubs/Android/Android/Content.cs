@@ -460,6 +460,7 @@ namespace Android.Content.PM
     public enum PackageInfoFlags
     {
         Activities = 1,
+        MetaData = 128,
     }
 
     public enum ScreenOrientation

@@ -104,9 +104,13 @@ namespace Android.OS
 
     public class Build : Java.Lang.Object
     {
+        public static string Model => "Stand-in phone";
+        public static string Manufacturer => "Stand-in";
+
         public class VERSION : Java.Lang.Object
         {
             public static BuildVersionCodes SdkInt => BuildVersionCodes.P;
+            public static string Release => "9";
         }
     }
 

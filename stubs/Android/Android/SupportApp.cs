@@ -42,8 +42,17 @@ namespace Android.Support.V4.App
             };
         }
 
-        public FragmentManager SupportFragmentManager => _fragments ??= new FragmentManager(this, null);
+        public FragmentManager SupportFragmentManager => _fragments ??= NewFragmentManager();
         public LoaderManager SupportLoaderManager => _loaders ??= new LoaderManager(this);
+
+        /// <summary>A manager first asked for after start-up begins at the activity's current state.</summary>
+        FragmentManager NewFragmentManager()
+        {
+            var manager = new FragmentManager(this, null);
+            manager.DispatchState(FragmentManager.HostState(LifeState));
+            return manager;
+        }
+
         public void SupportFinishAfterTransition() => Finish();
     }
 
@@ -787,12 +796,16 @@ namespace Android.Support.V4.Content
 
         public abstract Java.Lang.Object LoadInBackground();
 
-        /// <summary>Loads on a pool thread; only the newest load is delivered, on the UI thread.</summary>
+        /// <summary>
+        /// Loads on a thread of its own, as Android's AsyncTask executor is apart from the .NET
+        /// pool (a load that blocks must not starve it); only the newest load is delivered, on
+        /// the UI thread.
+        /// </summary>
         protected override void OnForceLoad()
         {
             var number = Interlocked.Increment(ref _loadNumber);
             var generation = Generation;
-            Task.Run(() =>
+            Task.Factory.StartNew(() =>
             {
                 Java.Lang.Object result;
                 try
@@ -811,7 +824,7 @@ namespace Android.Support.V4.Content
                         DeliverResult(result);
                     }
                 });
-            });
+            }, TaskCreationOptions.LongRunning);
         }
     }
 

@@ -523,7 +523,7 @@ namespace Android.Widget
         public int Count => RawAdapter?.Count ?? 0;
         public event EventHandler<ItemClickEventArgs> ItemClick;
 
-        public Java.Lang.Object GetItemAtPosition(int position) => RawAdapter?.GetItem(position);
+        public Java.Lang.Object GetItemAtPosition(int position) => position < 0 ? null : RawAdapter?.GetItem(position);
 
         /// <summary>Creates the item views on the next loop turn, once per burst of changes.</summary>
         internal void QueuePopulate()

@@ -324,7 +324,8 @@ namespace Com.Nostra13.Universalimageloader.Core
                 listener?.OnLoadingComplete(uri, view, null);
                 return;
             }
-            Task.Run(() =>
+            // UIL downloads on its own executor, apart from the .NET pool.
+            Task.Factory.StartNew(() =>
             {
                 System.Exception error = null;
                 try
@@ -336,7 +337,7 @@ namespace Com.Nostra13.Universalimageloader.Core
                     error = ex;
                 }
                 AndroidStandIn.Platform.Post(() => Deliver(uri, view, options, listener, error));
-            });
+            }, TaskCreationOptions.LongRunning);
         }
 
         void Deliver(string uri, View view, DisplayImageOptions options, IImageLoadingListener listener, System.Exception error)

@@ -114,7 +114,7 @@ namespace Brirolin.Droid.Fragments
             _tvGuideParent = tvGuideFragment as ITvGuideFragmentHost;
             // Only a page placed directly in the pager registers with the guide host; a page
             // nested in another fragment does not.
-            if (_tvGuideParent != null && ParentFragment == null)
+            if (_tvGuideParent != null && ParentFragment == tvGuideFragment)
             {
                 _tvGuideParent.OnAttached(this);
             }

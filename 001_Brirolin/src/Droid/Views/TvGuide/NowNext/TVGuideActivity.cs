@@ -286,10 +286,8 @@ namespace Brirolin.Droid.Views.TvGuide.NowNext
         {
             await SetupGenres();
             await GetChannels();
-            // 0 stands for "no channel chosen", so the first channel in lcn order becomes the
-            // default. Note that the field starts at -1, not 0, so that starting value is not
-            // replaced here.
-            if (SelectedChannelId == 0 && ChannelList.Count > 0)
+            // With no channel chosen, the first channel in lcn order becomes the default.
+            if (SelectedChannelId == NotSet && ChannelList.Count > 0)
             {
                 SelectedChannelId = ChannelList[0].channelid;
                 SelectedChannelName = ChannelList[0].channelname;
