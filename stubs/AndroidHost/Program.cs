@@ -1,7 +1,7 @@
 // Stand-in for the phone running the app: loads the app assembly, creates its [Application],
 // starts its MainLauncher activity, runs the UI thread and reads typed commands on stdin:
 //   screen [all] | tap <id|text|list[n]> | type <id> <text> | done <id> | dialog <button|index>
-//   menu [item] | back | notification <n> | wait <ms> | quit
+//   menu [item] | back | swipe <pager> left|right | notification <n> | wait <ms> | quit
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -170,6 +170,14 @@ namespace AndroidHost
                         activity?.OnBackPressed();
                     }
                     break;
+                case "swipe":
+                    // swipe <pager id> left|right: the next or the previous page, as a finger does.
+                    var parts = rest.Split(' ');
+                    if (Find(root, parts[0]) is ViewPager pager)
+                    {
+                        pager.CurrentItem += parts.Length > 1 && parts[1] == "right" ? -1 : 1;
+                    }
+                    break;
                 case "notification":
                     if (int.TryParse(rest, out var id) && NotificationManager.Shown.TryGetValue(id, out var notification))
                     {
@@ -182,7 +190,7 @@ namespace AndroidHost
                     }
                     break;
                 default:
-                    Platform.Print("commands: screen [all] | tap <id|text|list[n]> | type <id> <text> | done <id> | dialog <button|index> | menu [item] | back | notification <n> | wait <ms> | quit");
+                    Platform.Print("commands: screen [all] | tap <id|text|list[n]> | type <id> <text> | done <id> | dialog <button|index> | menu [item] | back | swipe <pager> left|right | notification <n> | wait <ms> | quit");
                     break;
             }
         }

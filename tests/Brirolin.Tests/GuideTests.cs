@@ -140,5 +140,15 @@ namespace Brirolin.Tests
             Assert.Contains("ACTIVITY ZoomActivity \"Showcase\"", screens[2]);
             Assert.Contains("#textProgrammeTitle \"Midnight Horror\"", screens[2]);
         }
+
+        [Fact]
+        public void ShowcaseOnDemandPageShowsTheOnDemandPicks()
+        {
+            var screen = LastScreen(RunInstalled("wait 5000", "tap menu_action_showcase", "wait 2000",
+                "swipe pager right", "wait 1500", "screen"));
+
+            Assert.Contains("#showcase_event_title \"The Big Heist\"", screen);
+            Assert.Contains("#showcase_event_time \"On demand\"", screen);
+        }
     }
 }
