@@ -509,12 +509,12 @@ namespace Brirolin.Droid.Views.Zoom
 
         private bool HasEverSetReminder()
         {
-            return _settingsService.ReadBool("isFirstReminder") == true;
+            return _settingsService.ReadBool("HasEverSetReminder") == true;
         }
 
         private void SetHasEverSetReminderTrue()
         {
-            _settingsService.WriteBool("isFirstReminder", true);
+            _settingsService.WriteBool("HasEverSetReminder", true);
         }
 
         /// <summary>
