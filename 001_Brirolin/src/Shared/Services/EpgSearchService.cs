@@ -48,12 +48,8 @@ namespace Brirolin.Shared.Services
             var url = $"{epgSearch}/{Format}/{operation}/{Direction}/{region.BatId}/{region.RegionId}/{encoded}";
             try
             {
-                var response = await _httpService.CreateClient().Get(url).ConfigureAwait(false);
-                if (response.Code < 200 || response.Code > 299)
-                    return new Events();
-
-                var events = JsonConvert.DeserializeObject<Events>(await response.LoadContentAsync().ConfigureAwait(false));
-                return events ?? new Events();
+                var body = await _httpService.Get(url).ConfigureAwait(false);
+                return (body == null ? null : JsonConvert.DeserializeObject<Events>(body)) ?? new Events();
             }
             catch (Exception)
             {

@@ -15,16 +15,6 @@ namespace Brirolin.Shared.Services
         private readonly IDatastore<Models.Settings> _settings;
         private readonly CachedLoaderService<ChannelListResponse> _channelListLoader;
 
-        internal new Models.TimeProvider Time
-        {
-            get => base.Time;
-            set
-            {
-                base.Time = value;
-                _channelListLoader.Time = value;
-            }
-        }
-
         public SrvListService(IDatastore<ApiResponse> datastore, IHttpRequestService httpService, IAuthRepository authRepository, IDatastore<Models.Settings> settings)
             : base(datastore)
         {
