@@ -11,6 +11,8 @@ export BRIROLIN_BACKEND_PORT="${BRIROLIN_BACKEND_PORT:-5080}"
 export BRIROLIN_BACKEND_HTTPS_PORT="${BRIROLIN_BACKEND_HTTPS_PORT:-5443}"
 export BRIROLIN_SSDP_PORT="${BRIROLIN_SSDP_PORT:-19000}"
 export BRIROLIN_DATA="${BRIROLIN_DATA:-$HOME/.local/share/brirolin-$BRAND}"
+# The backend's sign-in and remote-record state, beside the app's data folder.
+export BRIROLIN_BACKEND_STATE="${BRIROLIN_BACKEND_STATE:-${BRIROLIN_DATA%/}-backend.json}"
 RUN_DIR="$(mktemp -d)"
 export BRIROLIN_BACKEND_CERT="$RUN_DIR/backend-cert.pem"
 if [ "$BRAND" = Ralsatix ]; then

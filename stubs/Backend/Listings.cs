@@ -53,6 +53,8 @@ namespace Brirolin.Backend
         public int Lcn { get; set; }
         public string Genre { get; set; }
         public bool Tstv { get; set; }
+        /// <summary>For an HD channel, the id of its SD twin, whose schedule it carries in HD.</summary>
+        public int HdOf { get; set; }
         public List<string> Regions { get; set; }
         public List<SlotData> Schedule { get; set; } = new List<SlotData>();
     }
@@ -115,6 +117,7 @@ namespace Brirolin.Backend
         public long StartUnix => Start.ToUnixTimeSeconds();
         public int Duration => (int)(End - Start).TotalSeconds;
         public int EpisodeNo => Slot.Series > 0 ? 1 + Day % 20 : 0;
+        public bool Hd => Slot.Hd || Channel.HdOf > 0;
     }
 
     public class Listings
@@ -158,7 +161,7 @@ namespace Brirolin.Backend
         {
             var date = DateTime.UnixEpoch.Date.AddDays(day);
             var dayName = date.ToString("ddd", CultureInfo.InvariantCulture);
-            var slots = channel.Schedule
+            var slots = (channel.HdOf > 0 ? FindChannel(channel.HdOf) : channel).Schedule
                 .Select((slot, index) => new { slot, index, at = TimeOfDay(slot.At) })
                 .Where(s => s.slot.Days == null || s.slot.Days.Contains(dayName))
                 .OrderBy(s => s.at)
@@ -228,9 +231,10 @@ namespace Brirolin.Backend
         private static string ProgrammeId(Showing s) => $"{s.Channel.Id}-{s.EvtId}";
 
         /// <summary>
-        /// The app's legacy Event JSON (about, now/next, day list, search, reservations, showcase).
+        /// The app's legacy Event JSON (about, now/next, day list, search, reservations, showcase);
+        /// with a region, also the showings again and other episodes on the region's channels.
         /// </summary>
-        public Dictionary<string, object> ToEvent(Showing s, bool withRelated = false)
+        public Dictionary<string, object> ToEvent(Showing s, RegionData region = null)
         {
             var slot = s.Slot;
             var e = new Dictionary<string, object>
@@ -248,7 +252,7 @@ namespace Brirolin.Backend
                 ["seriesNo"] = slot.Series,
                 ["episodeNo"] = s.EpisodeNo,
                 ["series"] = slot.Series > 0,
-                ["hd"] = slot.Hd,
+                ["hd"] = s.Hd,
                 ["guidance"] = slot.Guidance != null,
                 ["guidanceText"] = slot.Guidance,
                 ["sub"] = true,
@@ -269,12 +273,14 @@ namespace Brirolin.Backend
                     ["mediaLocation"] = $"{player.StbUri}?programme={ProgrammeId(s)}",
                 };
             }
-            if (withRelated)
+            if (region != null)
             {
-                var same = AllShowings(new[] { s.Channel }).Where(o => o.Slot.Name == slot.Name && o.EvtId != s.EvtId).ToList();
-                var again = slot.Series > 0 ? new List<Showing>() : same.Where(o => o.Start > s.Start).ToList();
-                var others = slot.Series > 0 ? same : new List<Showing>();
-                e["showingAgain"] = Events(again.Take(10).Select(o => ToEvent(o)));
+                // The same programme is the same name and episode, on this channel or another
+                // (an HD twin shows it at the same time).
+                var same = AllShowings(ChannelsIn(region)).Where(o => o.Slot.Name == slot.Name && (o.Channel != s.Channel || o.EvtId != s.EvtId)).ToList();
+                var again = same.Where(o => o.EpisodeNo == s.EpisodeNo && o.Start >= s.Start).OrderBy(o => o.Start).ToList();
+                var others = slot.Series > 0 ? same.Where(o => o.Channel == s.Channel).ToList() : new List<Showing>();
+                e["showingAgain"] = Events(again.Select(o => ToEvent(o)));
                 e["otherEpisodes"] = Events(others.Take(10).Select(o => ToEvent(o)));
             }
             return e;
@@ -312,6 +318,12 @@ namespace Brirolin.Backend
                     links = new[] { new { type = player.StbType, text = $"{player.StbUri}?programme={ProgrammeId(s)}", service_id = player.AppId } },
                 },
             };
+        }
+
+        /// <summary>A finished showing still on demand (for a week after its end).</summary>
+        private static bool CatchUp(Showing s, DateTimeOffset now)
+        {
+            return s.Slot.Od != null && s.End < now && s.End.AddDays(7) > now;
         }
 
         private static object Events(IEnumerable<object> events)
@@ -370,9 +382,10 @@ namespace Brirolin.Backend
             app.MapGet("/about/json/about/{batId}/{regionId}/{svcId:int}/{evtId:int}", (string batId, string regionId, int svcId, int evtId) =>
             {
                 var showing = FindShowing(svcId, evtId);
-                if (showing == null)
+                var region = FindRegion(batId, regionId);
+                if (showing == null || region == null)
                     return Results.NotFound();
-                return Program.Json(Events(new[] { ToEvent(showing, true) }));
+                return Program.Json(Events(new[] { ToEvent(showing, region) }));
             });
 
             app.MapGet("/search/json/{kind}/both/{batId}/{regionId}/{query}", (string kind, string batId, string regionId, string query) =>
@@ -382,7 +395,7 @@ namespace Brirolin.Backend
                     return Results.NotFound();
                 var now = Now;
                 var found = AllShowings(ChannelsIn(region))
-                    .Where(s => s.End > now && s.Slot.Name.Contains(query.Trim(), StringComparison.OrdinalIgnoreCase))
+                    .Where(s => (s.End > now || CatchUp(s, now)) && s.Slot.Name.Contains(query.Trim(), StringComparison.OrdinalIgnoreCase))
                     .OrderBy(s => s.Start)
                     .ToList();
                 if (kind == "search_autocomp")
@@ -473,7 +486,7 @@ namespace Brirolin.Backend
             {
                 var onDemand = page.Title == "on demand";
                 var candidates = onDemand
-                    ? all.Where(s => s.Slot.Od != null && s.End < now && s.End.AddDays(7) > now).OrderByDescending(s => s.Start).ToList()
+                    ? all.Where(s => CatchUp(s, now)).OrderByDescending(s => s.Start).ToList()
                     : all.Where(s => s.End > now && s.Start < now.AddDays(2)).ToList();
                 var filters = page.Filters.Select(f =>
                 {

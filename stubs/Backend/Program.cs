@@ -1,8 +1,8 @@
 // Stand-in for the cloud side the app calls: one loopback program serving the auth file over HTTPS
 // (with its own self-signed certificate, written out so the host can trust it) and, over plain HTTP,
 // the listings, regional, deep-link, image, remote-record and sign-in parts the auth file names.
-// Settings: --host/--port/--https-port/--cert/--data or BRIROLIN_BACKEND_HOST, _PORT, _HTTPS_PORT,
-// _CERT, _DATA.
+// Settings: --host/--port/--https-port/--cert/--data/--state or BRIROLIN_BACKEND_HOST, _PORT,
+// _HTTPS_PORT, _CERT, _DATA, _STATE.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +26,7 @@ namespace Brirolin.Backend
         public int HttpsPort = 5443;
         public string CertPath = Path.Combine(AppContext.BaseDirectory, "backend-cert.pem");
         public string DataPath = Path.Combine(AppContext.BaseDirectory, "data.json");
+        public string StatePath;
 
         public string HttpBase => $"http://{Host}:{Port}";
         public string AuthFileUrl => $"https://{Host}:{HttpsPort}/auth.json";
@@ -38,6 +39,7 @@ namespace Brirolin.Backend
             s.HttpsPort = int.Parse(Setting(args, "https-port", "BRIROLIN_BACKEND_HTTPS_PORT") ?? s.HttpsPort.ToString());
             s.CertPath = Setting(args, "cert", "BRIROLIN_BACKEND_CERT") ?? s.CertPath;
             s.DataPath = Setting(args, "data", "BRIROLIN_BACKEND_DATA") ?? s.DataPath;
+            s.StatePath = Setting(args, "state", "BRIROLIN_BACKEND_STATE");
             return s;
         }
 
@@ -107,9 +109,10 @@ namespace Brirolin.Backend
             app.MapGet("/img/{**path}", () => Results.Bytes(BlankPng, "image/png"));
             var listings = new Listings(data);
             listings.Map(app);
-            var signIn = new SignIn(data);
+            var state = BackendState.Load(settings.StatePath);
+            var signIn = new SignIn(data, state);
             signIn.Map(app);
-            new RemoteRecord(data, listings, signIn).Map(app);
+            new RemoteRecord(data, listings, signIn, state).Map(app);
             return app;
         }
 

@@ -1,7 +1,7 @@
 // Stand-in for the remote-record service under Paths.RemoteRecord: pairing a box by code, the paired
 // devices and the default one, device info, remote bookings, deleting items and the reservation
 // list. Every call checks the sign-in token it is given (code 11 unknown, 12 expired) and keeps what
-// the app sent in memory; bookings become recordings once their showing has ended.
+// the app sent in the backend state (State.cs); bookings become recordings once their showing has ended.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,20 +26,6 @@ namespace Brirolin.Backend
     {
         private const int MissingArguments = -1;
 
-        private class Account
-        {
-            public List<(int Id, PairingData Box)> Devices = new List<(int, PairingData)>();
-            public int DefaultId;
-        }
-
-        private class Booking
-        {
-            public Showing Showing;
-            public string Index;
-            public int Repeat;
-            public int ChannelNumber;
-        }
-
         public class BookingItem
         {
             public int SVCID { get; set; }
@@ -54,19 +40,26 @@ namespace Brirolin.Backend
             public List<BookingItem> RpData { get; set; } = new List<BookingItem>();
         }
 
-        private readonly object _lock = new object();
+        private readonly BackendState _state;
         private readonly BackendData _data;
         private readonly Listings _listings;
         private readonly SignIn _signIn;
-        private readonly Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
-        private readonly Dictionary<string, List<Booking>> _bookings = new Dictionary<string, List<Booking>>();
-        private int _nextIndex = 1;
+        private readonly Dictionary<string, AccountData> _accounts;
+        private readonly Dictionary<string, List<BookingData>> _bookings;
 
-        public RemoteRecord(BackendData data, Listings listings, SignIn signIn)
+        public RemoteRecord(BackendData data, Listings listings, SignIn signIn, BackendState state)
         {
             _data = data;
             _listings = listings;
             _signIn = signIn;
+            _state = state;
+            _accounts = state.Accounts;
+            _bookings = state.Bookings;
+            foreach (var list in _bookings.Values)
+            {
+                list.ForEach(b => b.Showing = _listings.FindShowing(b.SvcId, b.EvtId));
+                list.RemoveAll(b => b.Showing == null);
+            }
         }
 
         private static IResult Envelope(bool status, int code, string message, Dictionary<string, object> extra = null)
@@ -82,7 +75,7 @@ namespace Brirolin.Backend
         /// Resolves the caller's account from the auth token and, when asked, the paired box named
         /// by deviceid; on failure gives the envelope to answer with.
         /// </summary>
-        private Account Authorize(HttpRequest request, bool needDevice, out PairingData box, out IResult failure)
+        private AccountData Authorize(HttpRequest request, bool needDevice, out PairingData box, out IResult failure)
         {
             box = null;
             failure = null;
@@ -93,7 +86,7 @@ namespace Brirolin.Backend
                 return null;
             }
             if (!_accounts.TryGetValue(email, out var account))
-                _accounts[email] = account = new Account();
+                _accounts[email] = account = new AccountData();
             if (!needDevice)
                 return account;
             var deviceId = request.Query["deviceid"].ToString();
@@ -111,14 +104,14 @@ namespace Brirolin.Backend
             return account;
         }
 
-        private List<Booking> BookingsOf(string deviceId)
+        private List<BookingData> BookingsOf(string deviceId)
         {
             if (!_bookings.TryGetValue(deviceId, out var list))
-                _bookings[deviceId] = list = new List<Booking>();
+                _bookings[deviceId] = list = new List<BookingData>();
             return list;
         }
 
-        private Dictionary<string, object> ToRpData(Booking b)
+        private Dictionary<string, object> ToRpData(BookingData b)
         {
             var s = b.Showing;
             return new Dictionary<string, object>
@@ -147,7 +140,7 @@ namespace Brirolin.Backend
         {
             app.MapPost("/rr/json/pairaccount", (HttpRequest request) =>
             {
-                lock (_lock)
+                lock (_state)
                 {
                     var account = Authorize(request, false, out _, out var failure);
                     if (account == null)
@@ -158,10 +151,11 @@ namespace Brirolin.Backend
                     var box = _data.Pairing.FirstOrDefault(p => p.Code == code);
                     if (box == null)
                         return Envelope(false, 0, "Unknown pairing code");
-                    if (account.Devices.All(d => d.Box != box))
-                        account.Devices.Add((account.Devices.Count == 0 ? 1 : account.Devices.Max(d => d.Id) + 1, box));
+                    if (account.Devices.All(d => d.Box.DeviceId != box.DeviceId))
+                        account.Devices.Add(new PairedDevice { Id = account.Devices.Count == 0 ? 1 : account.Devices.Max(d => d.Id) + 1, Box = box });
                     if (account.DefaultId == 0)
                         account.DefaultId = account.Devices[0].Id;
+                    _state.Save();
                     Console.WriteLine($"Paired {box.DeviceId}");
                     return Envelope(true, 0, "");
                 }
@@ -169,7 +163,7 @@ namespace Brirolin.Backend
 
             app.MapPost("/rr/json/getpaireddevices", (HttpRequest request) =>
             {
-                lock (_lock)
+                lock (_state)
                 {
                     var account = Authorize(request, false, out _, out var failure);
                     if (account == null)
@@ -185,24 +179,25 @@ namespace Brirolin.Backend
 
             app.MapPost("/rr/json/setdefaultuserdevice", (HttpRequest request) =>
             {
-                lock (_lock)
+                lock (_state)
                 {
                     var account = Authorize(request, true, out var box, out var failure);
                     if (account == null)
                         return failure;
                     account.DefaultId = account.Devices.First(d => d.Box == box).Id;
+                    _state.Save();
                     return Envelope(true, 0, "");
                 }
             });
 
             app.MapPost("/rr/json/getdeviceinfo", (HttpRequest request) =>
             {
-                lock (_lock)
+                lock (_state)
                 {
                     var account = Authorize(request, true, out var box, out var failure);
                     if (account == null)
                         return failure;
-                    var number = _data.Pairing.IndexOf(box) + 1;
+                    var number = _data.Pairing.FindIndex(p => p.DeviceId == box.DeviceId) + 1;
                     return Envelope(true, 0, "", new Dictionary<string, object>
                     {
                         ["DeviceID"] = box.DeviceId,
@@ -221,7 +216,7 @@ namespace Brirolin.Backend
 
             app.MapPost("/rr/json/rr/getreservationlist", (HttpRequest request) =>
             {
-                lock (_lock)
+                lock (_state)
                 {
                     var account = Authorize(request, true, out var box, out var failure);
                     if (account == null)
@@ -247,7 +242,7 @@ namespace Brirolin.Backend
             app.MapPost("/rr/json/rr/setremotebooking", async (HttpRequest request) =>
             {
                 var text = await new StreamReader(request.Body).ReadToEndAsync();
-                lock (_lock)
+                lock (_state)
                 {
                     var account = Authorize(request, true, out var box, out var failure);
                     if (account == null)
@@ -277,17 +272,18 @@ namespace Brirolin.Backend
                         }
                         foreach (var s in showings.Where(s => !list.Any(b => b.Showing.Channel == s.Channel && b.Showing.EvtId == s.EvtId)))
                         {
-                            list.Add(new Booking { Showing = s, Index = (_nextIndex++).ToString(), Repeat = item.Repeat, ChannelNumber = item.ChannelNumber });
+                            list.Add(new BookingData { SvcId = s.Channel.Id, EvtId = s.EvtId, Showing = s, Index = (_state.NextIndex++).ToString(), Repeat = item.Repeat, ChannelNumber = item.ChannelNumber });
                             Console.WriteLine($"Booked {s.Slot.Name} ({s.Channel.Id}/{s.EvtId}) on {box.DeviceId}");
                         }
                     }
+                    _state.Save();
                     return Envelope(true, 0, "");
                 }
             });
 
             app.MapPost("/rr/json/rr/deleteremoteitem", (HttpRequest request) =>
             {
-                lock (_lock)
+                lock (_state)
                 {
                     var account = Authorize(request, true, out var box, out var failure);
                     if (account == null)
@@ -297,6 +293,7 @@ namespace Brirolin.Backend
                         return Envelope(false, MissingArguments, "index is required");
                     // Deleting an item that is already gone counts as done, so the app's queue settles.
                     var removed = BookingsOf(box.DeviceId).RemoveAll(b => b.Index == index);
+                    _state.Save();
                     Console.WriteLine($"Deleted item {index} on {box.DeviceId} ({removed} removed)");
                     return Envelope(true, 0, "");
                 }

@@ -1,6 +1,6 @@
 // Stand-in for the sign-in (identity) service under Paths.CynotixId: native traditional login,
-// registration and access-token refresh. Users (seeded from data.json) and issued tokens live in
-// memory; errors carry the numeric codes the app's sign-in client branches on (code > 0 = error,
+// registration and access-token refresh. Users are seeded from data.json; registered users and
+// issued tokens are kept in the backend state (State.cs); errors carry the numeric codes the app's sign-in client branches on (code > 0 = error,
 // 390 = invalid form fields with messages).
 using System;
 using System.Collections.Generic;
@@ -31,16 +31,20 @@ namespace Brirolin.Backend
         public const int ExpiredToken = 12;
         public static TimeSpan TokenLifetime = TimeSpan.FromHours(1);
 
-        private readonly object _lock = new object();
+        private readonly BackendState _state;
         private readonly Dictionary<string, UserData> _users;
-        private readonly Dictionary<string, (string Email, string Secret, DateTimeOffset Expires)> _tokens = new Dictionary<string, (string, string, DateTimeOffset)>();
+        private readonly Dictionary<string, TokenData> _tokens;
 
-        public SignIn(BackendData data)
+        public SignIn(BackendData data, BackendState state)
         {
+            _state = state;
+            _tokens = state.Tokens;
             _users = data.Users.ToDictionary(u => u.Email.ToLowerInvariant());
             var id = 1;
             foreach (var user in _users.Values)
                 user.Id = id++;
+            foreach (var user in state.Users)
+                _users[user.Email.ToLowerInvariant()] = user;
         }
 
         /// <summary>
@@ -48,7 +52,7 @@ namespace Brirolin.Backend
         /// </summary>
         public string CheckToken(string token, out int code)
         {
-            lock (_lock)
+            lock (_state)
             {
                 code = InvalidToken;
                 if (string.IsNullOrEmpty(token) || !_tokens.TryGetValue(token, out var entry))
@@ -64,8 +68,11 @@ namespace Brirolin.Backend
         private string Issue(string email, string secret)
         {
             var token = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
-            lock (_lock)
-                _tokens[token] = (email, secret, DateTimeOffset.UtcNow + TokenLifetime);
+            lock (_state)
+            {
+                _tokens[token] = new TokenData { Email = email, Secret = secret, Expires = DateTimeOffset.UtcNow + TokenLifetime };
+                _state.Save();
+            }
             return token;
         }
 
@@ -106,7 +113,7 @@ namespace Brirolin.Backend
                 if (email.Length == 0 || password.Length == 0)
                     return Error(100, "missing_argument", "email address and password are required");
                 UserData user;
-                lock (_lock)
+                lock (_state)
                     _users.TryGetValue(email.ToLowerInvariant(), out user);
                 if (user == null || user.Password != password)
                     return Error(210, "invalid_credentials", "Incorrect username or password.");
@@ -128,7 +135,7 @@ namespace Brirolin.Backend
                     County = Field("countyCode"),
                 };
                 var invalid = new Dictionary<string, string[]>();
-                lock (_lock)
+                lock (_state)
                 {
                     if (!user.Email.Contains('@'))
                         invalid["traditionalRegistration_emailAddress"] = new[] { "Please enter a valid email address." };
@@ -144,6 +151,7 @@ namespace Brirolin.Backend
                         return Error(390, "invalid_form_fields", "Some form fields are invalid.", invalid);
                     user.Id = _users.Count + 1;
                     _users[user.Email.ToLowerInvariant()] = user;
+                    _state.Users.Add(user);
                 }
                 Console.WriteLine($"Registered {user.Email}");
                 return Success(Issue(user.Email, form["refresh_secret"]), user);
@@ -154,8 +162,8 @@ namespace Brirolin.Backend
                 var form = await request.ReadFormAsync();
                 var token = form["access_token"].ToString();
                 var date = form["date"].ToString();
-                (string Email, string Secret, DateTimeOffset Expires) entry;
-                lock (_lock)
+                TokenData entry;
+                lock (_state)
                 {
                     if (!_tokens.TryGetValue(token, out entry))
                         return Error(414, "access_token_invalid", "The access token is not known.");
@@ -165,8 +173,11 @@ namespace Brirolin.Backend
                 if (expected != form["signature"].ToString())
                     return Error(403, "invalid_signature", "The refresh signature does not match.");
                 var newToken = Issue(entry.Email, entry.Secret);
-                lock (_lock)
+                lock (_state)
+                {
                     _tokens.Remove(token);
+                    _state.Save();
+                }
                 return Program.Json(new { stat = "ok", access_token = newToken, expires_in = (int)TokenLifetime.TotalSeconds });
             });
         }

@@ -15,9 +15,11 @@ namespace Brirolin.Tests
     /// </summary>
     public sealed class AppServers : IDisposable
     {
-        private readonly Process _backend;
+        private Process _backend;
         private readonly Process _box;
         private readonly StringBuilder _boxOutput = new StringBuilder();
+        private readonly StringBuilder _backendOutput = new StringBuilder();
+        private readonly (string, string)[] _backendSettings;
 
         public AppServers() : this(null)
         {
@@ -32,15 +34,34 @@ namespace Brirolin.Tests
             SsdpPort = FreePort();
             var authFilePort = FreePort();
             AppPath = CopyApp(authFilePort);
-            _backend = Start(Stub("Backend", "Brirolin.Backend.dll"), null,
+            _backendSettings = new[]
+            {
                 ("BRIROLIN_BACKEND_PORT", FreePort().ToString()),
                 ("BRIROLIN_BACKEND_HTTPS_PORT", authFilePort.ToString()),
                 ("BRIROLIN_BACKEND_CERT", CertPath),
-                ("BRIROLIN_BACKEND_DATA", backendData ?? Path.Combine(Path.GetDirectoryName(Stub("Backend", "Brirolin.Backend.dll"))!, "data.json")));
+                ("BRIROLIN_BACKEND_DATA", backendData ?? Path.Combine(Path.GetDirectoryName(Stub("Backend", "Brirolin.Backend.dll"))!, "data.json")),
+                ("BRIROLIN_BACKEND_STATE", Path.Combine(Work, "backend-state.json")),
+            };
+            _backend = Start(Stub("Backend", "Brirolin.Backend.dll"), _backendOutput, _backendSettings);
             _box = Start(Stub("SetTopBox", "SetTopBox.dll"), _boxOutput,
                 ("BRIROLIN_SSDP_PORT", SsdpPort.ToString()),
                 ("BRIROLIN_STB_HTTP_PORT", FreePort().ToString()),
                 ("BRIROLIN_STB_WSS_PORT", FreePort().ToString()));
+            WaitForBackend();
+        }
+
+        /// <summary>Stops the backend and starts it again on the same ports and state file, as the service restarts.</summary>
+        public void RestartBackend()
+        {
+            _backend.Kill(true);
+            _backend.WaitForExit();
+            File.Delete(CertPath);
+            _backend = Start(Stub("Backend", "Brirolin.Backend.dll"), _backendOutput, _backendSettings);
+            WaitForBackend();
+        }
+
+        private void WaitForBackend()
+        {
             for (var i = 0; i < 150 && !File.Exists(CertPath); i++)
                 Thread.Sleep(200);
             Thread.Sleep(500);
@@ -55,6 +76,11 @@ namespace Brirolin.Tests
         public string BoxOutput
         {
             get { lock (_boxOutput) return _boxOutput.ToString(); }
+        }
+
+        public string BackendOutput
+        {
+            get { lock (_backendOutput) return _backendOutput.ToString(); }
         }
 
         /// <summary>A new data folder, i.e. a first run of a newly installed app.</summary>

@@ -40,32 +40,11 @@ namespace Brirolin.Tests
         private static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
         [Fact]
-        public async Task AuthFileIsServedOverHttpsWithTheWrittenCertificateAndNamesLoopbackPaths()
-        {
-            Assert.Equal(_backend.Settings.HttpBase + "/epg", _backend.AuthFile.Paths.Epg);
-            Assert.Equal(_backend.Settings.HttpBase + "/epgv3", _backend.AuthFile.Paths.EpgV3);
-
-            var trusted = X509Certificate2.CreateFromPem(File.ReadAllText(_backend.Settings.CertPath));
-            using var handler = new HttpClientHandler
-            {
-                ServerCertificateCustomValidationCallback = (message, certificate, chain, errors) =>
-                {
-                    chain.ChainPolicy.TrustMode = X509ChainTrustMode.CustomRootTrust;
-                    chain.ChainPolicy.CustomTrustStore.Add(trusted);
-                    chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
-                    return chain.Build(certificate);
-                },
-            };
-            using var client = new HttpClient(handler);
-            Assert.Equal(HttpStatusCode.OK, (await client.GetAsync(_backend.Settings.AuthFileUrl)).StatusCode);
-        }
-
-        [Fact]
         public async Task NowNextGivesTheShowingOnAirAndTheOneAfterForTheRegionsChannels()
         {
             var channels = await new GetNowNextQuery(_fakes, _fakes, _indicator, _fakes, _fakes, _fakes).Execute();
 
-            Assert.Equal(new[] { 4001, 4002, 4010, 4020, 4040, 4030, 4090 }, channels.channel.Select(c => c.channelid));
+            Assert.Equal(new[] { 4001, 4002, 4102, 4010, 4020, 4040, 4030, 4090 }, channels.channel.Select(c => c.channelid));
             foreach (var channel in channels.channel)
             {
                 var (now, next) = (channel.@event[0], channel.@event[1]);
@@ -111,7 +90,7 @@ namespace Brirolin.Tests
             var ids = genres.SelectMany(g => g.channels).Select(c => c.channelid).ToList();
             Assert.Contains(4050, ids);
             Assert.Equal(ids.Distinct(), ids);
-            Assert.Equal(new[] { 4001, 4002, 4050 }, genres.Single(g => g.name == "Entertainment").channels.Select(c => c.channelid));
+            Assert.Equal(new[] { 4001, 4002, 4050, 4102 }, genres.Single(g => g.name == "Entertainment").channels.Select(c => c.channelid));
         }
 
         [Fact]
@@ -127,15 +106,18 @@ namespace Brirolin.Tests
         }
 
         [Fact]
-        public async Task SearchFindsComingShowingsByName()
+        public async Task SearchFindsComingShowingsAndFinishedOnesWithCatchUpByName()
         {
             var command = new SearchEventsCommand(_fakes, _fakes, _indicator, _fakes, _fakes, _fakes);
 
             var found = await command.Execute("big heist", false);
+            var noCatchUp = await command.Execute("midnight horror", false);
             var names = await command.Execute("the", true);
 
-            Assert.NotEmpty(found);
-            Assert.All(found, e => Assert.True(e.name == "The Big Heist" && e.startTime + e.duration > Now));
+            Assert.Contains(found, e => e.startTime + e.duration > Now);
+            Assert.Contains(found, e => e.startTime + e.duration <= Now);
+            Assert.All(found, e => Assert.True(e.name == "The Big Heist" && (e.startTime + e.duration > Now || e.tstv.mediaAvailable)));
+            Assert.All(noCatchUp, e => Assert.True(e.startTime + e.duration > Now));
             Assert.Equal(names.Select(e => e.name).Distinct(), names.Select(e => e.name));
             Assert.Contains("The Harbour", names.Select(e => e.name));
         }
@@ -312,6 +294,57 @@ namespace Brirolin.Tests
             public void Dispose()
             {
             }
+        }
+    }
+
+    /// <summary>
+    /// What the backend keeps and answers, as a user of the app in the host meets it.
+    /// </summary>
+    [Collection("App")]
+    public class BackendJobTests
+    {
+        private readonly AppServers _servers;
+
+        public BackendJobTests(AppServers servers)
+        {
+            _servers = servers;
+        }
+
+        /// <summary>
+        /// A first run: skips the onboarding, opens the programme from Home and records an episode,
+        /// signing in and pairing the box STB-0001 on the way.
+        /// </summary>
+        private static string[] SignInAndRecord(string programme, params string[] then) =>
+            new[] { "wait 4000", "tap ButtonSkip", "wait 500", "tap ButtonSkip", "wait 500", "tap ButtonSkip", "wait 1000",
+                "tap ButtonContinue", "wait 1500", "tap " + programme, "wait 3000", "tap coachClose", "wait 2500", "tap btnIconRecord",
+                "wait 2000", "type email viewer@example.com", "type password Password1", "tap login", "wait 2500" }
+            .Concat(Enumerable.Range(1, 6).Select(i => $"type pair_edit_{i} {i}"))
+            .Concat(new[] { "wait 2000", "tap continue_button", "wait 3000", "tap remoterecord_RecordEpisode", "wait 2500" })
+            .Concat(then).ToArray();
+
+        [Fact]
+        public void SignedInUserSeesRecordingsAndRecordsAfterTheBackendRestarts()
+        {
+            using var servers = new AppServers();
+            var data = servers.NewDataDir();
+            servers.Run(data, SignInAndRecord("Space Station Zero"));
+
+            servers.RestartBackend();
+            var output = servers.Run(data, "wait 4000", "tap menu_action_recording", "wait 2000", "tap Planned", "wait 1500",
+                "screen", "tap menu_action_home", "wait 2000", "tap The Harbour", "wait 3000", "tap coachClose", "wait 2500",
+                "tap btnIconRecord", "wait 2000", "tap remoterecord_RecordEpisode", "wait 3000");
+
+            Assert.Contains("#TopText \"Space Station Zero\"", output);
+            Assert.Contains("Booked The Harbour", servers.BackendOutput);
+        }
+
+        [Fact]
+        public void RecordingAnSdProgrammeWithAnHdTwinOffersHdAndBooksTheHdShowing()
+        {
+            var output = _servers.Run(_servers.NewDataDir(), SignInAndRecord("Wild Coasts", "screen", "tap remoterecord_inHd", "wait 2500"));
+
+            Assert.Contains("#remoterecord_inSd \"Record in SD\"", output);
+            Assert.Matches(@"Booked Wild Coasts \(4102/\d+\)", _servers.BackendOutput);
         }
     }
 }

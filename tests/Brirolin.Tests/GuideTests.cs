@@ -36,10 +36,11 @@ namespace Brirolin.Tests
             var screen = LastScreen(RunInstalled("wait 7000", "screen"));
 
             Assert.Contains("ACTIVITY HomeActivity", screen);
-            Assert.Equal(2, Regex.Matches(screen, "#fragment_home_tvguide_recycler 7 items").Count);
+            Assert.Equal(2, Regex.Matches(screen, "#fragment_home_tvguide_recycler 8 items").Count);
             Assert.Contains("#home_showcase_row_program_title \"The Harbour\"", screen);
             Assert.Contains("#home_showcase_row_program_title \"The Big Heist\"", screen);
             Assert.Contains("#home_showcase_row_program_time \"Watch now\"", screen);
+            Assert.Matches("\"Space Station Zero\"\\s+TextView #home_showcase_row_program_time \"[^\"]+\"\\s+ImageView #home_showcase_row_program_film", screen);
             Assert.Contains("#onDemandRecyclerView 2 items", screen);
         }
 
@@ -50,9 +51,9 @@ namespace Brirolin.Tests
                 "tap Next", "wait 1000", "screen", "tap Later", "wait 2000", "screen");
             var screens = output.Split("> screen").Skip(1).ToArray();
 
-            Assert.Contains("#channel_list_view 6 items", screens[0]);
-            Assert.Contains("#now_next_list 6 items", screens[0]);
-            Assert.Contains("#now_next_list 6 items", screens[1]);
+            Assert.Contains("#channel_list_view 7 items", screens[0]);
+            Assert.Contains("#now_next_list 7 items", screens[0]);
+            Assert.Contains("#now_next_list 7 items", screens[1]);
             Assert.Contains("fragment LaterEventFragment", screens[2]);
             Assert.Contains("#txtTitle \"Late Film: The Long Road\"", screens[2]);
         }
@@ -149,6 +150,16 @@ namespace Brirolin.Tests
 
             Assert.Contains("#showcase_event_title \"The Big Heist\"", screen);
             Assert.Contains("#showcase_event_time \"On demand\"", screen);
+        }
+
+        [Fact]
+        public void SearchOnDemandTabListsFinishedShowingsWithCatchUp()
+        {
+            var screen = LastScreen(RunInstalled("wait 3000", "tap button_search", "wait 500", "type search_query Harbour",
+                "tap search_button", "wait 2500", "tap On Demand", "wait 1500", "screen"));
+
+            Assert.Matches("\"On Demand \\([1-9]\\d*\\)\"", screen);
+            Assert.Contains("#search_row_series \"Series 1, Episode", screen);
         }
     }
 }

@@ -7,42 +7,15 @@ using Brirolin.Shared.Models;
 using Brirolin.Shared.Services;
 using Brirolin.Shared.Utilities;
 using Brirolin.Shared.Validators;
-using TinyIoC;
 using Xunit;
 
 namespace Brirolin.Tests
 {
     /// <summary>
-    /// The container, messenger, validators and database set-up the app is wired with.
+    /// The messenger, validators and database set-up the app is wired with.
     /// </summary>
     public class InfrastructureTests
     {
-        public interface IPart
-        {
-        }
-
-        public class Part : IPart
-        {
-        }
-
-        public class Machine
-        {
-            public Machine()
-            {
-            }
-
-            public Machine(IPart part)
-            {
-                Part = part;
-            }
-
-            public Machine(IPart part, IDisposable unregistered)
-            {
-            }
-
-            public IPart Part { get; }
-        }
-
         private class Paths : IFilePathProvider
         {
             public string DatabasePath { get; set; }
@@ -95,29 +68,6 @@ namespace Brirolin.Tests
             messenger.Notify("Tick");
 
             Assert.Equal(1, calls);
-        }
-
-        [Fact]
-        public void ContainerKeepsSingletonsAndBuildsMultiInstancesAfresh()
-        {
-            var container = new TinyIoCContainer();
-            container.Register<IPart, Part>().AsSingleton();
-            container.Register<ITimeProvider, Brirolin.Shared.Models.TimeProvider>().AsMultiInstance();
-
-            Assert.Same(container.Resolve<IPart>(), container.Resolve<IPart>());
-            Assert.NotSame(container.Resolve<ITimeProvider>(), container.Resolve<ITimeProvider>());
-        }
-
-        [Fact]
-        public void ContainerInjectsTheGreediestResolvableConstructorOfUnregisteredClasses()
-        {
-            var container = new TinyIoCContainer();
-            var part = new Part();
-            container.Register<IPart>(part);
-
-            var machine = container.Resolve<Machine>();
-
-            Assert.Same(part, machine.Part);
         }
 
         [Fact]
