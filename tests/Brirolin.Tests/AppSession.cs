@@ -23,8 +23,8 @@ namespace Brirolin.Tests
         {
         }
 
-        /// <summary>Servers whose backend answers from the given data file in place of its own.</summary>
-        internal AppServers(string backendData)
+        /// <summary>Servers whose backend answers from the given data file in place of its own (and whose box is at the given postcode).</summary>
+        internal AppServers(string backendData, string boxPostcode = null)
         {
             Root = FindRoot();
             Work = Directory.CreateTempSubdirectory("brirolin-app-").FullName;
@@ -40,7 +40,8 @@ namespace Brirolin.Tests
             _box = Start(Stub("SetTopBox", "SetTopBox.dll"), _boxOutput,
                 ("BRIROLIN_SSDP_PORT", SsdpPort.ToString()),
                 ("BRIROLIN_STB_HTTP_PORT", FreePort().ToString()),
-                ("BRIROLIN_STB_WSS_PORT", FreePort().ToString()));
+                ("BRIROLIN_STB_WSS_PORT", FreePort().ToString()),
+                ("BRIROLIN_STB_POSTCODE", boxPostcode));
             for (var i = 0; i < 150 && !File.Exists(CertPath); i++)
                 Thread.Sleep(200);
             Thread.Sleep(500);

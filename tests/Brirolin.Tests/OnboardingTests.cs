@@ -157,5 +157,18 @@ namespace Brirolin.Tests
             Assert.Contains("Region not found", output);
             Assert.Contains("fragment PostcodeEntryFragment", output);
         }
+
+        [Fact]
+        public void TheBoxChosenInOnboardingSetsTheRegionFromItsPostcode()
+        {
+            // A search takes two rounds of some ten seconds before the box is listed.
+            using var servers = new AppServers(null, "M1 1AE");
+            var output = servers.Run(servers.NewDataDir(), Start, "tap ButtonSkip", "wait 24000",
+                "tap ButtonContainer[0]", "wait 3000", "screen", "tap button_settings", "wait 1500", "screen");
+
+            var screens = output.Split("> screen");
+            Assert.Contains("ACTIVITY HomeActivity", screens[1]);
+            Assert.Contains("#region \"North West\"", screens[2]);
+        }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Brirolin.Shared.Data;
 using Brirolin.Shared.Data.Remote;
 using Brirolin.Shared.Data.Remote.Commands;
 using Brirolin.Shared.Data.Sql;
@@ -75,7 +76,7 @@ namespace Brirolin.Tests
             await repository.AddOrUpdate(new RemoteControlDeviceRow { DeviceId = "A", LastSeenAtUtc = DateTime.UtcNow, IsDefault = true });
             await repository.AddOrUpdate(new RemoteControlDeviceRow { DeviceId = "B", LastSeenAtUtc = DateTime.UtcNow });
             await repository.AddOrUpdate(new RemoteControlDeviceRow { DeviceId = "C", LastSeenAtUtc = DateTime.UtcNow.AddHours(-1) });
-            var manager = new RemoteControlManager(_fakes, repository, messenger);
+            var manager = new RemoteControlManager(_fakes, repository, messenger, _fakes);
 
             await manager.SetDefaultDevice("B");
 
@@ -133,7 +134,7 @@ namespace Brirolin.Tests
         }
 
         private class Fakes : IFilePathProvider, IWorkerPlatform, ITimeProvider, IDiscoverDevicesCommand, IAuthRepository,
-            IHttpRequestService, IHttpClient, IHttpResponse
+            IHttpRequestService, IHttpClient, IHttpResponse, IRegionManager
         {
             public string DatabasePath { get; } = Path.Combine(Path.GetTempPath(), $"repo-{Guid.NewGuid():N}.db");
             public string ShowcaseFilePath => null;
@@ -165,6 +166,11 @@ namespace Brirolin.Tests
             public void AddHeader(string key, string val)
             {
             }
+            public Region GetRegion() => throw new NotSupportedException();
+            public Task SetFsidPostcode(string postcode) => throw new NotSupportedException();
+            public Task SetRemoteControlPostcode(string postcode) => Task.CompletedTask;
+            public Task SetPairedBoxPostcode(string postcode) => throw new NotSupportedException();
+            public void SetManualPostcode(Region region) => throw new NotSupportedException();
             public Task<string> LoadContentAsync() => Task.FromResult("{\"event\":[{\"name\":\"Cached\",\"evtId\":1,\"svcId\":2,\"startTime\":3}]}");
         }
     }

@@ -23,6 +23,7 @@ namespace Brirolin.Shared.Data.Remote
         private readonly IDiscoverDevicesCommand _discoverDevicesCommand;
         private readonly IRemoteControlDeviceRepository _repository;
         private readonly IMessenger _messenger;
+        private readonly IRegionManager _regionManager;
         private readonly object _sync = new object();
 
         private RemoteControlDeviceRow _defaultDevice;
@@ -31,11 +32,12 @@ namespace Brirolin.Shared.Data.Remote
         private Task _loop;
         private CancellationTokenSource _wake = new CancellationTokenSource();
 
-        public RemoteControlManager(IDiscoverDevicesCommand discoverDevicesCommand, IRemoteControlDeviceRepository repository, IMessenger messenger)
+        public RemoteControlManager(IDiscoverDevicesCommand discoverDevicesCommand, IRemoteControlDeviceRepository repository, IMessenger messenger, IRegionManager regionManager)
         {
             _discoverDevicesCommand = discoverDevicesCommand;
             _repository = repository;
             _messenger = messenger;
+            _regionManager = regionManager;
             Task.Run(() => RefreshDefaultDevice(false));
         }
 
@@ -155,13 +157,14 @@ namespace Brirolin.Shared.Data.Remote
 
         /// <summary>
         /// Sends DefaultRemoteControlStateChanged when the default box, or whether it is active,
-        /// has changed (or always, when forced).
+        /// has changed (or always, when forced). The default box's postcode sets the LocalBox region.
         /// </summary>
         private async Task RefreshDefaultDevice(bool forceNotify)
         {
             var before = _defaultDevice;
             var after = await _repository.GetDefaultDevice().ConfigureAwait(false);
             _defaultDevice = after;
+            await _regionManager.SetRemoteControlPostcode(after?.Postcode).ConfigureAwait(false);
 
             if (forceNotify || before?.DeviceId != after?.DeviceId || IsActive(before) != IsActive(after))
                 _messenger.Notify(MessengerEvents.DefaultRemoteControlStateChanged);
