@@ -102,27 +102,31 @@ namespace Brirolin.Tests
         }
 
         [Fact]
-        public void SearchFindsAProgrammeAndOpensItsDetails()
+        public void SearchListsTheMatchingTitlesAndPagesTheShowingsOfTheOneTapped()
         {
-            var output = RunInstalled("wait 3000", "tap button_search", "wait 500", "type search_query Harbour",
-                "tap search_button", "wait 2500", "screen", "tap search_results_detail_list[1]", "wait 2000", "screen");
-            var results = output.Split("> screen")[1];
+            var output = RunInstalled("wait 3000", "tap button_search", "wait 500", "type search_query space", "wait 2000", "screen",
+                "tap Space Station Zero", "wait 2500", "screen", "tap search_results_detail_list[1]", "wait 2000", "screen");
+            var screens = output.Split("> screen");
 
-            Assert.Matches("\"On TV \\([1-9]\\d*\\)\"", results);
-            Assert.Contains("#search_row_series \"Series 1, Episode", results);
+            Assert.Contains("#search_results 2 items", screens[1]);
+            Assert.Contains("TextView \"Space Pups\"", screens[1]);
+            Assert.Contains("#search_event_title \"Space Station Zero\"", screens[2]);
+            Assert.Matches("\"On TV \\([1-9]\\d*\\)\"", screens[2]);
+            Assert.Contains("#search_row_time \"18:00", screens[2]);
+            Assert.DoesNotContain("#search_row_time \"09:00", screens[2]);
             var details = LastScreen(output);
             Assert.Contains("ACTIVITY ZoomActivity \"Search\"", details);
-            Assert.Contains("#textProgrammeTitle \"The Harbour\"", details);
+            Assert.Contains("#textProgrammeTitle \"Space Station Zero\"", details);
         }
 
         [Fact]
         public void SearchWithoutMatchesSaysSo()
         {
             var screen = LastScreen(RunInstalled("wait 3000", "tap button_search", "wait 500", "type search_query Zebra",
-                "tap search_button", "wait 2500", "screen"));
+                "wait 2000", "screen"));
 
-            Assert.Contains("\"On TV (0)\"", screen);
-            Assert.Contains("#search_results_detail_empty \"No results\"", screen);
+            Assert.Contains("#search_results 0 items", screen);
+            Assert.Contains("#search_results_empty \"No programmes found\"", screen);
         }
 
         [Fact]
@@ -149,6 +153,23 @@ namespace Brirolin.Tests
 
             Assert.Contains("#showcase_event_title \"The Big Heist\"", screen);
             Assert.Contains("#showcase_event_time \"On demand\"", screen);
+        }
+
+        [Fact]
+        public void PastSearchesShowOnAnEmptySearchAndClearAllEmptiesThem()
+        {
+            var output = RunInstalled("wait 3000", "tap button_search", "wait 500", "type search_query space", "wait 2000",
+                "tap search_results[0]", "wait 2000", "back", "wait 500", "type search_query", "wait 1000", "screen",
+                "tap past_searches[0]", "wait 2000", "screen", "type search_query", "wait 1000", "tap past_search_clear_all",
+                "wait 1000", "screen");
+            var screens = output.Split("> screen");
+
+            Assert.Contains("#past_search_clear_all \"Clear all\"", screens[1]);
+            Assert.Contains("#past_searches 1 items", screens[1]);
+            Assert.Contains("TextView \"space\"", screens[1]);
+            Assert.Contains("#search_results 2 items", screens[2]);
+            Assert.Contains("#past_searches 0 items", screens[3]);
+            Assert.DoesNotContain("past_search_header", screens[3]);
         }
     }
 }

@@ -11,6 +11,7 @@ using Android.Views;
 using Android.Widget;
 using Brirolin.Droid.PagerAdapters;
 using Brirolin.Droid.Utilities;
+using Brirolin.Droid.Views.Channels;
 using Brirolin.Shared.Data;
 using Brirolin.Shared.Interfaces;
 using Brirolin.Shared.Models;
@@ -23,8 +24,10 @@ using FragmentManager = Android.Support.V4.App.FragmentManager;
 namespace Brirolin.Droid.Views.Search
 {
     /// <summary>
-    /// Programme search. A query is saved as a past search and opens this screen again with the
-    /// query as "eventTitle"; that screen pages the On TV and On Demand results.
+    /// Programme search. With an empty query the past searches are listed (a tap searches one
+    /// again); as the user types, the matching programme titles. A tapped title saves the query as
+    /// a past search and opens this screen again with the title as "eventTitle"; that screen pages
+    /// the title's On TV and On Demand showings.
     /// </summary>
     [Activity(Label = "@string/search", Theme = "@style/Theme.Brirolin")]
     public class SearchActivity : BaseActivity, ISearchResultTitleHost
@@ -34,27 +37,38 @@ namespace Brirolin.Droid.Views.Search
         private TabLayout _tabs;
         private ProgressBar _progress;
         private List<Channel> _channels;
+        private EditText _query;
+        private ListView _pastSearches;
+        private ListView _results;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            SetContentView(Resource.Layout.activity_search);
-
-            var query = FindViewById<EditText>(Resource.Id.search_query);
             var eventTitle = Intent.GetStringExtra(SearchResultsFragment.EventTitle);
-            query.Text = eventTitle;
-            FindViewById<View>(Resource.Id.search_button).Click += (sender, e) => Search(query.Text);
+            if (string.IsNullOrEmpty(eventTitle))
+            {
+                SetContentView(Resource.Layout.activity_search);
+                _query = FindViewById<EditText>(Resource.Id.search_query);
+                _query.TextChanged += (sender, e) => ShowMatches();
+                _pastSearches = FindViewById<ListView>(Resource.Id.past_searches);
+                _pastSearches.ItemClick += (sender, e) => _query.Text = Item(_pastSearches, e.Position);
+                _results = FindViewById<ListView>(Resource.Id.search_results);
+                _results.ItemClick += (sender, e) => OpenTitle(Item(_results, e.Position));
+                FindViewById<View>(Resource.Id.past_search_clear_all).Click += async (sender, e) =>
+                {
+                    await ServiceLocator.Container.Resolve<ISearchService>().ClearAllPastAsync();
+                    ShowMatches();
+                };
+                ShowMatches();
+                return;
+            }
 
+            SetContentView(Resource.Layout.activity_search_results_holder);
+            FindViewById<TextView>(Resource.Id.search_event_title).Text = eventTitle;
             _progress = FindViewById<ProgressBar>(Resource.Id.progress_circular);
             _progress.Visibility = ViewStates.Gone;
             _tabs = FindViewById<TabLayout>(Resource.Id.search_pager_indicator);
             var pager = FindViewById<ViewPager>(Resource.Id.search_pager);
-            if (string.IsNullOrEmpty(eventTitle))
-            {
-                pager.Visibility = ViewStates.Gone;
-                return;
-            }
-
             _pages = new[]
             {
                 new PagerItem(Resource.String.search_on_tv, EventFragmentType.SearchOnTv),
@@ -64,19 +78,37 @@ namespace Brirolin.Droid.Views.Search
             _tabs.SetupWithViewPager(pager);
         }
 
-        private async void Search(string text)
+        private static string Item(ListView list, int position) => ((MyTvFilterDialogAdapter<string>) list.Adapter)[position];
+
+        /// <summary>
+        /// The past searches for an empty query, else the distinct titles that match it. An answer
+        /// for text the user has typed on from is dropped.
+        /// </summary>
+        private async void ShowMatches()
         {
-            var query = text?.Trim();
-            if (string.IsNullOrEmpty(query))
+            var text = _query.Text.Trim();
+            var past = text.Length == 0;
+            var titles = past
+                ? (await ServiceLocator.Container.Resolve<ISearchService>().GetPastSearchesAsync()).Select(s => s.Key).ToArray()
+                : (await ServiceLocator.Container.Resolve<ISearchRepository>().FindEvents(text)).Select(e => e.name).Distinct().ToArray();
+            if (text != _query.Text.Trim())
             {
                 return;
             }
 
-            await ServiceLocator.Container.Resolve<ISearchService>().SavePastSearch(query);
+            FindViewById<View>(Resource.Id.past_search_header).Visibility = past && titles.Length > 0 ? ViewStates.Visible : ViewStates.Gone;
+            _pastSearches.Visibility = past ? ViewStates.Visible : ViewStates.Gone;
+            _results.Visibility = past ? ViewStates.Gone : ViewStates.Visible;
+            FindViewById<View>(Resource.Id.search_results_empty).Visibility = !past && titles.Length == 0 ? ViewStates.Visible : ViewStates.Gone;
+            (past ? _pastSearches : _results).Adapter = new MyTvFilterDialogAdapter<string>(titles, null);
+        }
+
+        private async void OpenTitle(string title)
+        {
+            await ServiceLocator.Container.Resolve<ISearchService>().SavePastSearch(_query.Text);
             var intent = new Intent(this, typeof(SearchActivity));
-            intent.PutExtra(SearchResultsFragment.EventTitle, query);
+            intent.PutExtra(SearchResultsFragment.EventTitle, title);
             StartActivity(intent);
-            Finish();
         }
 
         public async Task<List<Channel>> GetChannels()
