@@ -122,6 +122,7 @@ namespace AndroidHost
                 : (Application)Activator.CreateInstance(appType);
             Platform.App = application;
             application.OnCreate();
+            AndroidX.Work.WorkManager.TakeUpStoredWork();
             var launcher = types.FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             if (launcher == null)
             {

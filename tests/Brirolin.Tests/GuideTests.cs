@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -58,19 +59,23 @@ namespace Brirolin.Tests
         }
 
         [Fact]
-        public void GridGuideShowsTheChannelsProgrammesAndOpensOne()
+        public void GridGuideShowsTheChannelsProgrammesPicksADayAndOpensOne()
         {
             var output = RunInstalled("wait 3000", "tap menu_action_tv_guid", "wait 1500",
-                "tap toolbar_menu_tv_guide_grid", "wait 3000", "screen", "tap Homes Under Offer", "wait 2000", "screen");
-            var grid = output.Split("> screen")[1];
+                "tap toolbar_menu_tv_guide_grid", "wait 3000", "screen", "tap calendar_button", "wait 500",
+                "tap " + DateTime.Now.AddDays(1).Day, "wait 3000", "screen", "tap fragment_grid_tvguide_recycler[0]", "wait 2000", "screen");
+            var screens = output.Split("> screen").Skip(1).ToArray();
 
-            Assert.Contains("fragment TvGuideGridActivity", grid);
-            Assert.Contains("#channel_number \"600\"", grid);
-            Assert.Contains("#name \"Space Pups\"", grid);
-            var details = LastScreen(output);
-            Assert.Contains("ACTIVITY ZoomActivity", details);
-            Assert.Contains("#textProgrammeTitle \"Homes Under Offer\"", details);
-            Assert.Contains("Series 4, Episode", details);
+            Assert.Contains("fragment TvGuideGridActivity", screens[0]);
+            Assert.Contains("#channel_number \"600\"", screens[0]);
+            Assert.Contains("#day \"Today\"", screens[0]);
+            // The grid shows the cells its layout pass puts in view: after the pick, tomorrow's.
+            Assert.Contains("#day \"Tomorrow\"", screens[1]);
+            Assert.DoesNotContain("#day \"Today\"", screens[1]);
+            var title = Regex.Match(screens[1], "#name \"([^\"]+)\"").Groups[1].Value;
+            Assert.Contains("ACTIVITY ZoomActivity", screens[2]);
+            Assert.Contains($"#textProgrammeTitle \"{title}\"", screens[2]);
+            Assert.DoesNotMatch("#textProgrammeTime \"(Today|Tonight|Now)", screens[2]);
         }
 
         [Fact]

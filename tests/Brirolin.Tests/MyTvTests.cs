@@ -156,6 +156,46 @@ namespace Brirolin.Tests
             Assert.Contains("INTENT OUT: android.intent.action.VIEW market://details?id=", output);
         }
 
+        [Fact]
+        public void HomeShowsARecordingBookedOnADetailScreenWhenTheUserComesBack()
+        {
+            using var servers = new AppServers();
+
+            var output = servers.Run(servers.NewDataDir(), LogInAndPair.Concat(new[] { "screen", "tap Space Station Zero",
+                "wait 3000", "tap coachClose", "wait 2500", "tap btnIconRecord", "wait 2000", "tap remoterecord_RecordEpisode",
+                "wait 2500", "back", "wait 300", "back", "wait 3000", "screen" }).ToArray());
+
+            var screens = output.Split("> screen").Skip(1).ToArray();
+            Assert.DoesNotContain("Scheduled recordings", screens[0]);
+            Assert.Contains("ACTIVITY HomeActivity", screens[1]);
+            Assert.Contains("Space Station Zero", Between(screens[1], "\"Scheduled recordings\"", "#menu_action_home"));
+        }
+
+        [Fact]
+        public void ReminderSetInOneRunNotifiesInALaterRunOnceDue()
+        {
+            // Set six and a half minutes before the start, the worker is due a minute later,
+            // after this run of the app has ended.
+            var start = NextMinute(DateTime.Now.AddSeconds(25).AddMinutes(6).AddSeconds(30));
+            var dataFile = BackendDataWith("Tea Time Quiz", start, out _);
+            using var servers = new AppServers(dataFile);
+            var data = servers.NewDataDir();
+            servers.Run(data, SkipOnboarding);
+            var wait = Math.Max(0, (int)(start.AddSeconds(-390) - DateTime.Now.AddSeconds(14)).TotalMilliseconds);
+            var first = servers.Run(data, "wait 4000", "tap Tea Time Quiz", "wait 3000", "tap coachClose", "wait 2000",
+                "wait " + wait, "tap btnIconSetReminder", "wait 800", "dialog OK", "wait 1500");
+            Assert.Contains("Analytics: Reminders - Set Reminder", first);
+            Assert.DoesNotContain("NOTIFICATION", first);
+
+            var due = start.AddSeconds(-315) - DateTime.Now;
+            if (due > TimeSpan.Zero)
+                System.Threading.Thread.Sleep(due);
+            var later = servers.Run(data, "wait 4000");
+            File.Delete(dataFile);
+
+            Assert.Matches(@"NOTIFICATION #\d+ \[ReminderChannel\] Tea Time Quiz: Starts in [456] minutes \(News Now\)", later);
+        }
+
         /// <summary>
         /// The programme's data file: the backend's own with one more showing on News Now,
         /// also picked for the showcase, so it is on the home screen.

@@ -1,6 +1,7 @@
 // Stand-in for the support library's app parts (Android.Support.V4.App, V4.Content, V7.App):
 // fragments get their lifecycle from their manager, transactions and the back stack run on the
-// UI loop, loaders load in the background and deliver on the UI thread, JobIntentService work
+// UI loop, loaders load in the background and deliver on the UI thread (and start again when
+// their activity or fragment starts again after a stop), JobIntentService work
 // runs on a background thread, notifications are printed.
 using System;
 using System.Collections.Generic;
@@ -32,6 +33,7 @@ namespace Android.Support.V4.App
 
         public FragmentActivity()
         {
+            var last = State.None;
             StateChanged += state =>
             {
                 _fragments?.DispatchState(FragmentManager.HostState(state));
@@ -39,6 +41,15 @@ namespace Android.Support.V4.App
                 {
                     _loaders?.DestroyAll();
                 }
+                else if (state == State.Created && last == State.Started)
+                {
+                    _loaders?.Stop();
+                }
+                else if (state == State.Started)
+                {
+                    _loaders?.Start();
+                }
+                last = state;
             };
         }
 
@@ -194,6 +205,7 @@ namespace Android.Support.V4.App
             if (State < 3 && target >= 3)
             {
                 PerformStart();
+                _loaders?.Start();
                 State = 3;
             }
             if (State < 4 && target >= 4)
@@ -217,6 +229,7 @@ namespace Android.Support.V4.App
             if (State > 2 && target <= 2)
             {
                 PerformStop();
+                _loaders?.Stop();
                 State = 2;
             }
             if (State > 1 && target <= 1)
@@ -538,6 +551,7 @@ namespace Android.Support.V4.App
     {
         readonly Context _context;
         readonly Dictionary<int, (Loader Loader, ILoaderCallbacks Callbacks)> _loaders = new Dictionary<int, (Loader, ILoaderCallbacks)>();
+        bool _stopped;
 
         internal LoaderManager(Context context)
         {
@@ -580,6 +594,30 @@ namespace Android.Support.V4.App
                     entry.Callbacks.OnLoaderReset(entry.Loader);
                 }
                 entry.Loader.Reset();
+            }
+        }
+
+        /// <summary>The host stopped: its loaders stop until it starts again.</summary>
+        internal void Stop()
+        {
+            _stopped = true;
+            foreach (var entry in _loaders.Values)
+            {
+                entry.Loader.StopLoading();
+            }
+        }
+
+        /// <summary>The host starts again after a stop: its loaders start loading again.</summary>
+        internal void Start()
+        {
+            if (!_stopped)
+            {
+                return;
+            }
+            _stopped = false;
+            foreach (var entry in _loaders.Values.ToList())
+            {
+                entry.Loader.StartLoading();
             }
         }
 
@@ -753,6 +791,8 @@ namespace Android.Support.V4.Content
             IsReset = false;
             OnStartLoading();
         }
+
+        internal void StopLoading() => IsStarted = false;
 
         internal void Abandon()
         {

@@ -1,7 +1,7 @@
 // Stand-in for the support library's widgets (V4.View pager, V7.Widget RecyclerView/SearchView,
 // Design TabLayout/Snackbar, Transitions, ConstraintLayout, CustomTabs, interpolators): pagers
-// create the current page, recycler views create and bind a holder for every position; layout,
-// scrolling, transitions and animations do nothing.
+// create the current page, recycler views run their layout manager's layout pass (a linear one
+// lays out every position); scrolling, transitions and animations do nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -686,6 +686,16 @@ namespace Android.Support.V7.Widget
 
         public override bool CanScrollHorizontally() => Orientation == Horizontal;
         public override bool CanScrollVertically() => Orientation == Vertical;
+
+        /// <summary>Measuring does nothing here, so every position fits and is laid out.</summary>
+        public override void OnLayoutChildren(RecyclerView.Recycler recycler, RecyclerView.State state)
+        {
+            DetachAndScrapAttachedViews(recycler);
+            for (var i = 0; i < state.ItemCount; i++)
+            {
+                AddView(recycler.GetViewForPosition(i));
+            }
+        }
     }
 
     public class GridLayoutManager : LinearLayoutManager
@@ -698,7 +708,11 @@ namespace Android.Support.V7.Widget
         public int SpanCount { get; set; }
     }
 
-    /// <summary>Creates and binds a view holder for every adapter position; scrolling and layout do nothing.</summary>
+    /// <summary>
+    /// Runs its layout manager's layout pass, as a device does, when an adapter or layout manager is
+    /// set, the data change or a layout is requested; holders are created and bound as the layout
+    /// manager asks for their views. Scrolling does nothing.
+    /// </summary>
     public class RecyclerView : ViewGroup
     {
         readonly List<ViewHolder> _holders = new List<ViewHolder>();
@@ -707,6 +721,7 @@ namespace Android.Support.V7.Widget
         LayoutManager _layout;
         OnFlingListener _fling;
         bool _queued;
+        bool _structureChanged;
 
         protected RecyclerView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
@@ -748,7 +763,7 @@ namespace Android.Support.V7.Widget
             _adapter = adapter;
             adapter?.Owners.Add(this);
             _layout?.OnAdapterChanged(old, adapter);
-            QueuePopulate();
+            QueueLayout(true);
         }
 
         public void SetItemAnimator(ItemAnimator animator)
@@ -762,7 +777,7 @@ namespace Android.Support.V7.Widget
             {
                 layout.Owner = this;
             }
-            QueuePopulate();
+            QueueLayout(true);
         }
 
         public void SetOnFlingListener(OnFlingListener onFlingListener) => _fling = onFlingListener;
@@ -775,8 +790,10 @@ namespace Android.Support.V7.Widget
 
         internal ViewHolder HolderAt(int position) => _holders.FirstOrDefault(h => h.AdapterPosition == position);
 
-        internal void QueuePopulate()
+        /// <summary>Queues a layout pass; a changed structure drops every holder first.</summary>
+        internal void QueueLayout(bool structureChanged)
         {
+            _structureChanged |= structureChanged;
             if (_queued)
             {
                 return;
@@ -785,27 +802,38 @@ namespace Android.Support.V7.Widget
             Platform.Post(() =>
             {
                 _queued = false;
-                Populate();
+                Layout();
             });
         }
 
-        void Populate()
+        void Layout()
         {
-            foreach (var holder in _holders)
+            var structureChanged = _structureChanged;
+            _structureChanged = false;
+            if (structureChanged)
             {
-                holder.AdapterPosition = -1;
-                _adapter?.OnViewRecycled(holder);
+                RemoveAllViews();
+                _holders.ToList().ForEach(Recycle);
             }
-            _holders.Clear();
-            RemoveAllViews();
             if (_adapter == null || _layout == null)
             {
                 return;
             }
-            for (var i = 0; i < _adapter.ItemCount; i++)
+            if (Width == 0 && Height == 0)
             {
-                _holders.Add(Create(i));
+                // Nothing is measured here: the view fills the screen, as a match_parent list does.
+                Right = Left + Context.Resources.DisplayMetrics.WidthPixels;
+                Bottom = Top + Context.Resources.DisplayMetrics.HeightPixels;
             }
+            _layout.OnLayoutChildren(new Recycler(this), new State { Count = _adapter.ItemCount, StructureChanged = structureChanged });
+            _holders.Where(h => h.ItemView.ParentGroup != this).ToList().ForEach(Recycle);
+        }
+
+        void Recycle(ViewHolder holder)
+        {
+            _holders.Remove(holder);
+            holder.AdapterPosition = -1;
+            _adapter?.OnViewRecycled(holder);
         }
 
         ViewHolder Create(int position)
@@ -816,25 +844,36 @@ namespace Android.Support.V7.Widget
             holder.AdapterPosition = position;
             _adapter.OnBindViewHolder(holder, position);
             holder.ItemView.ParentGroup?.RemoveView(holder.ItemView);
-            AddView(holder.ItemView);
+            holder.ItemView.LayoutParameters ??= _layout.GenerateDefaultLayoutParams();
+            _holders.Add(holder);
             return holder;
         }
 
         internal void Rebind(int position)
         {
             var holder = HolderAt(position);
-            if (holder == null || _queued)
+            if (holder != null)
             {
-                QueuePopulate();
-                return;
-            }
-            Platform.Post(() =>
-            {
-                if (_adapter != null && position < _adapter.ItemCount && holder.AdapterPosition == position)
+                Platform.Post(() =>
                 {
-                    _adapter.OnBindViewHolder(holder, position);
-                }
-            });
+                    if (_adapter != null && position < _adapter.ItemCount && holder.AdapterPosition == position)
+                    {
+                        _adapter.OnBindViewHolder(holder, position);
+                    }
+                });
+            }
+            _layout?.OnItemsUpdated(this, position, 1);
+            QueueLayout(false);
+        }
+
+        internal void Inserted(int positionStart, int itemCount)
+        {
+            foreach (var holder in _holders.Where(h => h.AdapterPosition >= positionStart))
+            {
+                holder.AdapterPosition += itemCount;
+            }
+            _layout?.OnItemsAdded(this, positionStart, itemCount);
+            QueueLayout(false);
         }
 
         public abstract class Adapter : Java.Lang.Object
@@ -856,7 +895,8 @@ namespace Android.Support.V7.Widget
             {
                 foreach (var owner in Owners.ToList())
                 {
-                    owner.QueuePopulate();
+                    owner._layout?.OnItemsChanged(owner);
+                    owner.QueueLayout(true);
                 }
             }
 
@@ -872,7 +912,14 @@ namespace Android.Support.V7.Widget
 
             public void NotifyItemRangeChanged(int positionStart, int itemCount) => Changed();
             public void NotifyItemInserted(int position) => Changed();
-            public void NotifyItemRangeInserted(int positionStart, int itemCount) => Changed();
+            public void NotifyItemRangeInserted(int positionStart, int itemCount)
+            {
+                foreach (var owner in Owners.ToList())
+                {
+                    owner.Inserted(positionStart, itemCount);
+                }
+            }
+
             public void NotifyItemRemoved(int position) => Changed();
             public void NotifyItemRangeRemoved(int positionStart, int itemCount) => Changed();
         }
@@ -935,28 +982,29 @@ namespace Android.Support.V7.Widget
         public class State : Java.Lang.Object
         {
             internal int Count;
+            internal bool StructureChanged;
 
             public int ItemCount => Count;
-            public bool DidStructureChange() => false;
+            public bool DidStructureChange() => StructureChanged;
         }
 
-        /// <summary>Positions views in a real recycler view; here only its queries about children answer.</summary>
+        /// <summary>Lays out the recycler view's children in its layout pass: the views it adds are the ones shown.</summary>
         public abstract class LayoutManager : Java.Lang.Object
         {
             internal RecyclerView Owner;
 
             public int ChildCount => Owner?.ChildCount ?? 0;
-            public int Height => 0;
-            public int Width => 0;
+            public int Height => Owner?.Height ?? 0;
+            public int Width => Owner?.Width ?? 0;
             public int ItemCount => Owner?._adapter?.ItemCount ?? 0;
             public bool ItemPrefetchEnabled { get; set; }
 
-            public void AddView(View child)
-            {
-            }
+            public void AddView(View child) => AddView(child, -1);
 
             public void AddView(View child, int index)
             {
+                child.ParentGroup?.RemoveView(child);
+                Owner.AddView(child, index);
             }
 
             public virtual bool CanScrollHorizontally() => false;
@@ -968,9 +1016,7 @@ namespace Android.Support.V7.Widget
             public virtual int ComputeVerticalScrollOffset(State state) => 0;
             public virtual int ComputeVerticalScrollRange(State state) => 0;
 
-            public void DetachAndScrapAttachedViews(Recycler recycler)
-            {
-            }
+            public void DetachAndScrapAttachedViews(Recycler recycler) => Owner?.RemoveAllViews();
 
             public View FindViewByPosition(int position) => Owner?.HolderAt(position)?.ItemView;
             public abstract LayoutParams GenerateDefaultLayoutParams();
@@ -1024,17 +1070,15 @@ namespace Android.Support.V7.Widget
 
             public virtual IParcelable OnSaveInstanceState() => null;
 
-            public void RemoveAllViews()
-            {
-            }
+            public void RemoveAllViews() => Owner?.RemoveAllViews();
 
             public void RemoveAndRecycleView(View child, Recycler recycler)
             {
+                Owner.RemoveView(child);
+                Owner.Recycle(Owner.GetChildViewHolder(child));
             }
 
-            public void RequestLayout()
-            {
-            }
+            public void RequestLayout() => Owner?.QueueLayout(false);
 
             public virtual int ScrollHorizontallyBy(int dx, Recycler recycler, State state) => 0;
 

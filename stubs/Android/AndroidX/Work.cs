@@ -1,7 +1,11 @@
 // Stand-in for AndroidX.Work (Xamarin.AndroidX.Work.Runtime): WorkManager keeps unique one-time
-// requests and really runs each worker on a worker thread once its initial delay has passed.
+// requests (worker type, input data, due time) in the app's data folder and really runs each
+// worker on a worker thread once it is due; work kept by an earlier run is taken up at start-up.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
 using System.Threading;
 using Android.App;
 using Android.Content;
@@ -17,6 +21,14 @@ namespace AndroidX.Work
         Data(Dictionary<string, object> values)
         {
             _values = values;
+        }
+
+        internal Dictionary<string, object> Values => _values;
+
+        /// <summary>Data read back from the work file: numbers are ints, the rest strings.</summary>
+        internal static Data From(Dictionary<string, JsonElement> values)
+        {
+            return new Data(values.ToDictionary(v => v.Key, v => v.Value.ValueKind == JsonValueKind.Number ? (object)v.Value.GetInt32() : v.Value.GetString()));
         }
 
         public int GetInt(string key, int defaultValue)
@@ -181,17 +193,23 @@ namespace AndroidX.Work
 
         public abstract IOperation EnqueueUniqueWork(string uniqueWorkName, ExistingWorkPolicy existingWorkPolicy, OneTimeWorkRequest work);
 
+        /// <summary>Runs the work an earlier run of the app left: due work at once, later work when due.</summary>
+        internal static void TakeUpStoredWork() => ((TimerWorkManager)Instance).TakeUp();
+
         sealed class TimerWorkManager : WorkManager
         {
-            readonly Dictionary<string, Timer> _pending = new Dictionary<string, Timer>();
+            readonly Dictionary<string, (Timer Timer, Stored Work)> _pending = new Dictionary<string, (Timer, Stored)>();
+
+            static string FilePath => Path.Combine(AndroidStandIn.Platform.DataDir, "no_backup", "work.json");
 
             public override IOperation CancelUniqueWork(string uniqueWorkName)
             {
                 lock (_pending)
                 {
-                    if (_pending.Remove(uniqueWorkName, out var timer))
+                    if (_pending.Remove(uniqueWorkName, out var pending))
                     {
-                        timer.Dispose();
+                        pending.Timer.Dispose();
+                        Save();
                     }
                 }
                 return new Operation();
@@ -209,35 +227,78 @@ namespace AndroidX.Work
                         }
                         CancelUniqueWork(uniqueWorkName);
                     }
-                    Timer timer = null;
-                    timer = new Timer(_ => Run(uniqueWorkName, timer, work));
-                    _pending[uniqueWorkName] = timer;
-                    timer.Change(work.InitialDelay < TimeSpan.Zero ? TimeSpan.Zero : work.InitialDelay, Timeout.InfiniteTimeSpan);
+                    var delay = work.InitialDelay < TimeSpan.Zero ? TimeSpan.Zero : work.InitialDelay;
+                    Schedule(uniqueWorkName, new Stored { Worker = work.WorkerType.FullName, Input = work.InputData.Values, Due = DateTime.UtcNow + delay });
+                    Save();
                 }
                 return new Operation();
             }
 
-            void Run(string uniqueWorkName, Timer timer, OneTimeWorkRequest work)
+            internal void TakeUp()
             {
+                if (!File.Exists(FilePath))
+                {
+                    return;
+                }
+                var stored = JsonSerializer.Deserialize<Dictionary<string, Stored>>(File.ReadAllText(FilePath));
                 lock (_pending)
                 {
-                    if (!_pending.TryGetValue(uniqueWorkName, out var current) || current != timer)
+                    foreach (var (name, work) in stored.Where(w => !_pending.ContainsKey(w.Key)))
+                    {
+                        Schedule(name, work);
+                    }
+                }
+            }
+
+            void Schedule(string uniqueWorkName, Stored work)
+            {
+                Timer timer = null;
+                timer = new Timer(_ => Run(uniqueWorkName, timer));
+                _pending[uniqueWorkName] = (timer, work);
+                var delay = work.Due - DateTime.UtcNow;
+                timer.Change(delay < TimeSpan.Zero ? TimeSpan.Zero : delay, Timeout.InfiniteTimeSpan);
+            }
+
+            void Save()
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+                File.WriteAllText(FilePath, JsonSerializer.Serialize(_pending.ToDictionary(p => p.Key, p => p.Value.Work)));
+            }
+
+            void Run(string uniqueWorkName, Timer timer)
+            {
+                Stored work;
+                lock (_pending)
+                {
+                    if (!_pending.TryGetValue(uniqueWorkName, out var current) || current.Timer != timer)
                     {
                         return;
                     }
                     _pending.Remove(uniqueWorkName);
                     timer.Dispose();
+                    Save();
+                    work = current.Work;
                 }
+                var type = AndroidStandIn.Platform.AppAssembly.GetType(work.Worker);
                 try
                 {
-                    var worker = (Worker)Activator.CreateInstance(work.WorkerType, Application.Context, new WorkerParameters(work.InputData));
+                    var data = Data.From(work.Input.ToDictionary(v => v.Key, v => JsonSerializer.SerializeToElement(v.Value)));
+                    var worker = (Worker)Activator.CreateInstance(type, Application.Context, new WorkerParameters(data));
                     var result = worker.DoWork();
-                    AndroidStandIn.Platform.Print($"WORK {uniqueWorkName}: {work.WorkerType.Name} {(result.Succeeded ? "succeeded" : "failed")}");
+                    AndroidStandIn.Platform.Print($"WORK {uniqueWorkName}: {type.Name} {(result.Succeeded ? "succeeded" : "failed")}");
                 }
                 catch (Exception ex)
                 {
-                    AndroidStandIn.Platform.Print($"WORK {uniqueWorkName}: {work.WorkerType.Name} crashed: {ex.Message}");
+                    AndroidStandIn.Platform.Print($"WORK {uniqueWorkName}: {work.Worker} crashed: {ex.Message}");
                 }
+            }
+
+            /// <summary>One enqueued unique work as the work file keeps it.</summary>
+            sealed class Stored
+            {
+                public string Worker { get; set; }
+                public Dictionary<string, object> Input { get; set; }
+                public DateTime Due { get; set; }
             }
         }
 
