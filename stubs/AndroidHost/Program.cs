@@ -1,7 +1,8 @@
 // Stand-in for the phone running the app: loads the app assembly, creates its [Application],
 // starts its MainLauncher activity, runs the UI thread and reads typed commands on stdin:
-//   screen [all] | tap <id|text|list[n]> | type <id> <text> | done <id> | dialog <button|index>
-//   menu [item] | back | swipe <pager> left|right | notification <n> | wait <ms> | quit
+//   screen [all] | tap <id|text|list[n]> | longtap <id|text|list[n]> | type <id> <text> | done <id>
+//   dialog <button|index> | menu [item] | back | swipe <pager> left|right | notification <n>
+//   network off|on | wait <ms> | quit
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -144,6 +145,9 @@ namespace AndroidHost
                 case "tap":
                     Tap(Find(root, rest));
                     break;
+                case "longtap":
+                    LongTap(Find(root, rest));
+                    break;
                 case "type":
                     var space = rest.IndexOf(' ');
                     Type(Find(root, space < 0 ? rest : rest.Substring(0, space)), space < 0 ? "" : rest.Substring(space + 1));
@@ -189,8 +193,12 @@ namespace AndroidHost
                         Platform.Print("no notification #" + rest);
                     }
                     break;
+                case "network":
+                    // The device loses or regains its network.
+                    Platform.SetNetwork(rest != "off");
+                    break;
                 default:
-                    Platform.Print("commands: screen [all] | tap <id|text|list[n]> | type <id> <text> | done <id> | dialog <button|index> | menu [item] | back | swipe <pager> left|right | notification <n> | wait <ms> | quit");
+                    Platform.Print("commands: screen [all] | tap <id|text|list[n]> | longtap <id|text|list[n]> | type <id> <text> | done <id> | dialog <button|index> | menu [item] | back | swipe <pager> left|right | notification <n> | network off|on | wait <ms> | quit");
                     break;
             }
         }
@@ -417,6 +425,22 @@ namespace AndroidHost
             if (view != null)
             {
                 Platform.Print("nothing handles a tap on " + Describe(view));
+            }
+        }
+
+        /// <summary>A long press goes to the view or the nearest parent with a long-click handler.</summary>
+        static void LongTap(View view)
+        {
+            for (var current = view; current != null; current = current.ParentGroup)
+            {
+                if (current.PerformLongClick())
+                {
+                    return;
+                }
+            }
+            if (view != null)
+            {
+                Platform.Print("nothing handles a long press on " + Describe(view));
             }
         }
 

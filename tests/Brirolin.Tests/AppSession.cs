@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -67,13 +68,17 @@ namespace Brirolin.Tests
         public string RunUntrusted(string dataDir, params string[] commands) =>
             Run(dataDir, Path.Combine(Work, "no-such-cert.pem"), commands);
 
-        private string Run(string dataDir, string certPath, string[] commands)
+        /// <summary>Runs the app with host settings, e.g. ("BRIROLIN_DEVICE", "tablet").</summary>
+        public string RunWith((string Name, string Value)[] settings, string dataDir, params string[] commands) =>
+            Run(dataDir, CertPath, commands, settings);
+
+        private string Run(string dataDir, string certPath, string[] commands, params (string Name, string Value)[] settings)
         {
-            var host = Start(Stub("AndroidHost", "AndroidHost.dll"), null,
+            var host = Start(Stub("AndroidHost", "AndroidHost.dll"), null, new[] {
                 ("BRIROLIN_APP", AppPath),
                 ("BRIROLIN_DATA", dataDir),
                 ("BRIROLIN_BACKEND_CERT", certPath),
-                ("BRIROLIN_SSDP_PORT", SsdpPort.ToString()));
+                ("BRIROLIN_SSDP_PORT", SsdpPort.ToString()) }.Concat(settings).ToArray());
             var output = new StringBuilder();
             host.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
             host.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };

@@ -34,7 +34,8 @@ namespace Brirolin.Tests
                 if (_chosen.Servers != _servers)
                 {
                     var data = _servers.NewDataDir();
-                    _chosen = (_servers, data, _servers.Run(data, Start,
+                    // On a tablet, so that the search shows in the Settings pane.
+                    _chosen = (_servers, data, _servers.RunWith(new[] { ("BRIROLIN_DEVICE", "tablet") }, data, Start,
                         "tap ButtonSkip", "wait 300", "tap ButtonSkip", "wait 300", "tap ButtonSkip", "wait 300",
                         "tap ButtonContinue", "wait 1000", "tap button_settings", "wait 500",
                         "tap scanRemote", "wait 24000", "screen", "tap ButtonContainer[0]", "wait 1500", "screen"));
@@ -90,12 +91,17 @@ namespace Brirolin.Tests
         }
 
         [Fact]
-        public void WatchOnDeviceWithoutThePlayerAppOpensItsStorePage()
+        public void WatchOnDeviceOpensThePlayerAppOrWithoutItItsStorePage()
         {
             var (app, _) = RunWithBox(Start, "tap fragment_home_tvguide_recycler[0]", "wait 2000",
                 "tap coachClose", "wait 300", "tap btnIconWatchOnDevice", "wait 500");
-
             Assert.Contains("INTENT OUT: android.intent.action.VIEW market://details?id=com.example.cynoplayer", app);
+
+            // With the players installed, a catch-up programme opens in its player at its programme id.
+            var installed = _servers.RunWith(new[] { ("BRIROLIN_INSTALLED_APPS", "cynoplayer,moviemax") }, BoxChosen(out _), Start,
+                "tap menu_action_showcase", "wait 2000", "swipe pager right", "wait 1500", "tap The Big Heist", "wait 2500",
+                "tap coachClose", "wait 300", "tap btnIconWatchOnDevice", "wait 500");
+            Assert.Matches(@"INTENT OUT: android.intent.action.VIEW moviemax://film/4020-\d+", installed);
         }
 
         [Fact]

@@ -10,6 +10,8 @@ namespace Brirolin.Tests
     [Collection("App")]
     public class GuideTests
     {
+        private static readonly (string, string)[] Tablet = { ("BRIROLIN_DEVICE", "tablet") };
+
         private readonly AppServers _servers;
 
         public GuideTests(AppServers servers)
@@ -76,9 +78,12 @@ namespace Brirolin.Tests
         [Fact]
         public void GenreFilterLeavesOnlyThatGenresChannelsInTheGuide()
         {
-            var screen = LastScreen(RunInstalled("wait 3000", "tap menu_action_tv_guid", "wait 3000",
-                "tap toolbar_menu_filter_off", "wait 300", "tap News", "wait 1500", "screen"));
+            var output = RunInstalled("wait 3000", "tap menu_action_tv_guid", "wait 3000",
+                "tap toolbar_menu_filter_off", "wait 300", "screen", "tap News", "wait 1500", "screen");
 
+            // A phone has no sidebar: the filters are a screen of their own, whose choice goes back to the guide.
+            Assert.Contains("ACTIVITY FilterActivity", output.Split("> screen")[1]);
+            var screen = LastScreen(output);
             Assert.Contains("#channel_list_view 1 items", screen);
             Assert.Contains("#txtSubTitle \"200\"", screen);
             Assert.Contains("#now_next_list 1 items", screen);
@@ -128,11 +133,13 @@ namespace Brirolin.Tests
         [Fact]
         public void ShowcaseShowsTopPicksAndItsFilterShowsFilms()
         {
-            var output = RunInstalled("wait 5000", "tap menu_action_showcase", "wait 2000", "screen",
+            // On a tablet the filters are a sidebar beside the showcase.
+            var output = _servers.RunWith(Tablet, InstalledApp(), "wait 5000", "tap menu_action_showcase", "wait 2000", "screen",
                 "tap toolbar_menu_filter_off", "wait 300", "tap Films", "wait 1500", "screen",
                 "tap Midnight Horror", "wait 2000", "screen");
             var screens = output.Split("> screen").Skip(1).ToArray();
 
+            Assert.Contains("fragment FilterFragment in #frame_filter_fragment_container", screens[0]);
             Assert.Contains("#showcase_event_title \"Wild Coasts\"", screens[0]);
             Assert.DoesNotContain("#showcase_event_title \"Midnight Horror\"", screens[0]);
             Assert.Contains("#showcase_event_title \"Midnight Horror\"", screens[1]);
@@ -149,6 +156,23 @@ namespace Brirolin.Tests
 
             Assert.Contains("#showcase_event_title \"The Big Heist\"", screen);
             Assert.Contains("#showcase_event_time \"On demand\"", screen);
+        }
+
+        /// <summary>The device loses its network on the guide, opens a programme, and gets it back on the guide.</summary>
+        [Fact]
+        public void OfflineTheGuideAndDetailsSaySoAndBackOnlineTheAppSyncs()
+        {
+            var output = _servers.RunWith(new[] { ("BRIROLIN_LOG", "1") }, InstalledApp(), "wait 4000", "tap menu_action_tv_guid",
+                "wait 2500", "network off", "wait 300", "screen", "tap now_next_list[0]", "wait 2500", "tap coachClose",
+                "wait 300", "screen", "back", "wait 500", "network on", "wait 500", "screen", "wait 2500");
+            var screens = output.Split("> screen").Skip(1).ToArray();
+
+            Assert.Contains("TextView \"You are offline\"", screens[0]);
+            Assert.Contains("#offline_banner", screens[1]);
+            Assert.Contains("You are offline", screens[1]);
+            Assert.Contains("#btnIconWatchOnDevice (tap) (disabled)", screens[1]);
+            Assert.Contains("You are back online", screens[2]);
+            Assert.Contains("I/SyncManager: Sync started", output.Substring(output.IndexOf("> network on")));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading;
 using Xunit;
 
 namespace Brirolin.Tests
@@ -113,6 +114,7 @@ namespace Brirolin.Tests
             Assert.Contains("OPEN URL (custom tab): https://www.cynotix.example/app-terms", first);
             Assert.Contains("OPEN URL (custom tab): https://www.cynotix.example/privacy-policy", first);
             Assert.Contains("Analytics: Settings screen opened", first);
+            Assert.Contains("Firebase: Settings_screen_opened", first);
 
             var next = _servers.Run(data, "wait 4000", "tap button_settings", "wait 1500", "screen");
             Assert.Contains("Switch #adult \"Show adult channels\" [x]", next);
@@ -157,16 +159,18 @@ namespace Brirolin.Tests
         }
 
         /// <summary>
-        /// The programme's data file: the backend's own with one more showing on News Now,
-        /// also picked for the showcase, so it is on the home screen.
+        /// The programme's data file: the backend's own with one more showing on News Now (until
+        /// the next showing, or the given end), also picked for the showcase, so it is on the home screen.
         /// </summary>
-        private string BackendDataWith(string name, DateTime start, out int evtId)
+        private string BackendDataWith(string name, DateTime start, out int evtId, DateTime? end = null)
         {
             var data = JsonNode.Parse(File.ReadAllText(Path.Combine(_servers.Root, "stubs", "Backend", "data.json")))!;
             var at = start.ToString("HH:mm");
             var schedule = data["channels"]!.AsArray().First(c => (int)c!["id"]! == 4010)!["schedule"]!.AsArray();
-            foreach (var clash in schedule.Where(s => (string)s!["at"]! == at).ToList())
+            foreach (var clash in schedule.Where(s => (string)s!["at"]! == at || (string)s!["at"]! == end?.ToString("HH:mm")).ToList())
                 schedule.Remove(clash);
+            if (end != null)
+                schedule.Add(new JsonObject { ["at"] = end.Value.ToString("HH:mm"), ["name"] = "News Now", ["genre"] = "News", ["synopsis"] = "Rolling news." });
             schedule.Add(new JsonObject { ["at"] = at, ["name"] = name, ["genre"] = "Entertainment", ["synopsis"] = "Guess the answers." });
             data["showcase"]![0]!["filters"]![0]!["names"]!.AsArray().Add(name);
             // The backend numbers a showing by its broadcast day (from 04:00) and its place in the list.
@@ -189,6 +193,27 @@ namespace Brirolin.Tests
         private static DateTime NextMinute(DateTime time)
         {
             return new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Minute, 0).AddMinutes(1);
+        }
+
+        [Fact]
+        public void LongPressOnARecordingOffersQuickDeleteAndDeletesIt()
+        {
+            // A one-minute programme, booked before it ends, is a recording once it has ended.
+            var start = NextMinute(DateTime.Now.AddSeconds(30));
+            var dataFile = BackendDataWith("Tea Time Quiz", start, out _, start.AddMinutes(1));
+            using var servers = new AppServers(dataFile);
+            var data = servers.NewDataDir();
+            servers.Run(data, LogInAndPair.Concat(new[] { "tap Tea Time Quiz", "wait 3000", "tap coachClose", "wait 2500",
+                "tap btnIconRecord", "wait 2000", "tap remoterecord_RecordEpisode", "wait 2500" }).ToArray());
+            Thread.Sleep(Math.Max(0, (int)(start.AddMinutes(1).AddSeconds(5) - DateTime.Now).TotalMilliseconds));
+
+            var output = servers.Run(data, "wait 4000", "tap menu_action_recording", "wait 2000", "tap Recorded", "wait 1500",
+                "longtap Tea Time Quiz", "wait 1000", "screen", "dialog Yes", "wait 2500");
+            var after = servers.Run(data, "wait 4000", "tap menu_action_recording", "wait 2000", "tap Recorded", "wait 1500", "screen");
+            File.Delete(dataFile);
+
+            Assert.Contains("#post_title \"Tea Time Quiz\"", Between(output, "DIALOG Dialog \"Delete recording\"", "#yes"));
+            Assert.DoesNotContain("Tea Time Quiz", Between(after, "#my_tv_tabs", "#menu_action_home"));
         }
     }
 }

@@ -113,6 +113,7 @@ namespace Brirolin.Tests
                 "tap button", "wait 1500", "screen"));
 
             var screens = output.Split("> screen");
+            Assert.Contains("ACTIVITY SettingsUserActivity", screens[1]);
             Assert.Contains("#settingsUserName \"Vic Viewer\"", screens[1]);
             Assert.Contains("\"Status: Signed in\"", screens[1]);
             Assert.Contains("#button \"Log out\"", screens[1]);
@@ -156,6 +157,27 @@ namespace Brirolin.Tests
 
             Assert.Contains("Region not found", output);
             Assert.Contains("fragment PostcodeEntryFragment", output);
+        }
+
+        [Fact]
+        public void OnAPhoneSettingsOpensRegisterPairingAndRegionAsScreensOfTheirOwn()
+        {
+            var output = Run(Start, "tap ButtonSkip", "wait 500", "tap ButtonSkip", "wait 500", "tap ButtonSkip", "wait 500",
+                "tap ButtonContinue", "wait 1500", "tap button_settings", "wait 1500", "tap register", "wait 800", "screen",
+                "type firstNameEdit Nia", "type lastNameEdit New", "type emailEdit " + NewEmail(), "type passwordEdit Secret123",
+                "type passwordConfirmEdit Secret123", "type postcodeEdit M1 1AE", "tap customerNoRadio", "tap confirmCheckBox",
+                "tap registerButton", "wait 3000", "tap continue_button", "wait 1500", "tap addPaired", "wait 800", "screen",
+                "type pair_edit_1 6", "type pair_edit_2 5", "type pair_edit_3 4", "type pair_edit_4 3", "type pair_edit_5 2",
+                "type pair_edit_6 1", "wait 3000", "tap continue_button", "wait 1500", "tap regionOverride", "wait 500",
+                "dialog Continue", "wait 1000", "screen", "type PostcodeEdit M1 1AE", "tap ButtonFind", "wait 3000", "screen");
+
+            var screens = output.Split("> screen");
+            Assert.Contains("ACTIVITY SettingsLoginRegisterActivity", screens[1]);
+            Assert.Contains("fragment RegisterFragment in #mainFragment", screens[1]);
+            Assert.Contains("ACTIVITY SettingsPairActivity", screens[2]);
+            Assert.Contains("fragment PairCodeEntryFragment in #mainFragment", screens[2]);
+            Assert.Contains("ACTIVITY SettingsPostcodeActivity", screens[3]);
+            Assert.Contains("#RegionName \"North West\"", screens[4]);
         }
     }
 }

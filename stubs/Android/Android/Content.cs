@@ -419,7 +419,7 @@ namespace Android.Content
             return this;
         }
 
-        /// <summary>Only web, mail and store links have a handler on the stand-in phone.</summary>
+        /// <summary>Web, mail and store links and the installed apps' schemes have a handler on the stand-in phone.</summary>
         public ComponentName ResolveActivity(PackageManager pm)
         {
             return pm.ResolveActivity(this, 0) != null ? new ComponentName() : null;
@@ -487,9 +487,14 @@ namespace Android.Content.PM
         }
     }
 
-    /// <summary>The app's package: version from the app assembly (name = version, code = revision).</summary>
+    /// <summary>
+    /// The app's package: version from the app assembly (name = version, code = revision). Other apps
+    /// installed on the device are named by their URL schemes in BRIROLIN_INSTALLED_APPS (a,b).
+    /// </summary>
     class AppPackageManager : PackageManager
     {
+        static readonly string[] InstalledSchemes = (System.Environment.GetEnvironmentVariable("BRIROLIN_INSTALLED_APPS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+
         public override PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
             var version = Platform.AppAssembly.GetName().Version;
@@ -503,7 +508,8 @@ namespace Android.Content.PM
                 return new ResolveInfo();
             }
             var scheme = intent.Data?.ToString().Split(':')[0];
-            return scheme == "http" || scheme == "https" || scheme == "mailto" || scheme == "market" ? new ResolveInfo() : null;
+            return scheme == "http" || scheme == "https" || scheme == "mailto" || scheme == "market" || InstalledSchemes.Contains(scheme)
+                ? new ResolveInfo() : null;
         }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Android.Net, Android.Net.Http and Android.Net.Wifi: the stand-in phone is on Wi-Fi.
+// Stand-in for Android.Net, Android.Net.Http and Android.Net.Wifi: the stand-in phone is on Wi-Fi
+// while it has a network (Platform.Online).
 using System;
 using Java.IO;
 
@@ -35,7 +36,7 @@ namespace Android.Net
 
     public class ConnectivityManager : Java.Lang.Object
     {
-        public NetworkInfo ActiveNetworkInfo => new NetworkInfo();
+        public NetworkInfo ActiveNetworkInfo => AndroidStandIn.Platform.Online ? new NetworkInfo() : null;
     }
 }
 
@@ -66,6 +67,6 @@ namespace Android.Net.Wifi
 
     public class WifiManager : Java.Lang.Object
     {
-        public WifiInfo ConnectionInfo => new WifiInfo();
+        public WifiInfo ConnectionInfo => AndroidStandIn.Platform.Online ? new WifiInfo() : null;
     }
 }

@@ -27,6 +27,10 @@ namespace AndroidStandIn
         public static readonly List<Dialog> Dialogs = new List<Dialog>();
         public static Action<string> Output = line => Console.WriteLine(line);
 
+        /// <summary>Whether the device has a network; the host's "network off|on" turns it.</summary>
+        public static bool Online { get; private set; } = true;
+        public static event Action<bool> NetworkChanged;
+
         public static Activity CurrentActivity => Activities.Count > 0 ? Activities[Activities.Count - 1] : null;
 
         public static void Init(Assembly appAssembly, string dataDir)
@@ -44,6 +48,12 @@ namespace AndroidStandIn
             {
                 Output(line);
             }
+        }
+
+        public static void SetNetwork(bool online)
+        {
+            Online = online;
+            NetworkChanged?.Invoke(online);
         }
 
         /// <summary>Runs the UI loop on a new thread with its SynchronizationContext.</summary>

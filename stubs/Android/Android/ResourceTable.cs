@@ -1,5 +1,6 @@
 // Stand-in for the Android resource system: maps the app's R constants (its Resource class,
-// found by reflection) to names, reads res/values/*.xml and finds the layout and menu XML files.
+// found by reflection) to names, reads res/values/*.xml and finds the layout and menu XML files
+// (those for a tablet first when the device is one).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -97,7 +98,10 @@ namespace AndroidStandIn
             }
             if (Directory.Exists(ResDir))
             {
-                foreach (var dir in Directory.GetDirectories(ResDir))
+                // As Android picks by qualifier: a tablet (BRIROLIN_DEVICE=tablet) takes a file in a
+                // "-sw600dp" folder before the plain one; a phone (the default) never does.
+                var tablet = Environment.GetEnvironmentVariable("BRIROLIN_DEVICE") == "tablet";
+                foreach (var dir in Directory.GetDirectories(ResDir).Where(d => tablet || !d.EndsWith("-sw600dp")).OrderBy(d => d.EndsWith("-sw600dp") ? 0 : 1))
                 {
                     var folder = Path.GetFileName(dir).Split('-')[0];
                     if (!_files.TryGetValue(folder, out var map))

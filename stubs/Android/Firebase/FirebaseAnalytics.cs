@@ -1,5 +1,6 @@
-// Stand-in for Firebase.Analytics.FirebaseAnalytics (Xamarin.Firebase.Analytics): events are only
-// written to the debug log, nothing leaves the machine.
+// Stand-in for Firebase.Analytics.FirebaseAnalytics (Xamarin.Firebase.Analytics): events and
+// screens are printed on the host's output, as the AppCenter stand-in prints its own; nothing
+// leaves the machine.
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -21,12 +22,12 @@ namespace Firebase.Analytics
 
         public void LogEvent(string name, Bundle parameters)
         {
-            System.Diagnostics.Debug.WriteLine("Firebase event: " + name);
+            AndroidStandIn.Platform.Print("Firebase: " + name);
         }
 
         public void SetCurrentScreen(Activity activity, string screenName, string screenClassOverride)
         {
-            System.Diagnostics.Debug.WriteLine("Firebase screen: " + screenName);
+            AndroidStandIn.Platform.Print("Firebase: screen " + screenName);
         }
     }
 }

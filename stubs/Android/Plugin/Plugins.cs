@@ -1,5 +1,6 @@
 // Stand-in for the Xam.Plugin.Connectivity, Plugin.CurrentActivity and Xam.Plugin.DeviceInfo
-// packages: the stand-in device is always online; the current activity follows the lifecycle.
+// packages: connectivity follows the device's network (Platform.Online) and is raised as it
+// changes; the current activity follows the lifecycle.
 using System;
 using System.Collections.Generic;
 using Android.App;
@@ -47,11 +48,16 @@ namespace Plugin.Connectivity
 
         sealed class LoopbackConnectivity : IConnectivity
         {
+            public LoopbackConnectivity()
+            {
+                AndroidStandIn.Platform.NetworkChanged += online => ConnectivityChanged?.Invoke(this, new ConnectivityChangedEventArgs { IsConnected = online });
+            }
+
             public IEnumerable<ulong> Bandwidths => new ulong[0];
 
-            public IEnumerable<ConnectionType> ConnectionTypes => new[] { ConnectionType.WiFi };
+            public IEnumerable<ConnectionType> ConnectionTypes => IsConnected ? new[] { ConnectionType.WiFi } : new ConnectionType[0];
 
-            public bool IsConnected => true;
+            public bool IsConnected => AndroidStandIn.Platform.Online;
 
             public event ConnectivityChangedEventHandler ConnectivityChanged;
 
