@@ -174,5 +174,16 @@ namespace Brirolin.Tests
             Assert.Contains("You are back online", screens[2]);
             Assert.Contains("I/SyncManager: Sync started", output.Substring(output.IndexOf("> network on")));
         }
+
+        [Fact]
+        public void GridGuideFilterChosenOnAPhoneLeavesOnlyThatGenresChannels()
+        {
+            var output = RunInstalled("wait 3000", "tap menu_action_tv_guid", "wait 1500", "tap toolbar_menu_tv_guide_grid",
+                "wait 3000", "tap toolbar_menu_filter_off", "wait 300", "tap News", "wait 1500", "screen");
+
+            Assert.DoesNotContain("EXCEPTION", output);
+            Assert.Contains("#channel_number \"200\"", LastScreen(output));
+            Assert.DoesNotContain("#channel_number \"600\"", LastScreen(output));
+        }
     }
 }

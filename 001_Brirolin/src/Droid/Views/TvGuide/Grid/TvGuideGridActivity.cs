@@ -628,11 +628,15 @@ namespace Brirolin.Droid.Views.TvGuide.Grid
 
         /// <summary>
         /// Collapsing is delayed by 200 ms so the selection can be seen in the sidebar before it
-        /// slides away.
+        /// slides away. Without a sidebar (a phone) the choice came from FilterActivity.
         /// </summary>
         void IFilterFragmentCallback.OnItemSelected(string section, string item, int? id)
         {
             HandleFilterChange(item);
+            if (_filterFragmentContainer == null)
+            {
+                return;
+            }
 
             _recycler.PostDelayed(() =>
             {
