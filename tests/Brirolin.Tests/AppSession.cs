@@ -63,11 +63,8 @@ namespace Brirolin.Tests
         /// <summary>Starts the app on the data folder, runs the host commands, and returns the output.</summary>
         public string Run(string dataDir, params string[] commands) => Run(dataDir, CertPath, commands);
 
-        /// <summary>Runs the app on a device that does not trust the backend's certificate.</summary>
-        public string RunUntrusted(string dataDir, params string[] commands) =>
-            Run(dataDir, Path.Combine(Work, "no-such-cert.pem"), commands);
-
-        private string Run(string dataDir, string certPath, string[] commands)
+        /// <summary>Runs the app on a device that trusts the backend's certificate once it is at certPath.</summary>
+        internal string Run(string dataDir, string certPath, string[] commands)
         {
             var host = Start(Stub("AndroidHost", "AndroidHost.dll"), null,
                 ("BRIROLIN_APP", AppPath),

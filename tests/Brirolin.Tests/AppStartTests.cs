@@ -1,3 +1,6 @@
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Brirolin.Tests
@@ -26,11 +29,27 @@ namespace Brirolin.Tests
         }
 
         [Fact]
-        public void AuthFileThatCannotBeFetchedShowsTheNoConnectionScreen()
+        public void AuthFileThatCannotBeFetchedShowsTheNoConnectionScreenAndTryAgainStartsTheAppAgain()
         {
-            var output = _servers.RunUntrusted(_servers.NewDataDir(), "wait 6000", "screen");
+            var data = _servers.NewDataDir();
+            // The backend becomes reachable (its certificate trusted) a while after the first attempt.
+            var cert = Path.Combine(_servers.Work, Path.GetRandomFileName());
+            var reachable = Task.Run(() =>
+            {
+                while (!File.Exists(Path.Combine(data, "files", "Documents", "databases", "Brirolin.db")))
+                    Thread.Sleep(100);
+                Thread.Sleep(3000);
+                File.Copy(_servers.CertPath, cert);
+            });
 
-            Assert.Contains("ACTIVITY NoConnectionActivity", output);
+            var output = _servers.Run(data, cert, new[] { "wait 6000", "screen", "tap retry_button", "wait 6000", "screen" });
+            reachable.Wait();
+
+            var screens = output.Split("> screen");
+            Assert.Contains("ACTIVITY NoConnectionActivity", screens[1]);
+            Assert.Contains("ACTIVITY OnboardingActivity", screens[2]);
+            // The retried start noted the first launch, as any start does.
+            Assert.Contains("ACTIVITY HomeActivity", _servers.Run(data, "wait 6000", "screen"));
         }
     }
 }

@@ -36,7 +36,8 @@ namespace Brirolin.Tests
             var screen = LastScreen(RunInstalled("wait 7000", "screen"));
 
             Assert.Contains("ACTIVITY HomeActivity", screen);
-            Assert.Equal(2, Regex.Matches(screen, "#fragment_home_tvguide_recycler 7 items").Count);
+            // Every channel but the adult one, hidden as in the guide.
+            Assert.Equal(2, Regex.Matches(screen, "#fragment_home_tvguide_recycler 6 items").Count);
             Assert.Contains("#home_showcase_row_program_title \"The Harbour\"", screen);
             Assert.Contains("#home_showcase_row_program_title \"The Big Heist\"", screen);
             Assert.Contains("#home_showcase_row_program_time \"Watch now\"", screen);
@@ -47,7 +48,9 @@ namespace Brirolin.Tests
         public void TvGuideListsNowAndNextForEveryChannelAndLaterForTheFirstChannel()
         {
             var output = RunInstalled("wait 3000", "tap menu_action_tv_guid", "wait 3000", "screen",
-                "tap Next", "wait 1000", "screen", "tap Later", "wait 2000", "screen");
+                "tap Next", "wait 1000", "screen", "tap Later", "wait 2000", "screen",
+                "tap Late Film: The Long Road", "wait 2500", "swipe Pager right", "wait 1000", "swipe Pager left", "wait 1500",
+                "swipe Pager left", "wait 1500", "screen");
             var screens = output.Split("> screen").Skip(1).ToArray();
 
             Assert.Contains("#channel_list_view 6 items", screens[0]);
@@ -55,6 +58,9 @@ namespace Brirolin.Tests
             Assert.Contains("#now_next_list 6 items", screens[1]);
             Assert.Contains("fragment LaterEventFragment", screens[2]);
             Assert.Contains("#txtTitle \"Late Film: The Long Road\"", screens[2]);
+            // The details of the day's last programme page on into the next day.
+            Assert.Contains("#textProgrammeTime \"Tomorrow 04:00\"", screens[3]);
+            Assert.Contains("#textProgrammeTitle \"Overnight News\"", screens[3]);
         }
 
         [Fact]

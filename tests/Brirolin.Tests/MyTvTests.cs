@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading;
 using Xunit;
 
 namespace Brirolin.Tests
@@ -34,6 +35,10 @@ namespace Brirolin.Tests
         private static readonly string[] LogInAndPair = new[] { "wait 4000", "tap ButtonLogin", "wait 300" }.Concat(LogIn)
             .Concat(Pair).Concat(new[] { "wait 1000", "tap ButtonSkip", "wait 500", "tap ButtonSkip", "wait 1000",
                 "tap ButtonContinue", "wait 3000" }).ToArray();
+
+        /// <summary>The rate-app state of an app opened often enough, and long enough ago, for the prompt to be due.</summary>
+        private const string DueRatePrompt =
+            "{\"Brirolin.Shared.Models.RateApp\":\"{\\\"FirstSession\\\":\\\"2020-01-01T00:00:00Z\\\",\\\"TotalSessions\\\":9}\"}";
 
         private readonly AppServers _servers;
 
@@ -72,9 +77,12 @@ namespace Brirolin.Tests
             // A signed-out user is sent to log in (and pair) first, then the record prompt comes back.
             var booked = _servers.Run(_servers.NewDataDir(), SkipOnboarding.Concat(new[] { "tap Space Station Zero", "wait 3000",
                 "tap coachClose", "wait 2500", "tap btnIconRecord", "wait 2000", "screen" }).Concat(LogIn).Concat(Pair)
-                .Concat(new[] { "wait 3000", "tap remoterecord_RecordEpisode", "wait 2500", "screen" }).ToArray());
+                .Concat(new[] { "wait 3000", "tap remoterecord_RecordEpisode", "wait 2500", "screen", "back", "wait 300", "back",
+                    "wait 1500", "screen" }).ToArray());
             Assert.Contains("ACTIVITY ZoomLoginActivity", booked);
             Assert.Contains("#recordTitle \"Recording set\"", booked);
+            // Home, back in front, shows the booking.
+            Assert.Contains("Space Station Zero", Between(booked, "\"Scheduled recordings\"", "#ondemand_fragment_holder"));
 
             // Another phone logging in to the same account syncs the booking at once.
             var second = _servers.NewDataDir();
@@ -126,6 +134,7 @@ namespace Brirolin.Tests
             var data = _servers.NewDataDir();
             Directory.CreateDirectory(Path.Combine(data, "shared_prefs"));
             File.WriteAllText(Path.Combine(data, "shared_prefs", "Settings.json"), "{\"HasAppLaunchedBefore\":true,\"AppVersion\":150}");
+            File.WriteAllText(Path.Combine(data, "shared_prefs", "GenericDataStore.json"), DueRatePrompt);
 
             var output = _servers.Run(data, "wait 4000", "screen", "tap continueButton", "wait 1000", "screen");
 
@@ -133,6 +142,9 @@ namespace Brirolin.Tests
             Assert.Contains("#titleText \"Watch on TV\"", whatsNew);
             Assert.DoesNotContain("Logged out", whatsNew);
             Assert.Contains("ACTIVITY HomeActivity", output.Substring(output.LastIndexOf("> screen", StringComparison.Ordinal)));
+            // The new version waits for its own sessions before asking for a rating: this is its first.
+            var rateApp = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "shared_prefs", "GenericDataStore.json")))!;
+            Assert.Equal(1, (int)JsonNode.Parse((string)rateApp["Brirolin.Shared.Models.RateApp"]!)!["TotalSessions"]!);
         }
 
         [Fact]
@@ -143,8 +155,7 @@ namespace Brirolin.Tests
             var data = servers.NewDataDir();
             // Opened often enough, and long enough ago, for the prompt to be due.
             Directory.CreateDirectory(Path.Combine(data, "shared_prefs"));
-            File.WriteAllText(Path.Combine(data, "shared_prefs", "GenericDataStore.json"),
-                "{\"Brirolin.Shared.Models.RateApp\":\"{\\\"FirstSession\\\":\\\"2020-01-01T00:00:00Z\\\",\\\"TotalSessions\\\":9}\"}");
+            File.WriteAllText(Path.Combine(data, "shared_prefs", "GenericDataStore.json"), DueRatePrompt);
 
             var output = servers.Run(data, SkipOnboarding.Concat(new[] { "tap Tea Time Quiz", "wait 3000", "tap coachClose",
                 "wait 2000", "tap btnIconSetReminder", "wait 800", "dialog OK", "wait 1500", "screen", "tap happy", "wait 300",
@@ -157,20 +168,22 @@ namespace Brirolin.Tests
         }
 
         /// <summary>
-        /// The programme's data file: the backend's own with one more showing on News Now,
-        /// also picked for the showcase, so it is on the home screen.
+        /// The programme's data file: the backend's own with one more showing on News Now (up to
+        /// the end given, if any), also picked for the showcase, so it is on the home screen.
         /// </summary>
-        private string BackendDataWith(string name, DateTime start, out int evtId)
+        private string BackendDataWith(string name, DateTime start, out int evtId, DateTime? end = null)
         {
             var data = JsonNode.Parse(File.ReadAllText(Path.Combine(_servers.Root, "stubs", "Backend", "data.json")))!;
             var at = start.ToString("HH:mm");
             var schedule = data["channels"]!.AsArray().First(c => (int)c!["id"]! == 4010)!["schedule"]!.AsArray();
-            foreach (var clash in schedule.Where(s => (string)s!["at"]! == at).ToList())
+            foreach (var clash in schedule.Where(s => (string)s!["at"]! == at || (string)s!["at"]! == end?.ToString("HH:mm")).ToList())
                 schedule.Remove(clash);
             schedule.Add(new JsonObject { ["at"] = at, ["name"] = name, ["genre"] = "Entertainment", ["synopsis"] = "Guess the answers." });
             data["showcase"]![0]!["filters"]![0]!["names"]!.AsArray().Add(name);
             // The backend numbers a showing by its broadcast day (from 04:00) and its place in the list.
             evtId = (int)(start.AddHours(-4).Date - DateTime.UnixEpoch).TotalDays * 100 + schedule.Count;
+            if (end != null)
+                schedule.Add(new JsonObject { ["at"] = end.Value.ToString("HH:mm"), ["name"] = "News Now", ["genre"] = "News", ["synopsis"] = "News." });
             var path = Path.GetTempFileName();
             File.WriteAllText(path, data.ToJsonString());
             return path;
@@ -189,6 +202,28 @@ namespace Brirolin.Tests
         private static DateTime NextMinute(DateTime time)
         {
             return new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Minute, 0).AddMinutes(1);
+        }
+
+        [Fact]
+        public void RecordingOpenedFromRecordedIsPlayedOnTheBox()
+        {
+            // A showing on now is booked, and has been recorded by the next start.
+            var end = NextMinute(DateTime.Now.AddSeconds(100));
+            var dataFile = BackendDataWith("Quick Quiz", end.AddMinutes(-5), out _, end);
+            using var servers = new AppServers(dataFile);
+            var data = servers.NewDataDir();
+            servers.Run(data, LogInAndPair.Concat(new[] { "tap button_settings", "wait 500", "tap scanRemote", "wait 24000",
+                "tap ButtonContainer[0]", "wait 1500", "back", "wait 1000", "tap Quick Quiz", "wait 3000", "tap coachClose",
+                "wait 2500", "tap btnIconRecord", "wait 2000", "tap remoterecord_RecordEpisode", "wait 2500" }).ToArray());
+            Thread.Sleep(Math.Max(0, (int)(end.AddSeconds(5) - DateTime.Now).TotalMilliseconds));
+            var before = servers.BoxOutput.Length;
+
+            var output = servers.Run(data, "wait 5000", "tap menu_action_recording", "wait 2000", "tap Recorded", "wait 1500",
+                "tap Quick Quiz", "wait 3000", "tap coachClose", "wait 2500", "tap btnIconWatchOnTv", "wait 2000");
+            File.Delete(dataFile);
+
+            Assert.Contains("Analytics: Remote Control - Watch On TV - Recorded", output);
+            Assert.Matches(@"play recording \d+", servers.BoxOutput.Substring(before));
         }
     }
 }

@@ -157,5 +157,14 @@ namespace Brirolin.Tests
             Assert.Contains("Region not found", output);
             Assert.Contains("fragment PostcodeEntryFragment", output);
         }
+
+        [Fact]
+        public void RegisteringWithNothingFilledInNamesTheMissingFields()
+        {
+            var output = Run(Start, "tap ButtonCreateAccount", "wait 500", "tap registerButton", "wait 500", "screen");
+
+            Assert.Contains("#message \"Please fill in the required fields.\\nFirst name\\nLast name\\nEmail address\\nPassword\\n"
+                + "Confirm password\\nPostcode\\nAre you already a customer?\\n", output);
+        }
     }
 }

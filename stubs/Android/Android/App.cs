@@ -104,7 +104,8 @@ namespace Android.App
         public Intent Intent { get; set; }
         public bool IsFinishing { get; private set; }
         public bool IsDestroyed => LifeState == State.Destroyed;
-        public bool IsTaskRoot => Platform.Activities.FirstOrDefault() == this;
+        /// <summary>As on Android, the root is the oldest activity not finishing.</summary>
+        public bool IsTaskRoot => Platform.Activities.FirstOrDefault(a => !a.IsFinishing) == this;
         public LayoutInflater LayoutInflater => _inflater ??= new LayoutInflater(this);
         public MenuInflater MenuInflater => new MenuInflater();
         public ScreenOrientation RequestedOrientation { get; set; }

@@ -1,7 +1,7 @@
 // Stand-in for the support library's widgets (V4.View pager, V7.Widget RecyclerView/SearchView,
 // Design TabLayout/Snackbar, Transitions, ConstraintLayout, CustomTabs, interpolators): pagers
-// create the current page, recycler views create and bind a holder for every position; layout,
-// scrolling, transitions and animations do nothing.
+// create the current page and those within OffscreenPageLimit of it, recycler views create and
+// bind a holder for every position; layout, scrolling, transitions and animations do nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -219,9 +219,12 @@ namespace Android.Support.V4.View
                     return;
                 }
                 _current = Math.Min(_current, _adapter.Count - 1);
-                if (!_pages.ContainsKey(_current))
+                for (var i = Math.Max(0, _current - OffscreenPageLimit); i <= Math.Min(_adapter.Count - 1, _current + OffscreenPageLimit); i++)
                 {
-                    _pages[_current] = _adapter.InstantiateItem(this, _current);
+                    if (!_pages.ContainsKey(i))
+                    {
+                        _pages[i] = _adapter.InstantiateItem(this, i);
+                    }
                 }
             });
         }

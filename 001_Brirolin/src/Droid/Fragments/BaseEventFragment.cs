@@ -50,7 +50,7 @@ namespace Brirolin.Droid.Fragments
             if (item == null)
                 return;
             var intent = new Intent(Activity, typeof(ZoomActivity));
-            intent.PutExtra("themeId", Resource.Style.Theme_Iptv_DetailsSimple);
+            intent.PutExtra("themeId", Enums.ThemeFlags.TvGuide);
             intent.PutExtra("titleId", Resource.String.details);
 
             var repository = ServiceLocator.Container.Resolve<IEPGRepository>();

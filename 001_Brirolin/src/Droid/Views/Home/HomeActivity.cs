@@ -214,6 +214,24 @@ namespace Brirolin.Droid.Views.Home
                 }
                 return view;
             }
+
+            /// <summary>
+            /// Each section reloads an empty strip, e.g. after a sync missed while paused.
+            /// </summary>
+            public override void OnResume()
+            {
+                base.OnResume();
+                foreach (var child in ChildFragmentManager.Fragments)
+                {
+                    switch (child)
+                    {
+                        case HomeTvGuideFragment tvGuide: tvGuide.CheckLoaders(); break;
+                        case HomeShowcaseFragment showcase: showcase.CheckLoaders(); break;
+                        case HomeMyTvFragment myTv: myTv.CheckLoaders(); break;
+                        case HomeOnDemandFragment onDemand: onDemand.CheckLoaders(); break;
+                    }
+                }
+            }
         }
     }
 }

@@ -112,6 +112,7 @@ namespace Brirolin.Droid.Views.Home
                 return false;
             }
 
+            ServiceLocator.Container.Resolve<IRateAppService>().AppUpgraded();
             var milestones = _upgradeService.PerformUpgradeMilestones().ToList();
             if (milestones.Count == 0)
             {

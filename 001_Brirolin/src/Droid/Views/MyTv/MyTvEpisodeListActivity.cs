@@ -81,7 +81,7 @@ namespace Brirolin.Droid.Views.MyTv
             }
 
             var intent = new Intent(this, typeof(ZoomActivity));
-            intent.PutExtra("themeId", Resource.Style.CynotixThemeMyTv);
+            intent.PutExtra("themeId", Enums.ThemeFlags.SavedItems);
             intent.PutExtra("titleId", Resource.String.MyTvSeriesListHeader);
             intent.PutExtra("eventId", item.metaData.evtId);
             intent.PutExtra("serviceId", item.metaData.svcId);

@@ -319,7 +319,7 @@ namespace Brirolin.Droid.Views.MyTv
                 var intent = new Intent(Activity, typeof(ZoomActivity));
                 // ZoomActivity receives resource ids, not strings, for its theme and title. The
                 // event, service and local ids identify the programme.
-                intent.PutExtra("themeId", Resource.Style.CynotixThemeMyTv);
+                intent.PutExtra("themeId", Enums.ThemeFlags.SavedItems);
                 intent.PutExtra("titleId", Resource.String.MyTvSeriesListHeader);
                 intent.PutExtra("eventId", item.metaData.evtId);
                 intent.PutExtra("serviceId", item.metaData.svcId);

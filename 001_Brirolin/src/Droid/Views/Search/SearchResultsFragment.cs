@@ -212,7 +212,7 @@ namespace Brirolin.Droid.Views.Search
             var serviceId = item.svcId;
 
             var intent = new Intent(Activity, typeof(ZoomActivity));
-            intent.PutExtra("themeId", Resource.Style.PopupThemeOverlayDark);
+            intent.PutExtra("themeId", Enums.ThemeFlags.Search);
             intent.PutExtra("titleId", Resource.String.search);
             intent.PutExtra(MultipleResults, true);
 

@@ -119,7 +119,7 @@ namespace Brirolin.Droid.Views.Showcase
             }
 
             var intent = new Android.Content.Intent(Activity, typeof(ZoomActivity));
-            intent.PutExtra("themeId", Resource.Style.AppTheme_Zoom);
+            intent.PutExtra("themeId", Enums.ThemeFlags.Showcase);
             intent.PutExtra("titleId", Resource.String.showcase_title);
             
             // An event whose end time has already passed is treated as on demand, so the zoom list

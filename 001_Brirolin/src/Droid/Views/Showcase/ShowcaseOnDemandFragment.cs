@@ -149,7 +149,7 @@ namespace Brirolin.Droid.Views.Showcase
                 return;
 
             var intent = new Android.Content.Intent(Activity, typeof(ZoomActivity));
-            intent.PutExtra("themeId", Resource.Style.CynotixTheme_Zoom);
+            intent.PutExtra("themeId", Enums.ThemeFlags.Showcase);
             intent.PutExtra("titleId", Resource.String.title_activity_showcase);
 
             var sc = ServiceLocator.Container.Resolve<IShowcaseRepository>();

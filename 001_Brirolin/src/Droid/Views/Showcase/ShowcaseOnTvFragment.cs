@@ -151,7 +151,7 @@ namespace Brirolin.Droid.Views.Showcase
             if (evt == null)
                 return;
             var intent = new Android.Content.Intent(Activity, typeof(ZoomActivity));
-            intent.PutExtra("themeId", Resource.Style.CynotixTheme_Zoom);
+            intent.PutExtra("themeId", Enums.ThemeFlags.Showcase);
             intent.PutExtra("titleId", Resource.String.title_activity_showcase);
             IShowcaseRepository repository = ServiceLocator.Container.Resolve<IShowcaseRepository>();
             // The event list is queried again here rather than taken from the adapter, so the

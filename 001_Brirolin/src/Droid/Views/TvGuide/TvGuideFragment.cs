@@ -66,7 +66,7 @@ namespace Brirolin.Droid.Views.TvGuide
             if (selectedIndex == -1) { return; }
 
             var intent = new Intent(this.Context, typeof(Zoom.ZoomActivity));
-            intent.PutExtra("themeId", Resource.Style.ActionBarCategoryTvGuide);
+            intent.PutExtra("themeId", Enums.ThemeFlags.TvGuide);
             intent.PutExtra("titleId", Resource.String.menu_tv_guide);
 
             var serializedEvents = ZoomActivity.MarshallEvents(eventsList, selectedIndex);
@@ -208,7 +208,7 @@ namespace Brirolin.Droid.Views.TvGuide
                 var eventResults = (_isNow) ? eventRepository.GetNowEvents() : eventRepository.GetNextEvents();
                 var imageRepository = ServiceLocator.Container.Resolve<IImageManager>();
                 
-                var channelResult = channelRepository.GetAll();
+                var channelResult = channelRepository.GetFiltered();
                 // The event and channel queries are started before this wait so both run at once;
                 // blocking here is acceptable because Load runs on the loader's background thread.
                 Task.WaitAll(eventResults, channelResult);

@@ -809,7 +809,7 @@ namespace Brirolin.Droid.Views.TvGuide.Grid
                 return;
 
             Intent intent = new Intent(Context, typeof(Zoom.ZoomActivity));
-            intent.PutExtra("themeId", Resource.Style.Theme_Brirolin_Zoom);
+            intent.PutExtra("themeId", Enums.ThemeFlags.TvGuide);
             intent.PutExtra("titleId", Resource.String.guide_title);
             string data = Zoom.ZoomActivity.MarshallEvents(zoomEvents, clickIndex);
             intent.PutExtra("eventList", data);
