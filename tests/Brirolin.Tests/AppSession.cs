@@ -91,15 +91,12 @@ namespace Brirolin.Tests
         /// <summary>Starts the app on the data folder, runs the host commands, and returns the output.</summary>
         public string Run(string dataDir, params string[] commands) => Run(dataDir, CertPath, commands);
 
-        /// <summary>Runs the app on a device that does not trust the backend's certificate.</summary>
-        public string RunUntrusted(string dataDir, params string[] commands) =>
-            Run(dataDir, Path.Combine(Work, "no-such-cert.pem"), commands);
-
         /// <summary>Runs the app with host settings, e.g. ("BRIROLIN_DEVICE", "tablet").</summary>
         public string RunWith((string Name, string Value)[] settings, string dataDir, params string[] commands) =>
             Run(dataDir, CertPath, commands, settings);
 
-        private string Run(string dataDir, string certPath, string[] commands, params (string Name, string Value)[] settings)
+        /// <summary>Runs the app on a device that trusts the backend's certificate once it is at certPath.</summary>
+        internal string Run(string dataDir, string certPath, string[] commands, params (string Name, string Value)[] settings)
         {
             var host = Start(Stub("AndroidHost", "AndroidHost.dll"), null, new[] {
                 ("BRIROLIN_APP", AppPath),

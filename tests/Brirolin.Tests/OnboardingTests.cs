@@ -192,5 +192,14 @@ namespace Brirolin.Tests
             Assert.Contains("ACTIVITY SettingsPostcodeActivity", screens[3]);
             Assert.Contains("#RegionName \"North West\"", screens[4]);
         }
+
+        [Fact]
+        public void RegisteringWithNothingFilledInNamesTheMissingFields()
+        {
+            var output = Run(Start, "tap ButtonCreateAccount", "wait 500", "tap registerButton", "wait 500", "screen");
+
+            Assert.Contains("#message \"Please fill in the required fields.\\nFirst name\\nLast name\\nEmail address\\nPassword\\n"
+                + "Confirm password\\nPostcode\\nAre you already a customer?\\n", output);
+        }
     }
 }

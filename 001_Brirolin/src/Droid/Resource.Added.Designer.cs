@@ -810,15 +810,11 @@ namespace Brirolin.Droid
             public const int ShowcaseThemeDialog = 2131886112;
             public const int Theme_Cynotix_TvGuide = 2131886114;
             public const int TvGuideThemeDialog = 2131886116;
-            public const int ActionBarCategoryTvGuide = 2131886128;
-            public const int AppTheme_Zoom = 2131886129;
             public const int BlackishTheme = 2131886130;
             public const int BlueTheme = 2131886131;
-            public const int CynotixTheme_Zoom = 2131886132;
             public const int CynotixThemeMyTv = 2131886133;
             public const int DialogTheme = 2131886134;
             public const int PickerDialogTheme = 2131886135;
-            public const int PopupThemeOverlayDark = 2131886136;
             public const int ProgressDialogTheme = 2131886137;
             public const int PurpleTheme = 2131886138;
             public const int RateAppDialogTheme = 2131886139;
@@ -834,8 +830,6 @@ namespace Brirolin.Droid
             public const int Theme_Brirolin_Splash_WithLogo = 2131886149;
             public const int Theme_Brirolin_TvGuide = 2131886150;
             public const int Theme_Brirolin_WhatsNew = 2131886151;
-            public const int Theme_Brirolin_Zoom = 2131886152;
-            public const int Theme_Iptv_DetailsSimple = 2131886153;
         }
 
         public partial class Styleable
