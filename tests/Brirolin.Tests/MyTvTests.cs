@@ -258,11 +258,12 @@ namespace Brirolin.Tests
             Thread.Sleep(Math.Max(0, (int)(start.AddMinutes(1).AddSeconds(5) - DateTime.Now).TotalMilliseconds));
 
             var output = servers.Run(data, "wait 4000", "tap menu_action_recording", "wait 2000", "tap Recorded", "wait 1500",
-                "longtap Tea Time Quiz", "wait 1000", "screen", "dialog Yes", "wait 2500");
+                "longtap Tea Time Quiz", "wait 1000", "screen", "dialog Yes", "wait 2500", "screen");
             var after = servers.Run(data, "wait 4000", "tap menu_action_recording", "wait 2000", "tap Recorded", "wait 1500", "screen");
             File.Delete(dataFile);
 
             Assert.Contains("#post_title \"Tea Time Quiz\"", Between(output, "DIALOG Dialog \"Delete recording\"", "#yes"));
+            Assert.DoesNotContain("Tea Time Quiz", Between(output, "#my_tv_tabs", "#menu_action_home"));
             Assert.DoesNotContain("Tea Time Quiz", Between(after, "#my_tv_tabs", "#menu_action_home"));
         }
 

@@ -79,11 +79,16 @@ namespace Brirolin.Shared.Data.Sql
 
         public async Task<List<IsRecordedResult>> GetRecordingRowsExcludePendingDeletes()
         {
-            var connection = _connectionProvider.Get();
-            var rows = await connection.Table<RecordingRow>().ToListAsync().ConfigureAwait(false);
-            var deletes = await connection.Table<PendingRecordingRow>().Where(p => !p.IsAdd).ToListAsync().ConfigureAwait(false);
+            var rows = await _connectionProvider.Get().Table<RecordingRow>().ToListAsync().ConfigureAwait(false);
+            return (await ExcludePendingDeletes(rows).ConfigureAwait(false)).Select(ToIsRecorded).ToList();
+        }
+
+        private async Task<IEnumerable<RecordingRow>> ExcludePendingDeletes(List<RecordingRow> rows)
+        {
+            var deletes = await _connectionProvider.Get()
+                .Table<PendingRecordingRow>().Where(p => !p.IsAdd).ToListAsync().ConfigureAwait(false);
             var deletedIds = new HashSet<string>(deletes.Select(p => p.LocalId));
-            return rows.Where(r => !deletedIds.Contains(r.LocalId)).Select(ToIsRecorded).ToList();
+            return rows.Where(r => !deletedIds.Contains(r.LocalId));
         }
 
         public Task<List<RpDataResult>> GetPlanned()
@@ -202,7 +207,8 @@ namespace Brirolin.Shared.Data.Sql
         {
             var rows = await _connectionProvider.Get()
                 .Table<RecordingRow>().Where(r => r.IsRecorded == isRecorded).ToListAsync().ConfigureAwait(false);
-            return rows.Select(r => new RpDataResult { RpData = r.RpData }).ToList();
+            // A recording the user has asked to delete is left out of My TV's lists at once.
+            return (await ExcludePendingDeletes(rows).ConfigureAwait(false)).Select(r => new RpDataResult { RpData = r.RpData }).ToList();
         }
 
         private async Task<RpDataResult> GetRpData(bool isRecorded, string localId)
