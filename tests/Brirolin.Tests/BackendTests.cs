@@ -316,7 +316,7 @@ namespace Brirolin.Tests
         /// </summary>
         private static string[] SignInAndRecord(string programme, params string[] then) =>
             new[] { "wait 4000", "tap ButtonSkip", "wait 500", "tap ButtonSkip", "wait 500", "tap ButtonSkip", "wait 1000",
-                "tap ButtonContinue", "wait 1500", "tap " + programme, "wait 3000", "tap coachClose", "wait 2500", "tap btnIconRecord",
+                "tap ButtonContinue", "wait 1500", "tap " + programme, "wait 5500", "tap btnIconRecord",
                 "wait 2000", "type email viewer@example.com", "type password Password1", "tap login", "wait 2500" }
             .Concat(Enumerable.Range(1, 6).Select(i => $"type pair_edit_{i} {i}"))
             .Concat(new[] { "wait 2000", "tap continue_button", "wait 3000", "tap remoterecord_RecordEpisode", "wait 2500" })
@@ -331,7 +331,7 @@ namespace Brirolin.Tests
 
             servers.RestartBackend();
             var output = servers.Run(data, "wait 4000", "tap menu_action_recording", "wait 2000", "tap Planned", "wait 1500",
-                "screen", "tap menu_action_home", "wait 2000", "tap The Harbour", "wait 3000", "tap coachClose", "wait 2500",
+                "screen", "tap menu_action_home", "wait 2000", "tap The Harbour", "wait 5500",
                 "tap btnIconRecord", "wait 2000", "tap remoterecord_RecordEpisode", "wait 3000");
 
             Assert.Contains("#TopText \"Space Station Zero\"", output);

@@ -84,7 +84,7 @@ namespace Brirolin.Tests
         public void WatchOnTvTurnsTheBoxToTheChannelOfALiveProgramme()
         {
             var (app, box) = RunWithBox(Start, "tap fragment_home_tvguide_recycler[0]", "wait 2000",
-                "tap coachClose", "wait 300", "tap btnIconWatchOnTv", "wait 1000");
+                "wait 300", "tap btnIconWatchOnTv", "wait 1000");
 
             Assert.Contains("Analytics: Remote Control - Watch On TV - Live", app);
             Assert.Contains("channel 4001", box);
@@ -94,13 +94,13 @@ namespace Brirolin.Tests
         public void WatchOnDeviceOpensThePlayerAppOrWithoutItItsStorePage()
         {
             var (app, _) = RunWithBox(Start, "tap fragment_home_tvguide_recycler[0]", "wait 2000",
-                "tap coachClose", "wait 300", "tap btnIconWatchOnDevice", "wait 500");
+                "wait 300", "tap btnIconWatchOnDevice", "wait 500");
             Assert.Contains("INTENT OUT: android.intent.action.VIEW market://details?id=com.example.cynoplayer", app);
 
             // With the players installed, a catch-up programme opens in its player at its programme id.
             var installed = _servers.RunWith(new[] { ("BRIROLIN_INSTALLED_APPS", "cynoplayer,moviemax") }, BoxChosen(out _), Start,
                 "tap menu_action_showcase", "wait 2000", "swipe pager right", "wait 1500", "tap The Big Heist", "wait 2500",
-                "tap coachClose", "wait 300", "tap btnIconWatchOnDevice", "wait 500");
+                "wait 300", "tap btnIconWatchOnDevice", "wait 500");
             Assert.Matches(@"INTENT OUT: android.intent.action.VIEW moviemax://film/4020-\d+", installed);
         }
 

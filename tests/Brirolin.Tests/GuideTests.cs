@@ -49,12 +49,16 @@ namespace Brirolin.Tests
         }
 
         [Fact]
-        public void TvGuideListsNowAndNextForEveryChannelAndLaterForTheFirstChannel()
+        public void TvGuideListsNowAndNextForEveryChannelAndEarlierAndLaterForTheFirstChannel()
         {
-            var output = RunInstalled("wait 3000", "tap menu_action_tv_guid", "wait 3000", "screen",
+            const int pagesBack = 24;
+            var output = RunInstalled(new[] { "wait 3000", "tap menu_action_tv_guid", "wait 3000", "screen",
                 "tap Next", "wait 1000", "screen", "tap Later", "wait 2000", "screen",
                 "tap Late Film: The Long Road", "wait 2500", "swipe Pager right", "wait 1000", "swipe Pager left", "wait 1500",
-                "swipe Pager left", "wait 1500", "screen");
+                "swipe Pager left", "wait 1500", "screen" }
+                .Concat(Enumerable.Repeat(new[] { "swipe Pager right", "wait 400", "screen" }, pagesBack).SelectMany(c => c))
+                .Concat(new[] { "back", "wait 1000", "tap Earlier", "wait 2000", "tap calendar_button", "wait 500",
+                    "tap calendar_label_2", "wait 3000", "screen" }).ToArray());
             var screens = output.Split("> screen").Skip(1).ToArray();
 
             Assert.Contains("#channel_list_view 7 items", screens[0]);
@@ -65,6 +69,16 @@ namespace Brirolin.Tests
             // The details of the day's last programme page on into the next day.
             Assert.Contains("#textProgrammeTime \"Tomorrow 04:00\"", screens[3]);
             Assert.Contains("#textProgrammeTitle \"Overnight News\"", screens[3]);
+            // Paging back puts each day before in front, and every page shows the programme at its place.
+            var times = screens.Skip(4).Take(pagesBack).Select(s => Regex.Match(s, "#textProgrammeTime \"([^\"]+)\"").Groups[1].Value).ToList();
+            var yesterday = times.FindIndex(t => t.StartsWith(DateTime.Now.AddDays(-1).ToString("ddd dd ")));
+            Assert.True(yesterday >= 0, string.Join(" | ", times));
+            Assert.All(times.Skip(yesterday), t => Assert.Matches("^\\w{3} \\d{2} \\d{2}:\\d{2}$", t));
+            Assert.Contains(times, t => t.StartsWith(DateTime.Now.AddDays(-2).ToString("ddd dd ")));
+            // Earlier, from yesterday: each day newest first, on from today's into yesterday's.
+            var earlier = Regex.Matches(screens.Last(), "#txtTime \"([^\"]+)\"").Select(m => m.Groups[1].Value).ToList();
+            var lateFilm = earlier.IndexOf("22:00 - 04:00");
+            Assert.True(lateFilm >= 0 && lateFilm + 1 < earlier.Count && earlier[lateFilm + 1] == "21:00 - 22:00", string.Join(" | ", earlier));
         }
 
         [Fact]
@@ -206,7 +220,7 @@ namespace Brirolin.Tests
         public void OfflineTheGuideAndDetailsSaySoAndBackOnlineTheAppSyncs()
         {
             var output = _servers.RunWith(new[] { ("BRIROLIN_LOG", "1") }, InstalledApp(), "wait 4000", "tap menu_action_tv_guid",
-                "wait 2500", "network off", "wait 300", "screen", "tap now_next_list[0]", "wait 2500", "tap coachClose",
+                "wait 2500", "network off", "wait 300", "screen", "tap now_next_list[0]", "wait 2500",
                 "wait 300", "screen", "back", "wait 500", "network on", "wait 500", "screen", "wait 2500");
             var screens = output.Split("> screen").Skip(1).ToArray();
 

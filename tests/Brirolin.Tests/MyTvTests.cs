@@ -59,7 +59,7 @@ namespace Brirolin.Tests
             servers.Run(data, SkipOnboarding);
             var wait = Math.Max(0, (int)(start.AddSeconds(-350) - DateTime.Now.AddSeconds(10)).TotalMilliseconds);
 
-            var output = servers.Run(data, "wait 4000", "tap Tea Time Quiz", "wait 3000", "tap coachClose", "wait 2000",
+            var output = servers.Run(data, "wait 4000", "tap Tea Time Quiz", "wait 5000",
                 "wait " + wait, "tap btnIconSetReminder", "wait 800", "dialog OK", "wait 1500", "back", "wait 500",
                 "notification " + evtId, "wait 2500", "screen");
             File.Delete(dataFile);
@@ -76,7 +76,7 @@ namespace Brirolin.Tests
         {
             // A signed-out user is sent to log in (and pair) first, then the record prompt comes back.
             var booked = _servers.Run(_servers.NewDataDir(), SkipOnboarding.Concat(new[] { "tap Space Station Zero", "wait 3000",
-                "tap coachClose", "wait 2500", "tap btnIconRecord", "wait 2000", "screen" }).Concat(LogIn).Concat(Pair)
+                "wait 2500", "tap btnIconRecord", "wait 2000", "screen" }).Concat(LogIn).Concat(Pair)
                 .Concat(new[] { "wait 3000", "tap remoterecord_RecordEpisode", "wait 2500", "screen", "back", "wait 300", "back",
                     "wait 1500", "screen" }).ToArray());
             Assert.Contains("ACTIVITY ZoomLoginActivity", booked);
@@ -87,7 +87,7 @@ namespace Brirolin.Tests
             // Another phone logging in to the same account syncs the booking at once.
             var second = _servers.NewDataDir();
             var home = _servers.Run(second, LogInAndPair.Concat(new[] { "screen", "tap menu_action_recording", "wait 2000",
-                "tap Planned", "wait 1500", "tap Space Station Zero", "wait 3000", "tap coachClose", "wait 2500",
+                "tap Planned", "wait 1500", "tap Space Station Zero", "wait 5500",
                 "tap btnIconRecord", "wait 1000", "screen", "dialog OK", "wait 2000" }).ToArray());
             Assert.Contains("Space Station Zero", Between(home, "\"Scheduled recordings\"", "#ondemand_fragment_holder"));
             Assert.Contains("DIALOG CustomAlertDialog \"Cancel recording\"", home);
@@ -100,7 +100,7 @@ namespace Brirolin.Tests
         public void RecordedSeriesIsPlannedInMyTvAndOpensItsEpisodeList()
         {
             var data = _servers.NewDataDir();
-            _servers.Run(data, LogInAndPair.Concat(new[] { "tap The Harbour", "wait 3000", "tap coachClose", "wait 2500",
+            _servers.Run(data, LogInAndPair.Concat(new[] { "tap The Harbour", "wait 5500",
                 "tap btnIconRecord", "wait 3000", "tap remoterecord_recordseries", "wait 2500" }).ToArray());
 
             // Once the box's list is synced, the bookings are known as one series.
@@ -158,7 +158,7 @@ namespace Brirolin.Tests
             Directory.CreateDirectory(Path.Combine(data, "shared_prefs"));
             File.WriteAllText(Path.Combine(data, "shared_prefs", "GenericDataStore.json"), DueRatePrompt);
 
-            var output = servers.Run(data, SkipOnboarding.Concat(new[] { "tap Tea Time Quiz", "wait 3000", "tap coachClose",
+            var output = servers.Run(data, SkipOnboarding.Concat(new[] { "tap Tea Time Quiz", "wait 3000",
                 "wait 2000", "tap btnIconSetReminder", "wait 800", "dialog OK", "wait 1500", "screen", "tap happy", "wait 300",
                 "tap ok_button", "wait 500" }).ToArray());
             File.Delete(dataFile);
@@ -174,7 +174,7 @@ namespace Brirolin.Tests
             using var servers = new AppServers();
 
             var output = servers.Run(servers.NewDataDir(), LogInAndPair.Concat(new[] { "screen", "tap Space Station Zero",
-                "wait 3000", "tap coachClose", "wait 2500", "tap btnIconRecord", "wait 2000", "tap remoterecord_RecordEpisode",
+                "wait 5500", "tap btnIconRecord", "wait 2000", "tap remoterecord_RecordEpisode",
                 "wait 2500", "back", "wait 300", "back", "wait 3000", "screen" }).ToArray());
 
             var screens = output.Split("> screen").Skip(1).ToArray();
@@ -194,7 +194,7 @@ namespace Brirolin.Tests
             var data = servers.NewDataDir();
             servers.Run(data, SkipOnboarding);
             var wait = Math.Max(0, (int)(start.AddSeconds(-390) - DateTime.Now.AddSeconds(14)).TotalMilliseconds);
-            var first = servers.Run(data, "wait 4000", "tap Tea Time Quiz", "wait 3000", "tap coachClose", "wait 2000",
+            var first = servers.Run(data, "wait 4000", "tap Tea Time Quiz", "wait 5000",
                 "wait " + wait, "tap btnIconSetReminder", "wait 800", "dialog OK", "wait 1500");
             Assert.Contains("Analytics: Reminders - Set Reminder", first);
             Assert.DoesNotContain("NOTIFICATION", first);
@@ -253,7 +253,7 @@ namespace Brirolin.Tests
             var dataFile = BackendDataWith("Tea Time Quiz", start, out _, start.AddMinutes(1));
             using var servers = new AppServers(dataFile);
             var data = servers.NewDataDir();
-            servers.Run(data, LogInAndPair.Concat(new[] { "tap Tea Time Quiz", "wait 3000", "tap coachClose", "wait 2500",
+            servers.Run(data, LogInAndPair.Concat(new[] { "tap Tea Time Quiz", "wait 5500",
                 "tap btnIconRecord", "wait 2000", "tap remoterecord_RecordEpisode", "wait 2500" }).ToArray());
             Thread.Sleep(Math.Max(0, (int)(start.AddMinutes(1).AddSeconds(5) - DateTime.Now).TotalMilliseconds));
 
@@ -276,13 +276,13 @@ namespace Brirolin.Tests
             using var servers = new AppServers(dataFile);
             var data = servers.NewDataDir();
             servers.Run(data, LogInAndPair.Concat(new[] { "tap button_settings", "wait 500", "tap scanRemote", "wait 24000",
-                "tap ButtonContainer[0]", "wait 1500", "back", "wait 1000", "tap Quick Quiz", "wait 3000", "tap coachClose",
+                "tap ButtonContainer[0]", "wait 1500", "back", "wait 1000", "tap Quick Quiz", "wait 3000",
                 "wait 2500", "tap btnIconRecord", "wait 2000", "tap remoterecord_RecordEpisode", "wait 2500" }).ToArray());
             Thread.Sleep(Math.Max(0, (int)(end.AddSeconds(5) - DateTime.Now).TotalMilliseconds));
             var before = servers.BoxOutput.Length;
 
             var output = servers.Run(data, "wait 5000", "tap menu_action_recording", "wait 2000", "tap Recorded", "wait 1500",
-                "tap Quick Quiz", "wait 3000", "tap coachClose", "wait 2500", "tap btnIconWatchOnTv", "wait 2000");
+                "tap Quick Quiz", "wait 5500", "tap btnIconWatchOnTv", "wait 2000");
             File.Delete(dataFile);
 
             Assert.Contains("Analytics: Remote Control - Watch On TV - Recorded", output);

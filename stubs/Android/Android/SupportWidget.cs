@@ -1,8 +1,8 @@
 // Stand-in for the support library's widgets (V4.View pager, V7.Widget RecyclerView/SearchView,
 // Design TabLayout/Snackbar, Transitions, ConstraintLayout, CustomTabs, interpolators): pagers
-// create the current page and those within OffscreenPageLimit of it, recycler views run their
-// layout manager's layout pass (a linear one lays out every position); scrolling, transitions and
-// animations do nothing.
+// create the current page and those within OffscreenPageLimit of it and drop the others, recycler
+// views run their layout manager's layout pass (a linear one lays out every position); scrolling,
+// transitions and animations do nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -226,6 +226,11 @@ namespace Android.Support.V4.View
                     {
                         _pages[i] = _adapter.InstantiateItem(this, i);
                     }
+                }
+                foreach (var page in _pages.Where(p => Math.Abs(p.Key - _current) > OffscreenPageLimit).ToList())
+                {
+                    _adapter.DestroyItem(this, page.Key, page.Value);
+                    _pages.Remove(page.Key);
                 }
             });
         }

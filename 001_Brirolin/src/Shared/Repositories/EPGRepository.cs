@@ -98,15 +98,13 @@ namespace Brirolin.Shared.Repositories
         }
 
         /// <summary>
-        /// Today gives what has finished already; earlier days give the whole day.
+        /// Today gives what has finished already; earlier days give the whole day; newest first.
         /// </summary>
         public async Task<List<Event>> GetEarlierSingle(int channelNumber, int programmeDayList)
         {
             var events = await GetDayList(channelNumber, programmeDayList).ConfigureAwait(false);
-            if (programmeDayList != 0)
-                return events;
             var now = DateTime.UtcNow;
-            return events.Where(e => e.IsFinished(now)).ToList();
+            return events.Where(e => programmeDayList != 0 || e.IsFinished(now)).Reverse().ToList();
         }
 
         public async Task<List<Event>> GetDayList(int channelNumber, int programmeDayList)

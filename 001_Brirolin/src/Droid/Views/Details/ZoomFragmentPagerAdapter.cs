@@ -54,6 +54,15 @@ namespace Brirolin.Droid.Views.Details
             return fragment;
         }
 
+        /// <summary>
+        /// A page whose event has moved (a day put in front) is made again at its new position.
+        /// </summary>
+        public override int GetItemPosition(Java.Lang.Object @object)
+        {
+            var position = ((Fragment)@object).Arguments.GetInt(ZoomActivity.Position);
+            return GetCachedFragment(position) == @object ? PositionUnchanged : PositionNone;
+        }
+
         public void AddRangeAtStart(List<MarshalledEvent> items)
         {
             Items.InsertRange(0, items);
