@@ -83,8 +83,8 @@ namespace Brirolin.Tests
         [Fact]
         public void WatchOnTvTurnsTheBoxToTheChannelOfALiveProgramme()
         {
-            var (app, box) = RunWithBox(Start, "tap fragment_home_tvguide_recycler[0]", "wait 2000",
-                "wait 300", "tap btnIconWatchOnTv", "wait 1000");
+            var (app, box) = RunWithBox(Start, "tap fragment_home_tvguide_recycler[0]", "wait 2300",
+                "tap btnIconWatchOnTv", "wait 1000");
 
             Assert.Contains("Analytics: Remote Control - Watch On TV - Live", app);
             Assert.Contains("channel 4001", box);
@@ -93,14 +93,14 @@ namespace Brirolin.Tests
         [Fact]
         public void WatchOnDeviceOpensThePlayerAppOrWithoutItItsStorePage()
         {
-            var (app, _) = RunWithBox(Start, "tap fragment_home_tvguide_recycler[0]", "wait 2000",
-                "wait 300", "tap btnIconWatchOnDevice", "wait 500");
+            var (app, _) = RunWithBox(Start, "tap fragment_home_tvguide_recycler[0]", "wait 2300",
+                "tap btnIconWatchOnDevice", "wait 500");
             Assert.Contains("INTENT OUT: android.intent.action.VIEW market://details?id=com.example.cynoplayer", app);
 
             // With the players installed, a catch-up programme opens in its player at its programme id.
             var installed = _servers.RunWith(new[] { ("BRIROLIN_INSTALLED_APPS", "cynoplayer,moviemax") }, BoxChosen(out _), Start,
-                "tap menu_action_showcase", "wait 2000", "swipe pager right", "wait 1500", "tap The Big Heist", "wait 2500",
-                "wait 300", "tap btnIconWatchOnDevice", "wait 500");
+                "tap menu_action_showcase", "wait 2000", "swipe pager right", "wait 1500", "tap The Big Heist", "wait 2800",
+                "tap btnIconWatchOnDevice", "wait 500");
             Assert.Matches(@"INTENT OUT: android.intent.action.VIEW moviemax://film/4020-\d+", installed);
         }
 

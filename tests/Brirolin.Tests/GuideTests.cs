@@ -220,8 +220,8 @@ namespace Brirolin.Tests
         public void OfflineTheGuideAndDetailsSaySoAndBackOnlineTheAppSyncs()
         {
             var output = _servers.RunWith(new[] { ("BRIROLIN_LOG", "1") }, InstalledApp(), "wait 4000", "tap menu_action_tv_guid",
-                "wait 2500", "network off", "wait 300", "screen", "tap now_next_list[0]", "wait 2500",
-                "wait 300", "screen", "back", "wait 500", "network on", "wait 500", "screen", "wait 2500");
+                "wait 2500", "network off", "wait 300", "screen", "tap now_next_list[0]", "wait 2800",
+                "screen", "back", "wait 500", "network on", "wait 500", "screen", "wait 2500");
             var screens = output.Split("> screen").Skip(1).ToArray();
 
             Assert.Contains("TextView \"You are offline\"", screens[0]);

@@ -75,8 +75,8 @@ namespace Brirolin.Tests
         public void RecordingIsBookedForTheAccountAndCancellingDeletesIt()
         {
             // A signed-out user is sent to log in (and pair) first, then the record prompt comes back.
-            var booked = _servers.Run(_servers.NewDataDir(), SkipOnboarding.Concat(new[] { "tap Space Station Zero", "wait 3000",
-                "wait 2500", "tap btnIconRecord", "wait 2000", "screen" }).Concat(LogIn).Concat(Pair)
+            var booked = _servers.Run(_servers.NewDataDir(), SkipOnboarding.Concat(new[] { "tap Space Station Zero", "wait 5500",
+                "tap btnIconRecord", "wait 2000", "screen" }).Concat(LogIn).Concat(Pair)
                 .Concat(new[] { "wait 3000", "tap remoterecord_RecordEpisode", "wait 2500", "screen", "back", "wait 300", "back",
                     "wait 1500", "screen" }).ToArray());
             Assert.Contains("ACTIVITY ZoomLoginActivity", booked);
@@ -158,8 +158,8 @@ namespace Brirolin.Tests
             Directory.CreateDirectory(Path.Combine(data, "shared_prefs"));
             File.WriteAllText(Path.Combine(data, "shared_prefs", "GenericDataStore.json"), DueRatePrompt);
 
-            var output = servers.Run(data, SkipOnboarding.Concat(new[] { "tap Tea Time Quiz", "wait 3000",
-                "wait 2000", "tap btnIconSetReminder", "wait 800", "dialog OK", "wait 1500", "screen", "tap happy", "wait 300",
+            var output = servers.Run(data, SkipOnboarding.Concat(new[] { "tap Tea Time Quiz", "wait 5000",
+                "tap btnIconSetReminder", "wait 800", "dialog OK", "wait 1500", "screen", "tap happy", "wait 300",
                 "tap ok_button", "wait 500" }).ToArray());
             File.Delete(dataFile);
 
@@ -276,8 +276,8 @@ namespace Brirolin.Tests
             using var servers = new AppServers(dataFile);
             var data = servers.NewDataDir();
             servers.Run(data, LogInAndPair.Concat(new[] { "tap button_settings", "wait 500", "tap scanRemote", "wait 24000",
-                "tap ButtonContainer[0]", "wait 1500", "back", "wait 1000", "tap Quick Quiz", "wait 3000",
-                "wait 2500", "tap btnIconRecord", "wait 2000", "tap remoterecord_RecordEpisode", "wait 2500" }).ToArray());
+                "tap ButtonContainer[0]", "wait 1500", "back", "wait 1000", "tap Quick Quiz", "wait 5500",
+                "tap btnIconRecord", "wait 2000", "tap remoterecord_RecordEpisode", "wait 2500" }).ToArray());
             Thread.Sleep(Math.Max(0, (int)(end.AddSeconds(5) - DateTime.Now).TotalMilliseconds));
             var before = servers.BoxOutput.Length;
 
