@@ -193,14 +193,7 @@ namespace Android.Support.V4.View
 
         internal void DataSetChanged()
         {
-            foreach (var page in _pages.ToList())
-            {
-                if (_adapter.GetItemPosition(page.Value) == PagerAdapter.PositionNone || page.Key >= _adapter.Count)
-                {
-                    _adapter.DestroyItem(this, page.Key, page.Value);
-                    _pages.Remove(page.Key);
-                }
-            }
+            DestroyPages(page => _adapter.GetItemPosition(page.Value) == PagerAdapter.PositionNone || page.Key >= _adapter.Count);
             QueuePopulate();
             Changed?.Invoke();
         }
@@ -227,12 +220,17 @@ namespace Android.Support.V4.View
                         _pages[i] = _adapter.InstantiateItem(this, i);
                     }
                 }
-                foreach (var page in _pages.Where(p => Math.Abs(p.Key - _current) > OffscreenPageLimit).ToList())
-                {
-                    _adapter.DestroyItem(this, page.Key, page.Value);
-                    _pages.Remove(page.Key);
-                }
+                DestroyPages(page => Math.Abs(page.Key - _current) > OffscreenPageLimit);
             });
+        }
+
+        void DestroyPages(Func<KeyValuePair<int, Java.Lang.Object>, bool> drop)
+        {
+            foreach (var page in _pages.Where(drop).ToList())
+            {
+                _adapter.DestroyItem(this, page.Key, page.Value);
+                _pages.Remove(page.Key);
+            }
         }
 
         public interface IPageTransformer : IJavaObject
