@@ -46,8 +46,8 @@ namespace Brirolin.Droid.Bootstrap
                 _settingService.WriteBool("HasAppLaunchedBefore", !legacySettings.FirstRun);
                 _settingService.WriteBool("HasEverSetReminder", !legacySettings.FirstReminderUse);
                 _settingService.WriteBool("ShowAdultChannels", legacySettings.ShowAdultChannels);
-                _settingService.WriteBool("VibrationAllowed", !legacySettings.Vibration);
-                _settingService.WriteBool("LowData", !legacySettings.LowData);
+                _settingService.WriteBool("VibrationAllowed", legacySettings.Vibration);
+                _settingService.WriteBool("LowData", legacySettings.LowData);
             }
             catch
             {              
