@@ -56,10 +56,9 @@ namespace Brirolin.Droid.Extensions
             // Event is showing today. Add suffix to indicate morning or evening
             if (item.IsBroadcastToday(localTimeNow))
             {
-                var hour = item.Start.Hour;
+                var hour = item.Start.ToLocalTime().Hour;
                 // A start hour from 04:00 to 17:59 uses the morning string, otherwise the evening
-                // one. The hour is read from Start as stored, while the time shown is converted to
-                // local time.
+                // one. The hour and the time shown are both in local time.
                 if (hour < 18
                     && hour >= 4)
                     return string.Format(Application.Context.GetString(Resource.String.broadcast_event_today_morning), item.Start.ToLocalTime().ToString("HH:mm"));
