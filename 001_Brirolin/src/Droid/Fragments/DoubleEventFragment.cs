@@ -72,6 +72,15 @@ namespace Brirolin.Droid.Fragments
         public override void OnViewCreated(View view, Bundle savedInstanceState)
         {
             base.OnViewCreated(view, savedInstanceState);
+            // Prefer children the child fragment manager restored over the fresh ones made on attach.
+            if (ChildFragmentManager.FindFragmentById(Resource.Id.Fragment_NowList) is NowNextEventFragment restoredFirst)
+                FirstFragment = restoredFirst;
+            if (ChildFragmentManager.FindFragmentById(Resource.Id.Fragment_NextList) is NowNextEventFragment restoredSecond)
+            {
+                SecondFragment = restoredSecond;
+                if (Resources.Configuration.Orientation == Orientation.Portrait)
+                    SecondFragment.NoImages = true;
+            }
             var transaction = ChildFragmentManager.BeginTransaction();
             // IsAdded checks stop a recreated view from adding the same child twice.
             if (FirstFragment != null && !FirstFragment.IsAdded)
