@@ -246,9 +246,13 @@ namespace Brirolin.Droid.Fragments
             for (var day = 0; day >= dayOffset; day--)
             {
                 var daysData = await LoadData(day);
-                // Early return leaves JumpInProgress set and loading shown.
+                // Early return clears JumpInProgress and hides loading.
                 if (IsActivityActive() == false || daysData == null)
+                {
+                    JumpInProgress = false;
+                    _eventFragmentParent.HideLoading();
                     return;
+                }
                 daysToJumpPoint.AddRange(daysData);
             }
 
@@ -260,7 +264,11 @@ namespace Brirolin.Droid.Fragments
             await LoadMoreIfRequired(dayOffset, timeOffset);
 
             if (IsActivityActive() == false)
+            {
+                JumpInProgress = false;
+                _eventFragmentParent.HideLoading();
                 return;
+            }
                 
             _listView.Adapter = _adapter;
             _listView.SetSelectionFromTop(ScrollPosition, () => RefreshTitle());
@@ -335,7 +343,7 @@ namespace Brirolin.Droid.Fragments
             // Stops at DayListLowerLimit even if the list is still short.
             while (needsMoreData && dayToLoad > DayListLowerLimit)
             {
-                var data = await LoadData(dayToLoad);
+                var data = await LoadData(--dayToLoad);
                 if (IsActivityActive() == false)
                     return;
                 Activity.RunOnUiThread(() =>
@@ -351,7 +359,6 @@ namespace Brirolin.Droid.Fragments
                     needsMoreData = _adapter.Count == 0 || DayListScrollListener.HitThreshold(position, _adapter.Count);
                 });
 
-                --dayToLoad;
             }
 
             Activity.RunOnUiThread(() =>
