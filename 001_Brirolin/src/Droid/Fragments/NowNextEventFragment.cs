@@ -269,12 +269,15 @@ namespace Brirolin.Droid.Fragments
                     }
                 }
 
-                // This is skipped on the early returns above, and on any exception, which the
-                // empty catch swallows, so the loading indicator can stay visible.
+                // This is skipped on the early returns above, so the loading indicator can stay
+                // visible there.
                 _parent.HideLoading(); 
             }
-            catch (Exception)
-            {}
+            catch (Exception ex)
+            {
+                Android.Util.Log.Error("NowNextEventFragment", "Refresh failed: " + ex);
+                _parent?.HideLoading();
+            }
         }
 
         public override Event GetFirstVisibleEvent()
