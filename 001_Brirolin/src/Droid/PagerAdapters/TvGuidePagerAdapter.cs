@@ -94,13 +94,13 @@ namespace Brirolin.Droid.PagerAdapters
                 case EventFragmentType.Next:
                     return CreateNowNextFragment(EventFragmentType.Next);
                 case EventFragmentType.Later:
-                    // Later and Earlier pages start from the adapter's InitialDayOffset, not from
+                    // Later and Earlier pages start from the adapter's InitialDayOffset plus
                     // the page item's own DayOffset.
-                    return CreateLaterFragment(InitialDayOffset);
+                    return CreateLaterFragment(InitialDayOffset + page.DayOffset);
                 case EventFragmentType.NowNext:
                     return new DoubleEventFragment();
                 case EventFragmentType.Earlier:
-                    return CreateEarlierFragment(InitialDayOffset);
+                    return CreateEarlierFragment(InitialDayOffset + page.DayOffset);
                 default:
                     return null;
             }
