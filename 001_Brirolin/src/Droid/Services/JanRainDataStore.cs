@@ -30,9 +30,13 @@ namespace Brirolin.Droid.Services
 
         public void DeleteEntry(JanRainState entry)
         {
-            // Removes only the stored value; the cached _state is kept, so RetrieveData still
+            // Removes the stored value and clears the cached _state, so RetrieveData no longer
             // returns it.
-            _prefs.Edit().Remove(StateKey).Commit();
+            lock (StateKey)
+            {
+                _state = null;
+                _prefs.Edit().Remove(StateKey).Commit();
+            }
         }
 
         public JanRainState RetrieveData(string url = null)
