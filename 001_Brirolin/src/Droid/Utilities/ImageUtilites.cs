@@ -61,9 +61,10 @@ namespace Brirolin.Droid.Utilities
         {
             var originalBitmap = BitmapFactory.DecodeByteArray(original, 0, original.Length);
             Bitmap scaled = Bitmap.CreateScaledBitmap(originalBitmap, width, height, true);
-            // The decoded original is recycled as soon as the scaled copy exists, so only the
+            // The decoded original is recycled as soon as a distinct scaled copy exists, so only the
             // scaled bitmap is kept; callers must not expect the original.
-            originalBitmap.Recycle();
+            if (!scaled.Equals(originalBitmap))
+                originalBitmap.Recycle();
 
             return scaled;
         }
