@@ -254,8 +254,8 @@ namespace Brirolin.Droid.Utilities
 
                 RecordReport report = await RecordSelectedItem(selectedEvent, selectedChannel);
                 // If no channel row matched the service id, selectedChannel is null here and
-                // reading its Id throws.
-                OnRecordRequestComplete(report,selectedChannel.Id);
+                // the event's service id is passed instead.
+                OnRecordRequestComplete(report,selectedChannel?.Id ?? selectedEvent.svcId);
                 _dialogRecordInHd.Dismiss();
             };
 
@@ -270,7 +270,7 @@ namespace Brirolin.Droid.Utilities
                 }
 
                 RecordReport report = await RecordSelectedItem(tempEventHd, tempChannel);
-                OnRecordRequestComplete(report,tempChannel.Id);
+                OnRecordRequestComplete(report,tempChannel?.Id ?? tempEventHd.svcId);
                 _dialogRecordInHd.Dismiss();
             };
 
