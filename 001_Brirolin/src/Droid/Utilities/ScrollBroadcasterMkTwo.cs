@@ -160,7 +160,7 @@ namespace Brirolin.Droid.Utilities
 
             // A touch-down during a scroll is consumed, so it stops the fling instead of counting
             // as a click.
-            return !_listScrolling;
+            return _listScrolling;
         }
 
         public bool OnFling(MotionEvent e1, MotionEvent e2, float velocityX, float velocityY)
