@@ -124,8 +124,8 @@ namespace Brirolin.Droid.Views.MyTv
 
         protected override void OnClick(int position) {
             // A click can arrive with a position that no longer exists after UpdateEvents, or with
-            // a negative one, and only positions past the end are dropped here.
-            if (_models == null || _models.Count == 0 || position >= _models.Count) {
+            // a negative one, and both are dropped here.
+            if (_models == null || _models.Count == 0 || position < 0 || position >= _models.Count) {
                 return;
             }
 
