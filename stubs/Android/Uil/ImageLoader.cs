@@ -296,7 +296,11 @@ namespace Com.Nostra13.Universalimageloader.Core
         {
             options = options ?? Configuration.Options;
             _viewUris.AddOrUpdate(imageView, uri);
-            if (options.ImageOnLoading != 0)
+            if (string.IsNullOrEmpty(uri))
+            {
+                imageView.SetImageDrawable(null);
+            }
+            else if (options.ImageOnLoading != 0)
             {
                 imageView.SetImageResource(options.ImageOnLoading);
             }

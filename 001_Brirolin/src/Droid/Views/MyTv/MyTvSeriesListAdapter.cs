@@ -68,8 +68,8 @@ namespace Brirolin.Droid.Views.MyTv
             var width = viewHolder.Channel.LayoutParameters.Width;
             var height = viewHolder.Channel.LayoutParameters.Height;
             
-            // The channel logo is only requested when the row has an SvcId. A recycled holder with
-            // no SvcId can keep the previous row's logo.
+            // The channel logo is only requested when the row has an SvcId; otherwise it is cleared
+            // so a recycled holder does not keep the previous row's logo.
             if (contentItem.SvcId != null)
             {
                 ImageLoader.Instance.DisplayImage(
@@ -78,6 +78,10 @@ namespace Brirolin.Droid.Views.MyTv
                         ImageType.Channel,
                         true),
                     viewHolder.Channel);
+            }
+            else
+            {
+                ImageLoader.Instance.DisplayImage(null, viewHolder.Channel);
             }
 
             viewHolder.TopLabel.Text = contentItem.TopText;
@@ -119,11 +123,11 @@ namespace Brirolin.Droid.Views.MyTv
 
         /// <summary>
         /// A long press can arrive with a position past the end after the list has been replaced,
-        /// so those are dropped. Negative positions are not checked.
+        /// so those are dropped, as are negative positions.
         /// </summary>
         public void LongClick(int position)
         {
-            if (position >= _models.Count)
+            if (position < 0 || position >= _models.Count)
             {
                 return;
             }
