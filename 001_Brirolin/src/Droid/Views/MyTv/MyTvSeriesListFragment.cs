@@ -612,7 +612,7 @@ namespace Brirolin.Droid.Views.MyTv
                     items.ApplySorting(sort);
 
                     var viewModels = items.Result.Select(i => ItemToModel(i, channels, true, stringFormatService))
-                        .ToList();
+                        .Where(m => m != null).ToList();
 
                     var wrapper = new JavaObjectWrapper<List<MyTvSeriesModel>>
                     {
