@@ -248,14 +248,17 @@ namespace Brirolin.Droid.Views.Onboarding
             ConfigureVisibleFields();
 
             // Applies the enabled or disabled look to the product field to match the radio state
-            // the view was created with; DisableProductField also clears _productKey.
+            // the view was created with; the key restored in OnCreate is kept, since the radio
+            // state and text are restored only after this.
             if (_customerYesRadio.Checked)
             {
                 EnableProductField();
             }
             else
             {
+                var restoredProductKey = _productKey;
                 DisableProductField();
+                _productKey = restoredProductKey;
             }
 
             return view;
