@@ -38,17 +38,20 @@ namespace Brirolin.Droid.Views.Showcase
 
         /// <summary>
         /// Rectangles are rebuilt only when the adapter structure changed. On any other layout
-        /// pass, existing children stay where they are.
+        /// pass, the visible children are laid out again with the existing rectangles.
         /// </summary>
         public override void OnLayoutChildren(RecyclerView.Recycler recycler, RecyclerView.State state)
         {
             var structureChanged = state.DidStructureChange();
+            DetachAndScrapAttachedViews(recycler);
             if (!structureChanged)
             {
+                foreach (var position in GetVisiblePositions())
+                {
+                    AddItemAtPosition(recycler, position);
+                }
                 return;
             }
-
-            DetachAndScrapAttachedViews(recycler);
 
             // Cell height follows the aspect ratio. With Width 1000 and 4 columns, a cell is
             // 250x141 and the lead tile is 500x282. Integer division drops leftover pixels.
@@ -257,7 +260,7 @@ namespace Brirolin.Droid.Views.Showcase
             var offset = rectangle.Top;
             // The target row is placed at the top unless that would scroll past the end, in which
             // case the last screenful is shown.
-            _verticalOffset = offset + Height < _totalItemsHeight ? offset : _totalItemsHeight - Height;
+            _verticalOffset = offset + Height < _totalItemsHeight ? offset : Math.Max(0, _totalItemsHeight - Height);
             RequestLayout();
         }
 
