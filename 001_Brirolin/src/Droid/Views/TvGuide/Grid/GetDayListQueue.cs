@@ -86,7 +86,14 @@ namespace Brirolin.Droid.Views.TvGuide.Grid
             var task = _eventManager.GetEventsByChannelId(utcStart, utcStart.AddDays(1), placeholder.SvcId);
             // Blocks this background thread, which is fine since only one item is processed at a
             // time; the callback runs on this thread, not the UI thread.
-            task.Wait();
+            try
+            {
+                task.Wait();
+            }
+            catch (AggregateException)
+            {
+                return;
+            }
 
             var events = task.Result;
             callback.Invoke(placeholder, events);
