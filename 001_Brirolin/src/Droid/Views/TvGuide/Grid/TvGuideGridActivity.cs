@@ -291,7 +291,8 @@ namespace Brirolin.Droid.Views.TvGuide.Grid
                         {
                             _searchView.SetQuery(_searchView.Query, true);
                         }
-                        _lcnEditText.Visibility = ViewStates.Gone;
+                        if (_lcnEditText != null)
+                            _lcnEditText.Visibility = ViewStates.Gone;
                     };
                     _searchView.QueryTextSubmit += (sender, e) =>
                     {
