@@ -605,7 +605,7 @@ namespace Brirolin.Droid.Views.TvGuide.Grid
         /// Shrinks the unloaded neighbours of a just-loaded placeholder so they do not overlap the
         /// fetched events. For example, if the last new event ends at 21:30 and the next
         /// placeholder starts at 21:00, its start moves to 21:30. The previous placeholder's end
-        /// only ever moves later, up to the first event's start, and is never cut back.
+        /// is cut back to the first event's start when it runs past it, and is never extended.
         /// Placeholders already loaded are left as they are.
         /// </summary>
         private static void AdjustAdjacentPlaceholders(ChannelModel channel,
@@ -631,7 +631,7 @@ namespace Brirolin.Droid.Views.TvGuide.Grid
             if (previousIndex >= 0)
             {
                 var previous = channel.Placeholders[previousIndex];
-                if (!previous.IsLoaded && previous.EndUtc < firstEvent.StartUtc)
+                if (!previous.IsLoaded && previous.EndUtc > firstEvent.StartUtc)
                 {
                     previous.EndUtc = firstEvent.StartUtc;
                 }
