@@ -633,10 +633,7 @@ namespace Brirolin.Droid.Views.Zoom
             // get data immediately
             if (ChosenTheme == ThemeFlags.Showcase)
             {
-                // This call is not awaited, because LoadBasicShowcaseEvent is synchronous and
-                // starts LoadBasicEvent without waiting for it. _item may therefore still be null
-                // when the checks below run.
-                LoadBasicShowcaseEvent();
+                await LoadBasicShowcaseEvent();
             }
             else if (ChosenTheme == ThemeFlags.SavedItems)
             {
@@ -790,15 +787,14 @@ namespace Brirolin.Droid.Views.Zoom
         }
 
         /// <summary>
-        /// Runs LoadBasicEvent without awaiting it, so its result may land after the caller has
-        /// moved on.
+        /// Starts LoadBasicEvent and returns its task for the caller to await.
         /// </summary>
-        private void LoadBasicShowcaseEvent()
+        private Task LoadBasicShowcaseEvent()
         {
             var showcaseRepository = ServiceLocator.Container.Resolve<IShowcaseRepository>();
             _showcaseEvent = showcaseRepository.GetEvent(ServiceId, EventId);
             
-            LoadBasicEvent();
+            return LoadBasicEvent();
         }
 
         /// <summary>
@@ -1248,6 +1244,8 @@ namespace Brirolin.Droid.Views.Zoom
         {
             var count = adapter.Count;
             var eventClick = new OtherEpisodesClickListener(this);
+
+            layout.RemoveAllViews();
 
             for (var i = 0; i < count; i++)
             {
