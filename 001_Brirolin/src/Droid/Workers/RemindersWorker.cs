@@ -68,7 +68,7 @@ namespace Brirolin.Droid.Workers
 
                 Log.Debug("REMINDER_WORKER", $"Reminder for {name}");
 
-                var pendingIntent = PendingIntent.GetActivity(ApplicationContext, 1, intent, PendingIntentFlags.UpdateCurrent);
+                var pendingIntent = PendingIntent.GetActivity(ApplicationContext, evt.evtId, intent, PendingIntentFlags.UpdateCurrent);
 
                 NotificationCompat.Builder builder = new NotificationCompat.Builder(ApplicationContext, notificationChannel)
                      .SetSmallIcon(Resource.Mipmap.ic_launcher)
