@@ -39,7 +39,7 @@ namespace Brirolin.Shared.Data
                 return false;
 
             // A channel listed under several genres yields one row per genre. A genre whose
-            // channels list is null throws here.
+            // channels list is null yields no rows.
             var channelRows = genres.SelectMany(GenreToChannelRows).ToList();
             // The index is taken before empty genres are dropped, so sequences can have gaps:
             // genres A, (empty) B, C give 0 and 2.
@@ -65,7 +65,7 @@ namespace Brirolin.Shared.Data
         
         private IEnumerable<ChannelRow> GenreToChannelRows(Genre genre)
         {
-            return genre.channels.Select(c => ChannelToChannelRow(genre.name, c));
+            return genre.channels?.Select(c => ChannelToChannelRow(genre.name, c)) ?? Enumerable.Empty<ChannelRow>();
         }
 
         private ChannelRow ChannelToChannelRow(string genre, Channel channel)
