@@ -52,7 +52,7 @@ namespace Brirolin.Shared.Data.Http
 
             // The date is sent in the body and also signed, so both must use this same string; the
             // format gives e.g. "2024-01-31 09:05:07" in UTC.
-            var dateString = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
+            var dateString = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             Put("date", dateString, postBody);
 
             var base64BasedSignature = GetBase64SignatureForRefreshWithDate(dateString, authToken.AccessToken, authToken.RefreshToken);
