@@ -55,7 +55,7 @@ namespace Brirolin.Shared.Data.Http
                 // The body is empty when info is null and null when no player is found for the
                 // service id; both are still posted.
                 var body = await GenerateBody(info).ConfigureAwait(false);
-                var content = new StringContent(body, Encoding.UTF8, "application/xml");
+                var content = new StringContent(body ?? string.Empty, Encoding.UTF8, "application/xml");
                 
                 using (_activityIndicator.Start())
                 using (_stopWatchFactory.Start(nameof(RcWatchOnDemandCommand)))
