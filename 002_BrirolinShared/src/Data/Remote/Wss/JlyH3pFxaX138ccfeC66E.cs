@@ -42,6 +42,10 @@ namespace Brirolin.Shared.Data.Remote.Wss
             if (!string.IsNullOrWhiteSpace(e.Message) && e.Message.Contains("/rc/locale"))
             {
                 var localeData = DeserializeObject<LocaleResourceResponse>(e.Message);
+                if (localeData?.Response?.Locale == null)
+                {
+                    return;
+                }
                 var rcDeviceInfo = new RcDeviceInfo
                 {
                     Id = localeData.Response.Locale.DeviceId,
