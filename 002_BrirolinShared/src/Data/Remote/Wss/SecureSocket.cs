@@ -23,11 +23,23 @@ namespace Brirolin.Shared.Data.Remote.Wss
         public async Task ConnectAsync(string wssUrl)
         {
             Console.WriteLine("SecureSocket - trying to connect to " + wssUrl);
+            if (websocketClient != null && !socketConnected && requestTokenSource != null && requestTokenSource.IsCancellationRequested)
+            {
+                Dispose();
+            }
             if (websocketClient == null && !socketConnected)
             {
                 Console.WriteLine($"SecureSocket - No existing connection. Trying to establish connection at {DateTime.Now}");
                 requestTokenSource = new CancellationTokenSource();
-                await StartWebSocketAsyncWithRetry(wssUrl, requestTokenSource);
+                try
+                {
+                    await StartWebSocketAsyncWithRetry(wssUrl, requestTokenSource);
+                }
+                catch
+                {
+                    Dispose();
+                    throw;
+                }
                 Console.WriteLine($"SecureSocket - Request sent to establish connection");
             }
         }
@@ -145,6 +157,10 @@ namespace Brirolin.Shared.Data.Remote.Wss
 
         private static async Task DisconnectSocketAsync()
         {
+            if (websocketClient == null)
+            {
+                return;
+            }
             await websocketClient.DisconnectAsync();
             disposableMessageReceiver.Dispose();
             disposableWebsocketStatus.Dispose();
