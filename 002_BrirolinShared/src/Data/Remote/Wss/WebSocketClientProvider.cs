@@ -69,7 +69,7 @@ namespace Brirolin.Shared.Data.Remote.Wss
         // Send a message to the WebSocket server
         async Task SendMessageAsync(string message)
         {
-            var messageToSend = "GET /rc/locale HTTP/1.1";
+            var messageToSend = $"GET {message} HTTP/1.1";
             var buffer = Encoding.UTF8.GetBytes(messageToSend);
             var messageBuffer = new ArraySegment<byte>(buffer);
             await client.SendAsync(messageBuffer, WebSocketMessageType.Text, true, cts.Token);
