@@ -109,8 +109,8 @@ namespace Brirolin.Shared.Data.Sql
         }
 
         /// <summary>
-        /// Same 04:00-to-04:00 window as ChannelRepository.IsUpToDateById, with bounds handled by
-        /// Between.
+        /// The 04:00-to-04:00 window is the broadcast day that holds the current time, so between
+        /// midnight and 04:00 it is the one that began yesterday. Bounds are handled by Between.
         /// </summary>
         private bool IsUpToDated(ChannelRow channelRow)
         {
@@ -120,8 +120,8 @@ namespace Brirolin.Shared.Data.Sql
             }
 
             var lastSync = channelRow.LastSync.Value;
-            var minimumBroadcastTime = DateTime.Today.AddHours(4);
-            var maximumBroadcastTime = DateTime.Today.AddDays(1).AddHours(4);
+            var minimumBroadcastTime = DateTime.Now.AddHours(-4).Date.AddHours(4);
+            var maximumBroadcastTime = minimumBroadcastTime.AddDays(1);
 
             return lastSync.Between(minimumBroadcastTime, maximumBroadcastTime);
         }
