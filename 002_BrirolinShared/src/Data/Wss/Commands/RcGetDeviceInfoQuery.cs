@@ -46,6 +46,10 @@ namespace Brirolin.Shared.Data.Wss.Commands
 			if (!string.IsNullOrWhiteSpace(e.Message) && e.Message.Contains("/rc/locale"))
 			{
 				var deviceInfoResponse = JsonConvert.DeserializeObject<LocaleResourceResponse>(e.Message);
+				if (deviceInfoResponse?.Response?.Locale == null)
+				{
+					return;
+				}
 				var rcInfo = new RcDeviceInfo
 				{
 					Id = deviceInfoResponse.Response.Locale.DeviceId,
