@@ -152,17 +152,34 @@ namespace Brirolin.Shared.Data.Wss
 				}
 			);
 
-			await websocketClient.ConnectAsync(new Uri(wssUrl), TimeSpan.Zero);
+			try
+			{
+				await websocketClient.ConnectAsync(new Uri(wssUrl), TimeSpan.Zero);
+			}
+			catch
+			{
+				disposableMessageReceiver?.Dispose();
+				disposableWebsocketStatus?.Dispose();
+				websocketClient.Dispose();
+				websocketClient = null;
+				throw;
+			}
 			
 			socketConnected = true;
 		}
 
 		private static async Task DisconnectSocketAsync()
 		{
-			await websocketClient.DisconnectAsync();
+			if (websocketClient != null)
+			{
+				await websocketClient.DisconnectAsync();
+				websocketClient.Dispose();
+				websocketClient = null;
+			}
+			socketConnected = false;
 
-			disposableMessageReceiver.Dispose();
-			disposableWebsocketStatus.Dispose();
+			disposableMessageReceiver?.Dispose();
+			disposableWebsocketStatus?.Dispose();
 		}
 	}
 
