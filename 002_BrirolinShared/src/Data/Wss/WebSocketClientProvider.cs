@@ -55,7 +55,7 @@ namespace Brirolin.Shared.Data.Wss
 
 		private async Task SendMessageAsync(string message)
 		{
-			string localeJson = "GET /rc/locale HTTP/1.1";
+			string localeJson = $"GET {message} HTTP/1.1";
 			byte[] localeJsonByte = Encoding.UTF8.GetBytes(localeJson);
 			ArraySegment<byte> localeJsonArray = new ArraySegment<byte>(localeJsonByte);
 			await client.SendAsync(localeJsonArray, WebSocketMessageType.Text, true, cts.Token);
