@@ -189,9 +189,8 @@ namespace Brirolin.Shared.Services
         }
 
         /// <summary>
-        /// Compares UTC values against DateTime.Today and the "next day" test, which use local
-        /// dates. Also, the 04:00 cut-off for tomorrow is checked on the UTC hour while the 18:00
-        /// cut-off is checked on the local hour.
+        /// The "today" and "next day" tests and the 04:00 and 18:00 cut-offs use the local start
+        /// time.
         /// </summary>
         public string GetFriendlyBroadcastDayWithShortDayString(DateTime startTimeUtc, DateTime endTimeUtc)
         {
@@ -212,7 +211,7 @@ namespace Brirolin.Shared.Services
             }
             else
             {
-                if (startTimeUtc.Date == DateTime.Today)
+                if (startTimeUtc.ToLocalTime().Date == DateTime.Today)
                 {
                     if (startTimeUtc < timeNow)
                     {
@@ -229,9 +228,9 @@ namespace Brirolin.Shared.Services
                             startTimeUtc.ToLocalTime().ToString("HH:mm"));
                     }
                 }
-                else if (IsDateTimeNextDay(startTimeUtc))
+                else if (IsDateTimeNextDay(startTimeUtc.ToLocalTime()))
                 {
-                    if (startTimeUtc.Hour < 4)
+                    if (startTimeUtc.ToLocalTime().Hour < 4)
                     {
                         friendlierWhen = string.Format(_stringResourceProvider.Get("zoom_tonight"),
                             startTimeUtc.ToLocalTime().ToString("HH:mm"));
@@ -269,7 +268,7 @@ namespace Brirolin.Shared.Services
             {
                 return startTimeUtc.ToLocalTime().ToString("ddd dd MMM");
             }
-            if (startTimeUtc.Date == DateTime.Today)
+            if (startTimeUtc.ToLocalTime().Date == DateTime.Today)
             {
                 // Only true when the start is at 23:00 UTC or later and falls before 01:00 local
                 // time, which labels it "tonight" before the on-now check runs.
@@ -289,9 +288,9 @@ namespace Brirolin.Shared.Services
                     friendlierWhen = _stringResourceProvider.Get("zoom_tonight");
                 }
             }
-            else if (IsDateTimeNextDay(startTimeUtc))
+            else if (IsDateTimeNextDay(startTimeUtc.ToLocalTime()))
             {
-                if (startTimeUtc.Hour < 4)
+                if (startTimeUtc.ToLocalTime().Hour < 4)
                 {
                     friendlierWhen = _stringResourceProvider.Get("zoom_tonight");
                 }
