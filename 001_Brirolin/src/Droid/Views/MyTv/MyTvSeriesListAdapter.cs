@@ -116,6 +116,11 @@ namespace Brirolin.Droid.Views.MyTv
 
         protected override void OnClick(int position)
         {
+            if (position < 0)
+            {
+                return;
+            }
+
             var model = _models[position];
 
             ItemClick?.Invoke(this, model);

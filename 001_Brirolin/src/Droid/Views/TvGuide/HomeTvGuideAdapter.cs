@@ -172,6 +172,11 @@ namespace Brirolin.Droid.Views.TvGuide
 
         protected override void OnClick(int position)
         {
+            if (position < 0)
+            {
+                return;
+            }
+
             var model = _models[position];
             ItemClick?.Invoke(this, model);
         }
