@@ -134,7 +134,9 @@ namespace Brirolin.Tests
         {
             var data = _servers.NewDataDir();
             Directory.CreateDirectory(Path.Combine(data, "shared_prefs"));
-            File.WriteAllText(Path.Combine(data, "shared_prefs", "Settings.json"), "{\"HasAppLaunchedBefore\":true,\"AppVersion\":150}");
+            // The older version's own settings, with vibration and low data on.
+            File.WriteAllText(Path.Combine(data, "shared_prefs", "Settings.json"), "{\"HasAppLaunchedBefore\":true,\"AppVersion\":150," +
+                "\"android_settings\":\"{\\\"FirstRun\\\":false,\\\"Vibration\\\":true,\\\"LowData\\\":true}\"}");
             File.WriteAllText(Path.Combine(data, "shared_prefs", "GenericDataStore.json"), DueRatePrompt);
 
             var output = _servers.Run(data, "wait 4000", "screen", "tap continueButton", "wait 1000", "screen");
@@ -146,6 +148,10 @@ namespace Brirolin.Tests
             // The new version waits for its own sessions before asking for a rating: this is its first.
             var rateApp = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "shared_prefs", "GenericDataStore.json")))!;
             Assert.Equal(1, (int)JsonNode.Parse((string)rateApp["Brirolin.Shared.Models.RateApp"]!)!["TotalSessions"]!);
+            // The older settings are carried over as they were.
+            var settings = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "shared_prefs", "Settings.json")))!;
+            Assert.True((bool)settings["VibrationAllowed"]!);
+            Assert.True((bool)settings["LowData"]!);
         }
 
         [Fact]
