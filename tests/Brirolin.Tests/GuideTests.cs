@@ -221,7 +221,8 @@ namespace Brirolin.Tests
         {
             var output = _servers.RunWith(new[] { ("BRIROLIN_LOG", "1") }, InstalledApp(), "wait 4000", "tap menu_action_tv_guid",
                 "wait 2500", "network off", "wait 300", "screen", "tap now_next_list[0]", "wait 2800",
-                "screen", "back", "wait 500", "network on", "wait 500", "screen", "wait 2500");
+                "screen", "back", "wait 500", "network on", "wait 500", "screen", "wait 2500",
+                "tap now_next_list[0]", "wait 2800", "network off", "wait 300", "network on", "wait 2500", "screen");
             var screens = output.Split("> screen").Skip(1).ToArray();
 
             Assert.Contains("TextView \"You are offline\"", screens[0]);
@@ -230,6 +231,9 @@ namespace Brirolin.Tests
             Assert.Contains("#btnIconWatchOnDevice (tap) (disabled)", screens[1]);
             Assert.Contains("You are back online", screens[2]);
             Assert.Contains("I/SyncManager: Sync started", output.Substring(output.IndexOf("> network on")));
+            // Back online, a detail loads again and lists each other showing once.
+            var days = Regex.Matches(screens[3], "#tvDay \"([^\"]+)\"").Select(m => m.Groups[1].Value).ToList();
+            Assert.True(days.Count > 1 && days.Distinct().Count() == days.Count, string.Join(" | ", days));
         }
 
         [Fact]
