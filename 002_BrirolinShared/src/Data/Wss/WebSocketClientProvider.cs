@@ -21,9 +21,7 @@ namespace Brirolin.Shared.Data.Wss
 			await ConnectToServerAsync(baseUrl);
 			await SendMessageAsync(endpoint);
 
-			var res = await ReadMessage();
-
-			return res;
+			return await ReadMessage();
 		}
 
 		private async Task<string> ReadMessage()
@@ -38,8 +36,8 @@ namespace Brirolin.Shared.Data.Wss
 				return string.Empty;
 			}
 
-			var ack = Enumerable.Take(Enumerable.Skip(ms.AsEnumerable(), ms.Offset), res.Count).ToArray();
-			var str = Encoding.UTF8.GetString(ack);
+			var receivedBytes = Enumerable.Take(Enumerable.Skip(ms.AsEnumerable(), ms.Offset), res.Count).ToArray();
+			var str = Encoding.UTF8.GetString(receivedBytes);
 			Console.WriteLine("Received: {0}", str);
 			return str;
 		}
@@ -55,10 +53,10 @@ namespace Brirolin.Shared.Data.Wss
 
 		private async Task SendMessageAsync(string message)
 		{
-			string localeJson = $"GET {message} HTTP/1.1";
-			byte[] localeJsonByte = Encoding.UTF8.GetBytes(localeJson);
-			ArraySegment<byte> localeJsonArray = new ArraySegment<byte>(localeJsonByte);
-			await client.SendAsync(localeJsonArray, WebSocketMessageType.Text, true, cts.Token);
+			string request = $"GET {message} HTTP/1.1";
+			byte[] requestBytes = Encoding.UTF8.GetBytes(request);
+			ArraySegment<byte> requestBuffer = new ArraySegment<byte>(requestBytes);
+			await client.SendAsync(requestBuffer, WebSocketMessageType.Text, true, cts.Token);
 		}
 
 		private void ClientConnectionState()

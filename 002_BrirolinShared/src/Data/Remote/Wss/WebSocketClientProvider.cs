@@ -47,7 +47,7 @@ namespace Brirolin.Shared.Data.Remote.Wss
 
         }
 
-        bool callvak(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        bool AcceptAnyServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
             return true;
         }
@@ -58,10 +58,10 @@ namespace Brirolin.Shared.Data.Remote.Wss
             client.Options.SetRequestHeader("User-Agent",
                 "freetimerc/3.0 CynotixApp/3.2 iphone4/6.1.3 (apple; Sam Example's iphone4)");
             await client.ConnectAsync(new Uri(url), cts.Token);
-            amt();
+            ClientConnectionState();
         }
 
-        void amt()
+        void ClientConnectionState()
         {
             Console.WriteLine($"Websocket state {client.State}");
         }
