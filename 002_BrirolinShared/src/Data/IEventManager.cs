@@ -13,10 +13,7 @@ namespace Brirolin.Shared.Data
         /// isFullSync false asks for a lighter refresh; the result reports success.
         /// </summary>
         Task<bool> Sync(bool isFullSync = true);
-        /// <summary>
-        /// Despite its name, addDays is the end of the window as a date.
-        /// </summary>
-        Task<Event[]> GetEventsByChannelId(DateTime startDateUtc, DateTime addDays, int placeholderSvcId);
+        Task<Event[]> GetEventsByChannelId(DateTime startDateUtc, DateTime endUtc, int placeholderSvcId);
         Task<Event[]> GetNowEvents();
         Task<Event[]> GetNextEvents();
         /// <summary>

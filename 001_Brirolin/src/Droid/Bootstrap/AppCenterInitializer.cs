@@ -63,11 +63,11 @@ namespace Brirolin.Droid.Bootstrap
                 // Each connection type is appended with a trailing space, e.g. two types give
                 // "WiFi Cellular ". ConnectionType starts null, and C# string concatenation treats
                 // null as empty.
-                foreach (var bandwidths in CrossConnectivity.Current.ConnectionTypes)
-                    deviceInfo.ConnectionType = deviceInfo.ConnectionType + bandwidths.ToString() + " ";
+                foreach (var connectionType in CrossConnectivity.Current.ConnectionTypes)
+                    deviceInfo.ConnectionType = deviceInfo.ConnectionType + connectionType.ToString() + " ";
                 // Bandwidths are joined the same way, one trailing space per value.
-                foreach (var bandwidths in CrossConnectivity.Current.Bandwidths)
-                    deviceInfo.Bandwith = deviceInfo.Bandwith + bandwidths + " ";
+                foreach (var bandwidth in CrossConnectivity.Current.Bandwidths)
+                    deviceInfo.Bandwith = deviceInfo.Bandwith + bandwidth + " ";
 
                 return deviceInfo;
             }

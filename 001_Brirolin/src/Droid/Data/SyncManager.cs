@@ -83,9 +83,9 @@ namespace Brirolin.Droid.Data
         // Events and player images are synced only after recordings, deep links, channels and
         // showcase have finished.
         var eventSync = _eventManager.Sync(true);
-        var teamsSync = _imageManager.SyncPlayersImagesAsync();
+        var playerImagesSync = _imageManager.SyncPlayersImagesAsync();
 
-        Task.WaitAll(eventSync, teamsSync);
+        Task.WaitAll(eventSync, playerImagesSync);
 
         // Not awaited, so "SyncComplete" can be sent before the channel images are done.
         Task.Run(async () =>

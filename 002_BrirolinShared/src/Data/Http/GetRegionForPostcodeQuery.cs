@@ -76,8 +76,7 @@ namespace Brirolin.Shared.Data.Http
         private string CleanupPostcode(string postcode)
         {
             // Spaces are removed and letters lowered, so " SW1A 1AA " becomes "sw1a1aa".
-            var uppercasePostcode = postcode == null ? "" : postcode.Trim().Replace(" ", "").ToLower();
-            return uppercasePostcode;
+            return postcode == null ? "" : postcode.Trim().Replace(" ", "").ToLower();
         }
 
         private async Task<Region> ExecuteRegionQuery(string postcode)
@@ -114,8 +113,7 @@ namespace Brirolin.Shared.Data.Http
                                         using (var jsonTextReader = new Newtonsoft.Json.JsonTextReader(streamReader))
                                         {
                                             var jsonSerializer = new Newtonsoft.Json.JsonSerializer();
-                                            var regionList = jsonSerializer.Deserialize<Region>(jsonTextReader);
-                                            return regionList;
+                                            return jsonSerializer.Deserialize<Region>(jsonTextReader);
                                         }
                                     }
                                 }

@@ -419,20 +419,20 @@ namespace Brirolin.Droid.Views.Onboarding
             // Focus is moved away first so the picker does not reopen when focus returns to this
             // field after the dialog closes.
             _customerGroup.RequestFocus();
-            ShowCountryPicker();
+            ShowCountyPicker();
         }
 
         private void CountyEdit_Click(object sender, EventArgs e)
         {
-            ShowCountryPicker();
+            ShowCountyPicker();
         }
 
-        private void ShowCountryPicker()
+        private void ShowCountyPicker()
         {
             // The tag lookup stops a second picker being stacked when click and focus events both
             // fire.
-            var countryFragment = FragmentManager.FindFragmentByTag("CountyPickerDialogFragment");
-            if (countryFragment != null)
+            var existingPicker = FragmentManager.FindFragmentByTag("CountyPickerDialogFragment");
+            if (existingPicker != null)
             {
                 return;
             }
@@ -460,8 +460,8 @@ namespace Brirolin.Droid.Views.Onboarding
 
         private void ShowProductPicker()
         {
-            var countryFragment = FragmentManager.FindFragmentByTag("ProductsPickerDialogFragment");
-            if (countryFragment != null)
+            var existingPicker = FragmentManager.FindFragmentByTag("ProductsPickerDialogFragment");
+            if (existingPicker != null)
             {
                 return;
             }

@@ -124,10 +124,9 @@ namespace Brirolin.Droid.Views.SettingsNs
             FontHelper.SetTypeFace(FontHelper.Body, _vibration);
             _vibration.SetSwitchTypeface(FontHelper.Body);
 
-            // Despite its name, this flag is true when the build allows adult channels, and the
-            // adult switch is hidden only when it is false.
-            bool hideCertificateSettings = _buildConfiguration.AllowsAdultChannels;
-            if (!hideCertificateSettings)
+            // The adult switch is hidden when the build does not allow adult channels.
+            bool allowsAdultChannels = _buildConfiguration.AllowsAdultChannels;
+            if (!allowsAdultChannels)
             {
                 _adult.Visibility = ViewStates.Gone;
             }
@@ -152,7 +151,7 @@ namespace Brirolin.Droid.Views.SettingsNs
 
             // The early divider separates the adult switch and the region row, so it is hidden
             // only when both of them are hidden.
-            if (!hideCertificateSettings && fixedRegion)
+            if (!allowsAdultChannels && fixedRegion)
             {
                 TextView regionDividerEarly = FindViewById<TextView>(Resource.Id.regionDividerEarly);
                 regionDividerEarly.Visibility = ViewStates.Gone;

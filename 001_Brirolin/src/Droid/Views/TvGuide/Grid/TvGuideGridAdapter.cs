@@ -387,16 +387,16 @@ namespace Brirolin.Droid.Views.TvGuide.Grid
 
             var isDeepLinkedOnDemand = channel.EpisodeDeepLink && model.OnDemandStartUtc <= now && model.OnDemandEndUtc >= now;
             var isDeepLinkedSimulcast = channel.SimulcastDeepLink && isActive;
-            // Despite its name, this is true when the event should look current: it is live,
-            // upcoming, or still reachable through an on-demand or simulcast link. Only events
-            // that are past and unlinked get the past colour.
-            var isPastIncludingDeepLink = isActive || isPlanned || isDeepLinkedOnDemand || isDeepLinkedSimulcast;
+            // True when the event should look current: it is live, upcoming, or still reachable
+            // through an on-demand or simulcast link. Only events that are past and unlinked get
+            // the past colour.
+            var looksCurrent = isActive || isPlanned || isDeepLinkedOnDemand || isDeepLinkedSimulcast;
 
             eventHolder.Time.Text = model.StartTimeToDisplay;
-            eventHolder.Time.SetTextColor(isPastIncludingDeepLink ? _timeColor : _pastColor);
+            eventHolder.Time.SetTextColor(looksCurrent ? _timeColor : _pastColor);
 
             eventHolder.Name.Text = model.Name;
-            eventHolder.Name.SetTextColor(isPastIncludingDeepLink ? _nameColor : _pastColor);
+            eventHolder.Name.SetTextColor(looksCurrent ? _nameColor : _pastColor);
 
             eventHolder.DeepLink.Visibility = isDeepLinkedOnDemand || isDeepLinkedSimulcast ? ViewStates.Visible : ViewStates.Gone;
             
