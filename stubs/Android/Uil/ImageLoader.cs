@@ -384,10 +384,3 @@ namespace Com.Nostra13.Universalimageloader.Core
     }
 }
 
-namespace UniversalImageLoader.Core
-{
-    // The app's OnboardingActivity imports this namespace of an older binding; it needs to exist.
-    internal static class NamespaceMarker
-    {
-    }
-}

@@ -15,7 +15,7 @@ using Brirolin.Shared.Interfaces;
 using Brirolin.Shared.Models;
 using Brirolin.Shared.Utilities;
 
-using UniversalImageLoader.Core;
+using Com.Nostra13.Universalimageloader.Core;
 using Brirolin.Shared.Data.Remote;
 using Brirolin.Shared.Data.Sql;
 using Brirolin.Shared.Data.Http;

@@ -11,8 +11,6 @@ using Brirolin.Shared.Models;
 using Brirolin.Shared.Utilities;
 using System;
 using System.Collections.Generic;
-using A = Android;
-using A4 = Android.Support;
 using Brirolin.Droid.Utilities;
 using Brirolin.Shared.Data;
 
@@ -46,7 +44,7 @@ namespace Brirolin.Droid.Views.Showcase
         /// Binds one showcase card; every image slot is set on each bind so a recycled row does not
         /// keep another item's pictures.
         /// </summary>
-        public override void OnBindViewHolder(A4.V7.Widget.RecyclerView.ViewHolder holder, int position)
+        public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
             ShowcaseEventViewHolder holderCast = holder as ShowcaseEventViewHolder;
             HomeShowcaseModel model = _models[position];
@@ -78,9 +76,9 @@ namespace Brirolin.Droid.Views.Showcase
         public int ImageWidthPxHint { get; set; } = -1;
         public int ImageHeightPxHint { get; set; } = -1;
 
-        public override A4.V7.Widget.RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
+        public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            A.Views.View view = A.Views.LayoutInflater.From(parent.Context)
+            View view = LayoutInflater.From(parent.Context)
                 .Inflate(Resource.Layout.homeshowcase_row, parent, false);
 
             return new ShowcaseEventViewHolder(view, OnClickWithDebounce);
@@ -116,9 +114,9 @@ namespace Brirolin.Droid.Views.Showcase
             NotifyDataSetChanged();
         }
 
-        public class ShowcaseEventViewHolder : A4.V7.Widget.RecyclerView.ViewHolder
+        public class ShowcaseEventViewHolder : RecyclerView.ViewHolder
         {
-            public ShowcaseEventViewHolder(A.Views.View itemView, Action<int> onClick) : base(itemView)
+            public ShowcaseEventViewHolder(View itemView, Action<int> onClick) : base(itemView)
             {
                 Thumbnail = itemView.FindViewById<ImageView>(Resource.Id.home_showcase_row_thumbnail);
                 Channel = itemView.FindViewById<ImageView>(Resource.Id.home_showcase_row_channel);

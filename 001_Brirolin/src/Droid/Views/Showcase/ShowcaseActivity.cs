@@ -18,7 +18,6 @@ using Brirolin.Shared;
 using Brirolin.Shared.Data.Files;
 using Brirolin.Shared.Utilities;
 using Brirolin.Shared.Models;
-using Charsequence = Java.Lang.ICharSequence;
 using Fragment = Android.Support.V4.App.Fragment;
 using FragmentManager = Android.Support.V4.App.FragmentManager;
 using FragmentTransaction = Android.Support.V4.App.FragmentTransaction;
@@ -336,8 +335,8 @@ namespace Brirolin.Droid.Views.Showcase
     public class ShowcasePagerAdapter : FragmentStatePagerAdapter
     {
         private bool _onDemandEnabled;
-        private Charsequence _onDemandTitle;
-        private Charsequence _onTvTitle;
+        private ICharSequence _onDemandTitle;
+        private ICharSequence _onTvTitle;
 
         /// <summary>
         /// On TV is the only page at index 0 when on demand is disabled; otherwise on demand is 0
@@ -387,7 +386,7 @@ namespace Brirolin.Droid.Views.Showcase
             }
         }
 
-        public override Charsequence GetPageTitleFormatted(int position)
+        public override ICharSequence GetPageTitleFormatted(int position)
         {
             if (!_onDemandEnabled || (position != 0))
             {

@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Support.V7.Widget;
 using Java.Interop;
 using Rectangle = System.Drawing.Rectangle;
-using RRRect = Android.Support.V7.Widget.RecyclerView.LayoutParams;
 
 namespace Brirolin.Droid.Views.Showcase
 {
@@ -241,7 +240,7 @@ namespace Brirolin.Droid.Views.Showcase
 
         public override RecyclerView.LayoutParams GenerateDefaultLayoutParams()
         {
-            return new RecyclerView.LayoutParams(RRRect.MatchParent, RRRect.WrapContent);
+            return new RecyclerView.LayoutParams(RecyclerView.LayoutParams.MatchParent, RecyclerView.LayoutParams.WrapContent);
         }
 
         public override void OnAdapterChanged(RecyclerView.Adapter oldAdapter, RecyclerView.Adapter newAdapter)
