@@ -38,8 +38,7 @@ namespace Brirolin.Droid.Adapters
                 items.Remove(evt);
             }
 
-            EarlierEventsAdapter ea = new EarlierEventsAdapter(context, items);
-            return ea;
+            return new EarlierEventsAdapter(context, items);
         }
         
         public EarlierEventsAdapter(Activity context, List<Event> items)

@@ -48,12 +48,11 @@ namespace Brirolin.Droid.Adapters
                 items.Remove(nextEvent);
             }
 
-            var la = new LaterEventsAdapter(context, items)
+            return new LaterEventsAdapter(context, items)
             {
                 NowEvent = nowEvent,
                 NextEvent = nextEvent
             };
-            return la;
         }
         
         

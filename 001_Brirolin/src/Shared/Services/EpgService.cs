@@ -51,8 +51,7 @@ namespace Brirolin.Shared.Services
             var url = $"{epgUrl}/json/nownextall/{region.BatId}/{region.RegionId}";
             // True is passed here, as GetDayList does for dontLoadFromCache, so now/next listings
             // skip cached data.
-            Channels response = await _channelsLoader.Load(url, true);
-            return response;
+            return await _channelsLoader.Load(url, true);
         }
         public async Task<Events> GetDayList(int channelNumber, int dayOffset, bool dontLoadFromCache = false)
         {
@@ -60,8 +59,7 @@ namespace Brirolin.Shared.Services
             // The day offset is used as given in the URL, so its meaning is decided by the server.
             var url = $"{epgUrl}/{Format}/daylist/{channelNumber}/{dayOffset}";
 
-            Events response = await _eventsLoader.Load(url, dontLoadFromCache);
-            return response;
+            return await _eventsLoader.Load(url, dontLoadFromCache);
         }
 
         public async Task<Events> LoadEventDetail(int channelNumber, int eventId)
@@ -71,8 +69,7 @@ namespace Brirolin.Shared.Services
             var url = $"{epgAboutUrl}/{Format}/about/{region.BatId}/{region.RegionId}/{channelNumber}/{eventId}";
 
             // Event details are loaded with the loader's default cache setting.
-            Events response = await _eventsLoader.Load(url);
-            return response;
+            return await _eventsLoader.Load(url);
         }
     }
 }

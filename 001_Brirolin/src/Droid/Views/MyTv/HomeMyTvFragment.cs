@@ -254,9 +254,7 @@ namespace Brirolin.Droid.Views.MyTv
         }
 
         public Android.Support.V4.Content.Loader OnCreateLoader(int id, Bundle args) {
-            var loader = new MyTvLoader(Activity, isPlanned);
-
-            return loader;
+            return new MyTvLoader(Activity, isPlanned);
         }
 
         public void OnLoadFinished(Android.Support.V4.Content.Loader loader, Java.Lang.Object data) {

@@ -53,7 +53,7 @@ namespace Brirolin.Droid.Views.Search
             base.OnCreate(savedInstanceState);
             // The searched title comes from the hosting activity's intent, not from the fragment
             // arguments, so every tab of one search shares it.
-            _eventTitle = ((Activity)base.Activity).Intent.GetStringExtra(EventTitle);
+            _eventTitle = Activity.Intent.GetStringExtra(EventTitle);
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

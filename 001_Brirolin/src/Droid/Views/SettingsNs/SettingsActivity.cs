@@ -549,11 +549,7 @@ namespace Brirolin.Droid.Views.SettingsNs
                 // Awaits here, so the UI updates below run on the UI thread when the caller
                 // started on it, which PopulateAll always does.
                 List<PairedDeviceRow> devices = await _pairingManager.GetPairedDevices();
-                var d = devices;
-                if (d == null)
-                {
-                    d = new List<PairedDeviceRow>();
-                }
+                var d = devices ?? new List<PairedDeviceRow>();
 
                 if (d.Count == 0)
                 {

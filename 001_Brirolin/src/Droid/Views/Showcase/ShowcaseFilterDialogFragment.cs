@@ -49,9 +49,9 @@ namespace Brirolin.Droid.Views.Showcase
             var list = new ListView(Activity);
             dialog.SetContentView(list);
 
-            var keys = (string[]) Arguments.GetStringArray(BundleKeys);
+            var keys = Arguments.GetStringArray(BundleKeys);
             var selectedKey = Arguments.GetString(BundleSelectedKey);
-            var values = (string[]) Arguments.GetStringArray(BundleValues);
+            var values = Arguments.GetStringArray(BundleValues);
             // IndexOf gives -1 when selectedKey is null or not among the keys, and then no row is
             // highlighted. Otherwise the key is mapped to its display value, because the adapter
             // only sees values.
@@ -80,9 +80,9 @@ namespace Brirolin.Droid.Views.Showcase
             var requestCode = Arguments.GetInt(BundleRequestCode);
             // Keys and values are read again from Arguments rather than kept in fields, so a click
             // after the fragment is recreated still resolves against the same arrays.
-            var keys = (string[]) Arguments.GetStringArray(BundleKeys);
+            var keys = Arguments.GetStringArray(BundleKeys);
             var key = keys[e.Position];
-            var values = (string[]) Arguments.GetStringArray(BundleValues);
+            var values = Arguments.GetStringArray(BundleValues);
             var value = values[e.Position];
             callback.OnItemSelected(requestCode, key, value);
         }

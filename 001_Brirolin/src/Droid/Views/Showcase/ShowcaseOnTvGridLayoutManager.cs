@@ -302,8 +302,7 @@ namespace Brirolin.Droid.Views.Showcase
             [Java.Interop.ExportField("CREATOR")]
             public static SaveStateCreator InitializeCreator()
             {
-                var creator = new SaveStateCreator();
-                return creator;
+                return new SaveStateCreator();
             }
 
             public void WriteToParcel(Parcel dest, [Android.Runtime.GeneratedEnum] ParcelableWriteFlags flags)

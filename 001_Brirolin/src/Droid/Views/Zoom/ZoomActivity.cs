@@ -480,14 +480,12 @@ namespace Brirolin.Droid.Views.Zoom
 					}
 			};
 
-			var json = JsonConvert.SerializeObject(zoomEvents);
-			return json;
+			return JsonConvert.SerializeObject(zoomEvents);
 		}
 
 		private static ZoomEvents RetrieveMarshalledEvents(string json)
 		{
-			var events = JsonConvert.DeserializeObject<ZoomEvents>(json);
-			return events;
+			return JsonConvert.DeserializeObject<ZoomEvents>(json);
 		}
 
 		private string MarshallAdapterState()
@@ -499,8 +497,7 @@ namespace Brirolin.Droid.Views.Zoom
 				SelectedItemDay = _loadedDays
 			};
 
-			var json = JsonConvert.SerializeObject(zoomEvents);
-			return json;
+			return JsonConvert.SerializeObject(zoomEvents);
 		}
 	}
 }

@@ -259,7 +259,7 @@ namespace Brirolin.Droid.Views.TvGuide.Grid
             image.SetImageResource(resId);
 
             var layoutParams = new LinearLayout.LayoutParams(
-            (int)ViewGroup.LayoutParams.WrapContent, (int)ViewGroup.LayoutParams.WrapContent);
+            ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
 
             // add a bit of margin to the right side
             var spacer = (int)(Resources.DisplayMetrics.Density * 8.0f);
@@ -707,8 +707,7 @@ namespace Brirolin.Droid.Views.TvGuide.Grid
         /// </summary>
         private DateTime MergeDates(DateTime day, DateTime hours)
         {
-            var result = new DateTime(day.Year, day.Month, day.Day, hours.Hour, hours.Minute, hours.Second);
-            return result;
+            return new DateTime(day.Year, day.Month, day.Day, hours.Hour, hours.Minute, hours.Second);
         }
 
         #endregion

@@ -281,9 +281,7 @@ namespace Brirolin.Droid.Views.TvGuide.NowNext
             var m  = context.Resources.DisplayMetrics;
             var w  = m.WidthPixels - centerX;
             var h  = m.HeightPixels - centerY;
-            var hyp = (float)Java.Lang.Math.Hypot(w, h);
-
-            return hyp;
+            return (float)Java.Lang.Math.Hypot(w, h);
         }
         #endregion Show
 
