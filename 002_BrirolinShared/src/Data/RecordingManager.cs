@@ -293,7 +293,7 @@ namespace Brirolin.Shared.Data
             {
                 Index = null,
                 Kind = 2,
-                Action = 1,
+                Action = RpData.ActionAdd,
                 EventID = source.EvtId,
                 SVCID = source.SvcId,
                 ChannelNumber = source.SvcId,

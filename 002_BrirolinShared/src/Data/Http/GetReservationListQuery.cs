@@ -147,7 +147,7 @@ namespace Brirolin.Shared.Data.Http
             // If one or more recordings match a series that's also in the upcoming recordings,
             // treat all those recordings as part of that series.
             var seriesScriDs = reservations.PlannedList.Planned
-                .Where(p => p.Repeat == 4) // series
+                .Where(p => p.Repeat == RpData.RepeatSeries)
                 .Select(p => p.SCRID)
                 .Distinct()
                 .ToList();

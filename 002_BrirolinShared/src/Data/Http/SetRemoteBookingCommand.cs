@@ -148,7 +148,7 @@ namespace Brirolin.Shared.Data.Http
         {
             var msgBody = new RemoteBookingBody();
             // Series bookings send Repeat 4; single bookings send 1.
-            var repeat = recordSeries ? 4 : 1;
+            var repeat = recordSeries ? RpData.RepeatSeries : RpData.RepeatSingle;
             msgBody.RpData.Add(new RpDataSender()
             {
                 ONID = programme.id,

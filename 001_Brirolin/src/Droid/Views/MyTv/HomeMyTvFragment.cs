@@ -180,7 +180,7 @@ namespace Brirolin.Droid.Views.MyTv
             // We may have optimistic deletions which are not yet synced with the PVR.
             // We want to remove these items which have already been deleted locally.
             var pendingDeletes = unsynchedRecordings
-                .Where(u => 2 == u.Action && u.Result == 0)
+                .Where(u => RpData.ActionDelete == u.Action && u.Result == 0)
                 .ToList();
 
             var pendingItems = savedItems

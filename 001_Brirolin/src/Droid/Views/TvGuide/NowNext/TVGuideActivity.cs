@@ -82,7 +82,7 @@ namespace Brirolin.Droid.Views.TvGuide.NowNext
         private List<Channel> _channelList;
         private int _furthestViewedChannel;
         private List<Genre> _genres;
-        private int SelectedChannelId { get; set; } = -1;
+        private int SelectedChannelId { get; set; } = NotSet;
         private Dictionary<PagerItem, BaseEventFragment<Event>> _fragments;
 
         private Dictionary<PagerItem, BaseEventFragment<Event>> Fragments =>
