@@ -87,15 +87,15 @@ namespace Brirolin.Droid.Utilities
         /// <summary>
         /// Constructor
         /// </summary>
-        /// <param name="a">The hosting activity</param>
+        /// <param name="activity">The hosting activity</param>
         /// <param name="host">Interface to host class</param>
         /// <param name="itemDetail">event which you want to record</param>
         /// <param name="eventTheme">Theme constant from ThemeFlags</param>
         /// <param name="recordingManager">Manager used to request recordings</param>
         /// <param name="getDialogTheme">Function that returns the correct theme id for Dialog creation</param>
-        public RemoteRecordHelper(BaseActivity a, IRemoteRecordHelperHost host, Event itemDetail, int eventTheme, IRecordingManager recordingManager, Func<int> getDialogTheme)
+        public RemoteRecordHelper(BaseActivity activity, IRemoteRecordHelperHost host, Event itemDetail, int eventTheme, IRecordingManager recordingManager, Func<int> getDialogTheme)
         {
-            _actvity = a;
+            _actvity = activity;
             _eventToRecord = itemDetail;
             _eventTheme = eventTheme;
             _recordingManager = recordingManager;

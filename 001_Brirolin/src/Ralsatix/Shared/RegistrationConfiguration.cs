@@ -5,7 +5,7 @@ namespace Ralsatix.Shared
 {
     public class RegistrationConfiguration : IRegistrationConfiguration
     {
-        #region ction
+        #region Construction
 
         /// <summary>
         ///  Creates a new instance of <see cref="RegistrationConfiguration"/> 

@@ -113,19 +113,15 @@ namespace Brirolin.Droid.Views.TvGuide
             holderTyped.Title.Text = model.EventName;
             holderTyped.Time.Text = model.EventTime;
 
-            var imgWidth = holderTyped.ItemView.LayoutParameters.Width;
-            var imgHeight = holderTyped.ItemView.LayoutParameters.Height;
             // Preview and channel images go through the image manager so the URLs match its cache
             // keys; the preview uses the disk and memory cache options set in the constructor.
-            var locationString = _imageManager.GetUrlForCache(model.PreviewImageUrl, Brirolin.Shared.Data.ImageType.Preview, true, true);
+            var previewImageUrl = _imageManager.GetUrlForCache(model.PreviewImageUrl, Brirolin.Shared.Data.ImageType.Preview, true, true);
 
-            ImageLoader.Instance.DisplayImage(locationString, holderTyped.Thumbnail, _imageOptions, new MySimpleImageLoadingListener(CynotixTheme.Showcase, null));
+            ImageLoader.Instance.DisplayImage(previewImageUrl, holderTyped.Thumbnail, _imageOptions, new MySimpleImageLoadingListener(CynotixTheme.Showcase, null));
 
-            var imgWidth1 = holderTyped.Channel.LayoutParameters.Width;
-            var imgHeight1 = holderTyped.Channel.LayoutParameters.Height;
-            var locationString1 = _imageManager.GetUrlForCache(model.ChannelImageUrl, Brirolin.Shared.Data.ImageType.Channel, true, false);
+            var channelImageUrl = _imageManager.GetUrlForCache(model.ChannelImageUrl, Brirolin.Shared.Data.ImageType.Channel, true, false);
 
-            ImageLoader.Instance.DisplayImage(locationString1, holderTyped.Channel);
+            ImageLoader.Instance.DisplayImage(channelImageUrl, holderTyped.Channel);
 
             // The visibility is set on every bind because recycled rows keep their previous state.
             holderTyped.Film.Visibility = model.IsFilm ? ViewStates.Visible : ViewStates.Gone;

@@ -1273,11 +1273,11 @@ namespace Brirolin.Droid.Views.Zoom
         /// </summary>
         private class OtherEpisodesClickListener : Java.Lang.Object, View.IOnClickListener
         {
-            private readonly ZoomFragment _a;
+            private readonly ZoomFragment _fragment;
 
-            public OtherEpisodesClickListener(ZoomFragment a)
+            public OtherEpisodesClickListener(ZoomFragment fragment)
             {
-                _a = a;
+                _fragment = fragment;
             }
 
             public void OnClick(View v)
@@ -1288,14 +1288,14 @@ namespace Brirolin.Droid.Views.Zoom
                 var eventId = (int) v.GetTag(Resource.String.TagTransientEventId);
                 var localId = (string) v.GetTag(Resource.String.TagLocalId);
 
-                var intent = new Intent(_a.Activity, typeof(ZoomActivity));
-                intent.PutExtra("themeId", _a.ThemeId);
-                intent.PutExtra("titleId", _a._titleId);
+                var intent = new Intent(_fragment.Activity, typeof(ZoomActivity));
+                intent.PutExtra("themeId", _fragment.ThemeId);
+                intent.PutExtra("titleId", _fragment._titleId);
                 intent.PutExtra("eventId", eventId);
                 intent.PutExtra("serviceId", serviceId);
                 intent.PutExtra("localId", localId);
 
-                _a.StartActivity(intent);
+                _fragment.StartActivity(intent);
             }
         }
 
