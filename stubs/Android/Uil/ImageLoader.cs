@@ -296,7 +296,11 @@ namespace Com.Nostra13.Universalimageloader.Core
         {
             options = options ?? Configuration.Options;
             _viewUris.AddOrUpdate(imageView, uri);
-            if (options.ImageOnLoading != 0)
+            if (string.IsNullOrEmpty(uri))
+            {
+                imageView.SetImageDrawable(null);
+            }
+            else if (options.ImageOnLoading != 0)
             {
                 imageView.SetImageResource(options.ImageOnLoading);
             }
@@ -380,10 +384,3 @@ namespace Com.Nostra13.Universalimageloader.Core
     }
 }
 
-namespace UniversalImageLoader.Core
-{
-    // The app's OnboardingActivity imports this namespace of an older binding; it needs to exist.
-    internal static class NamespaceMarker
-    {
-    }
-}

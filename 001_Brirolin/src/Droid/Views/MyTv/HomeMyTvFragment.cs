@@ -180,7 +180,7 @@ namespace Brirolin.Droid.Views.MyTv
             // We may have optimistic deletions which are not yet synced with the PVR.
             // We want to remove these items which have already been deleted locally.
             var pendingDeletes = unsynchedRecordings
-                .Where(u => 2 == u.Action && u.Result == 0)
+                .Where(u => RpData.ActionDelete == u.Action && u.Result == 0)
                 .ToList();
 
             var pendingItems = savedItems
@@ -254,9 +254,7 @@ namespace Brirolin.Droid.Views.MyTv
         }
 
         public Android.Support.V4.Content.Loader OnCreateLoader(int id, Bundle args) {
-            var loader = new MyTvLoader(Activity, isPlanned);
-
-            return loader;
+            return new MyTvLoader(Activity, isPlanned);
         }
 
         public void OnLoadFinished(Android.Support.V4.Content.Loader loader, Java.Lang.Object data) {

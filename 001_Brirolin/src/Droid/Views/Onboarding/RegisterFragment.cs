@@ -248,14 +248,17 @@ namespace Brirolin.Droid.Views.Onboarding
             ConfigureVisibleFields();
 
             // Applies the enabled or disabled look to the product field to match the radio state
-            // the view was created with; DisableProductField also clears _productKey.
+            // the view was created with; the key restored in OnCreate is kept, since the radio
+            // state and text are restored only after this.
             if (_customerYesRadio.Checked)
             {
                 EnableProductField();
             }
             else
             {
+                var restoredProductKey = _productKey;
                 DisableProductField();
+                _productKey = restoredProductKey;
             }
 
             return view;
@@ -416,20 +419,20 @@ namespace Brirolin.Droid.Views.Onboarding
             // Focus is moved away first so the picker does not reopen when focus returns to this
             // field after the dialog closes.
             _customerGroup.RequestFocus();
-            ShowCountryPicker();
+            ShowCountyPicker();
         }
 
         private void CountyEdit_Click(object sender, EventArgs e)
         {
-            ShowCountryPicker();
+            ShowCountyPicker();
         }
 
-        private void ShowCountryPicker()
+        private void ShowCountyPicker()
         {
             // The tag lookup stops a second picker being stacked when click and focus events both
             // fire.
-            var countryFragment = FragmentManager.FindFragmentByTag("CountyPickerDialogFragment");
-            if (countryFragment != null)
+            var existingPicker = FragmentManager.FindFragmentByTag("CountyPickerDialogFragment");
+            if (existingPicker != null)
             {
                 return;
             }
@@ -457,8 +460,8 @@ namespace Brirolin.Droid.Views.Onboarding
 
         private void ShowProductPicker()
         {
-            var countryFragment = FragmentManager.FindFragmentByTag("ProductsPickerDialogFragment");
-            if (countryFragment != null)
+            var existingPicker = FragmentManager.FindFragmentByTag("ProductsPickerDialogFragment");
+            if (existingPicker != null)
             {
                 return;
             }

@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Support.V7.Widget;
 using Java.Interop;
 using Rectangle = System.Drawing.Rectangle;
-using RRRect = Android.Support.V7.Widget.RecyclerView.LayoutParams;
 
 namespace Brirolin.Droid.Views.Showcase
 {
@@ -38,17 +37,20 @@ namespace Brirolin.Droid.Views.Showcase
 
         /// <summary>
         /// Rectangles are rebuilt only when the adapter structure changed. On any other layout
-        /// pass, existing children stay where they are.
+        /// pass, the visible children are laid out again with the existing rectangles.
         /// </summary>
         public override void OnLayoutChildren(RecyclerView.Recycler recycler, RecyclerView.State state)
         {
             var structureChanged = state.DidStructureChange();
+            DetachAndScrapAttachedViews(recycler);
             if (!structureChanged)
             {
+                foreach (var position in GetVisiblePositions())
+                {
+                    AddItemAtPosition(recycler, position);
+                }
                 return;
             }
-
-            DetachAndScrapAttachedViews(recycler);
 
             // Cell height follows the aspect ratio. With Width 1000 and 4 columns, a cell is
             // 250x141 and the lead tile is 500x282. Integer division drops leftover pixels.
@@ -238,7 +240,7 @@ namespace Brirolin.Droid.Views.Showcase
 
         public override RecyclerView.LayoutParams GenerateDefaultLayoutParams()
         {
-            return new RecyclerView.LayoutParams(RRRect.MatchParent, RRRect.WrapContent);
+            return new RecyclerView.LayoutParams(RecyclerView.LayoutParams.MatchParent, RecyclerView.LayoutParams.WrapContent);
         }
 
         public override void OnAdapterChanged(RecyclerView.Adapter oldAdapter, RecyclerView.Adapter newAdapter)
@@ -257,7 +259,7 @@ namespace Brirolin.Droid.Views.Showcase
             var offset = rectangle.Top;
             // The target row is placed at the top unless that would scroll past the end, in which
             // case the last screenful is shown.
-            _verticalOffset = offset + Height < _totalItemsHeight ? offset : _totalItemsHeight - Height;
+            _verticalOffset = offset + Height < _totalItemsHeight ? offset : Math.Max(0, _totalItemsHeight - Height);
             RequestLayout();
         }
 
@@ -300,8 +302,7 @@ namespace Brirolin.Droid.Views.Showcase
             [Java.Interop.ExportField("CREATOR")]
             public static SaveStateCreator InitializeCreator()
             {
-                var creator = new SaveStateCreator();
-                return creator;
+                return new SaveStateCreator();
             }
 
             public void WriteToParcel(Parcel dest, [Android.Runtime.GeneratedEnum] ParcelableWriteFlags flags)

@@ -633,10 +633,7 @@ namespace Brirolin.Droid.Views.Zoom
             // get data immediately
             if (ChosenTheme == ThemeFlags.Showcase)
             {
-                // This call is not awaited, because LoadBasicShowcaseEvent is synchronous and
-                // starts LoadBasicEvent without waiting for it. _item may therefore still be null
-                // when the checks below run.
-                LoadBasicShowcaseEvent();
+                await LoadBasicShowcaseEvent();
             }
             else if (ChosenTheme == ThemeFlags.SavedItems)
             {
@@ -790,15 +787,14 @@ namespace Brirolin.Droid.Views.Zoom
         }
 
         /// <summary>
-        /// Runs LoadBasicEvent without awaiting it, so its result may land after the caller has
-        /// moved on.
+        /// Starts LoadBasicEvent and returns its task for the caller to await.
         /// </summary>
-        private void LoadBasicShowcaseEvent()
+        private Task LoadBasicShowcaseEvent()
         {
             var showcaseRepository = ServiceLocator.Container.Resolve<IShowcaseRepository>();
             _showcaseEvent = showcaseRepository.GetEvent(ServiceId, EventId);
             
-            LoadBasicEvent();
+            return LoadBasicEvent();
         }
 
         /// <summary>
@@ -1249,6 +1245,8 @@ namespace Brirolin.Droid.Views.Zoom
             var count = adapter.Count;
             var eventClick = new OtherEpisodesClickListener(this);
 
+            layout.RemoveAllViews();
+
             for (var i = 0; i < count; i++)
             {
                 var view = adapter.GetView(i, null, layout);
@@ -1275,11 +1273,11 @@ namespace Brirolin.Droid.Views.Zoom
         /// </summary>
         private class OtherEpisodesClickListener : Java.Lang.Object, View.IOnClickListener
         {
-            private readonly ZoomFragment _a;
+            private readonly ZoomFragment _fragment;
 
-            public OtherEpisodesClickListener(ZoomFragment a)
+            public OtherEpisodesClickListener(ZoomFragment fragment)
             {
-                _a = a;
+                _fragment = fragment;
             }
 
             public void OnClick(View v)
@@ -1290,14 +1288,14 @@ namespace Brirolin.Droid.Views.Zoom
                 var eventId = (int) v.GetTag(Resource.String.TagTransientEventId);
                 var localId = (string) v.GetTag(Resource.String.TagLocalId);
 
-                var intent = new Intent(_a.Activity, typeof(ZoomActivity));
-                intent.PutExtra("themeId", _a.ThemeId);
-                intent.PutExtra("titleId", _a._titleId);
+                var intent = new Intent(_fragment.Activity, typeof(ZoomActivity));
+                intent.PutExtra("themeId", _fragment.ThemeId);
+                intent.PutExtra("titleId", _fragment._titleId);
                 intent.PutExtra("eventId", eventId);
                 intent.PutExtra("serviceId", serviceId);
                 intent.PutExtra("localId", localId);
 
-                _a.StartActivity(intent);
+                _fragment.StartActivity(intent);
             }
         }
 

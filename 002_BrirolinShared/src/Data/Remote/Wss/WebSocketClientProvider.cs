@@ -47,7 +47,7 @@ namespace Brirolin.Shared.Data.Remote.Wss
 
         }
 
-        bool callvak(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        bool AcceptAnyServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
             return true;
         }
@@ -58,10 +58,10 @@ namespace Brirolin.Shared.Data.Remote.Wss
             client.Options.SetRequestHeader("User-Agent",
                 "freetimerc/3.0 CynotixApp/3.2 iphone4/6.1.3 (apple; Sam Example's iphone4)");
             await client.ConnectAsync(new Uri(url), cts.Token);
-            amt();
+            ClientConnectionState();
         }
 
-        void amt()
+        void ClientConnectionState()
         {
             Console.WriteLine($"Websocket state {client.State}");
         }
@@ -69,7 +69,7 @@ namespace Brirolin.Shared.Data.Remote.Wss
         // Send a message to the WebSocket server
         async Task SendMessageAsync(string message)
         {
-            var messageToSend = "GET /rc/locale HTTP/1.1";
+            var messageToSend = $"GET {message} HTTP/1.1";
             var buffer = Encoding.UTF8.GetBytes(messageToSend);
             var messageBuffer = new ArraySegment<byte>(buffer);
             await client.SendAsync(messageBuffer, WebSocketMessageType.Text, true, cts.Token);

@@ -387,16 +387,16 @@ namespace Brirolin.Droid.Views.TvGuide.Grid
 
             var isDeepLinkedOnDemand = channel.EpisodeDeepLink && model.OnDemandStartUtc <= now && model.OnDemandEndUtc >= now;
             var isDeepLinkedSimulcast = channel.SimulcastDeepLink && isActive;
-            // Despite its name, this is true when the event should look current: it is live,
-            // upcoming, or still reachable through an on-demand or simulcast link. Only events
-            // that are past and unlinked get the past colour.
-            var isPastIncludingDeepLink = isActive || isPlanned || isDeepLinkedOnDemand || isDeepLinkedSimulcast;
+            // True when the event should look current: it is live, upcoming, or still reachable
+            // through an on-demand or simulcast link. Only events that are past and unlinked get
+            // the past colour.
+            var looksCurrent = isActive || isPlanned || isDeepLinkedOnDemand || isDeepLinkedSimulcast;
 
             eventHolder.Time.Text = model.StartTimeToDisplay;
-            eventHolder.Time.SetTextColor(isPastIncludingDeepLink ? _timeColor : _pastColor);
+            eventHolder.Time.SetTextColor(looksCurrent ? _timeColor : _pastColor);
 
             eventHolder.Name.Text = model.Name;
-            eventHolder.Name.SetTextColor(isPastIncludingDeepLink ? _nameColor : _pastColor);
+            eventHolder.Name.SetTextColor(looksCurrent ? _nameColor : _pastColor);
 
             eventHolder.DeepLink.Visibility = isDeepLinkedOnDemand || isDeepLinkedSimulcast ? ViewStates.Visible : ViewStates.Gone;
             
@@ -605,7 +605,7 @@ namespace Brirolin.Droid.Views.TvGuide.Grid
         /// Shrinks the unloaded neighbours of a just-loaded placeholder so they do not overlap the
         /// fetched events. For example, if the last new event ends at 21:30 and the next
         /// placeholder starts at 21:00, its start moves to 21:30. The previous placeholder's end
-        /// only ever moves later, up to the first event's start, and is never cut back.
+        /// is cut back to the first event's start when it runs past it, and is never extended.
         /// Placeholders already loaded are left as they are.
         /// </summary>
         private static void AdjustAdjacentPlaceholders(ChannelModel channel,
@@ -631,7 +631,7 @@ namespace Brirolin.Droid.Views.TvGuide.Grid
             if (previousIndex >= 0)
             {
                 var previous = channel.Placeholders[previousIndex];
-                if (!previous.IsLoaded && previous.EndUtc < firstEvent.StartUtc)
+                if (!previous.IsLoaded && previous.EndUtc > firstEvent.StartUtc)
                 {
                     previous.EndUtc = firstEvent.StartUtc;
                 }
