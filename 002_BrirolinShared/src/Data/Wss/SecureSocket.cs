@@ -158,10 +158,7 @@ namespace Brirolin.Shared.Data.Wss
 			}
 			catch
 			{
-				disposableMessageReceiver?.Dispose();
-				disposableWebsocketStatus?.Dispose();
-				websocketClient.Dispose();
-				websocketClient = null;
+				Dispose();
 				throw;
 			}
 			
