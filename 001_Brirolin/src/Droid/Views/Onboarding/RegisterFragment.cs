@@ -248,17 +248,14 @@ namespace Brirolin.Droid.Views.Onboarding
             ConfigureVisibleFields();
 
             // Applies the enabled or disabled look to the product field to match the radio state
-            // the view was created with; the key restored in OnCreate is kept, since the radio
-            // state and text are restored only after this.
+            // the view was created with.
             if (_customerYesRadio.Checked)
             {
                 EnableProductField();
             }
             else
             {
-                var restoredProductKey = _productKey;
                 DisableProductField();
-                _productKey = restoredProductKey;
             }
 
             return view;
@@ -383,7 +380,6 @@ namespace Brirolin.Droid.Views.Onboarding
 
         private void DisableProductField()
         {
-            _productKey = null;
             _productLabel.Alpha = 0.5f;
             _productEdit.Alpha = 0.5f;
             _productEdit.Text = null;
@@ -406,6 +402,7 @@ namespace Brirolin.Droid.Views.Onboarding
             else
             {
                 DisableProductField();
+                _productKey = null;
             }
         }
 
