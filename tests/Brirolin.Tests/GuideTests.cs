@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -79,6 +80,32 @@ namespace Brirolin.Tests
             var earlier = Regex.Matches(screens.Last(), "#txtTime \"([^\"]+)\"").Select(m => m.Groups[1].Value).ToList();
             var lateFilm = earlier.IndexOf("22:00 - 04:00");
             Assert.True(lateFilm >= 0 && lateFilm + 1 < earlier.Count && earlier[lateFilm + 1] == "21:00 - 22:00", string.Join(" | ", earlier));
+        }
+
+        [Fact]
+        public void LaterJumpToADayNearTheEndListsEveryFollowingDayInTurn()
+        {
+            // Each weekday gets its own 19:00 programme, so every day of the list can be told apart.
+            var backend = JsonNode.Parse(File.ReadAllText(Path.Combine(_servers.Root, "stubs", "Backend", "data.json")))!;
+            var schedule = backend["channels"]![0]!["schedule"]!.AsArray();
+            foreach (var slot in schedule.Where(s => (string)s!["at"]! == "19:00").ToList())
+                schedule.Remove(slot);
+            foreach (var day in Enum.GetNames<DayOfWeek>())
+                schedule.Add(new JsonObject { ["at"] = "19:00", ["name"] = day + " Quiz", ["genre"] = "entertainment", ["synopsis"] = "Quiz.", ["days"] = new JsonArray(day[..3]) });
+            var dataFile = Path.GetTempFileName();
+            File.WriteAllText(dataFile, backend.ToJsonString());
+            using var servers = new AppServers(dataFile);
+            var data = servers.NewDataDir();
+            servers.Run(data, "wait 3000");
+
+            var screen = LastScreen(servers.Run(data, "wait 3000", "tap menu_action_tv_guid", "wait 3000", "tap Later", "wait 2000",
+                "tap calendar_button", "wait 500", "tap calendar_label_6", "wait 4000", "screen"));
+            File.Delete(dataFile);
+
+            // Five days on is near the end of what is loaded, so the days after it follow, none left out.
+            var days = Regex.Matches(screen, "#txtTitle \"(\\w+) Quiz\"").Select(m => (int)Enum.Parse<DayOfWeek>(m.Groups[1].Value)).ToList();
+            Assert.True(days.Count >= 6, string.Join(" | ", days));
+            Assert.All(days.Zip(days.Skip(1)), d => Assert.Equal((d.First + 1) % 7, d.Second));
         }
 
         [Fact]

@@ -244,15 +244,16 @@ namespace Brirolin.Droid.Fragments
             var hitTheEndPre = DayListScrollListener.HitThreshold(position, _adapter.Count);
             // If the target row sits too close to the end, further days are appended until it no
             // longer does or the limit is reached, so the list can still scroll past it.
-            while (hitTheEndPre && day < DayListUpperLimit)
+            while (hitTheEndPre && day <= DayListUpperLimit)
 	        {
-	            day++;
-	            var eventList = await LoadData(day);
+	            var eventList = await LoadData(day++);
 	            _adapter.AddRange(eventList);
 	            _adapter.NotifyDataSetChanged();
 
                 hitTheEndPre = DayListScrollListener.HitThreshold(position, _adapter.Count);
             }
+            // Days appended above count as loaded too, so scrolling asks for the one after them.
+            _dayListScrollListener.Reset(day - 1);
 
             ScrollPosition.Set(position, 0);
 	        _listView.SetSelectionFromTop(ScrollPosition);
