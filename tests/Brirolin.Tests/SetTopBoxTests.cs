@@ -58,6 +58,48 @@ namespace Brirolin.Tests
             Assert.Equal(wss ? _box.WssBase : _box.HttpBase, row.LastSeenUri);
         }
 
+        [Fact]
+        public async Task DiscoveryStoresEachOfTwoBoxesWithItsOwnAddress()
+        {
+            int ssdp, http, wss;
+            using (var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            using (var tcp1 = new TcpListener(IPAddress.Loopback, 0))
+            using (var tcp2 = new TcpListener(IPAddress.Loopback, 0))
+            {
+                tcp1.Start();
+                tcp2.Start();
+                (ssdp, http, wss) = (((IPEndPoint)udp.Client.LocalEndPoint).Port, ((IPEndPoint)tcp1.LocalEndpoint).Port, ((IPEndPoint)tcp2.LocalEndpoint).Port);
+            }
+            await using var second = await Box.StartAsync(new[] { "--BRIROLIN_STB_HOST=127.0.0.1", "--BRIROLIN_SSDP_PORT=" + ssdp,
+                "--BRIROLIN_STB_HTTP_PORT=" + http, "--BRIROLIN_STB_WSS_PORT=" + wss, "--BRIROLIN_STB_DEVICE_ID=STB-TWO", "--BRIROLIN_STB_URN=" + HttpUrn });
+            // One search that both boxes answer, as on a home network with two of them.
+            using var network = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            var searchPort = Environment.GetEnvironmentVariable("BRIROLIN_SSDP_PORT");
+            Environment.SetEnvironmentVariable("BRIROLIN_SSDP_PORT", ((IPEndPoint)network.Client.LocalEndPoint).Port.ToString());
+            var boxes = new[] { _box.Box, second }.Select(b => new IPEndPoint(IPAddress.Loopback, b.Settings.SsdpPort)).ToList();
+            _ = Task.Run(async () =>
+            {
+                for (IPEndPoint searcher = null; ;)
+                {
+                    var packet = await network.ReceiveAsync();
+                    if (!boxes.Contains(packet.RemoteEndPoint))
+                        searcher = packet.RemoteEndPoint;
+                    foreach (var to in boxes.Contains(packet.RemoteEndPoint) ? new[] { searcher } : boxes.ToArray())
+                        await network.SendAsync(packet.Buffer, packet.Buffer.Length, to);
+                }
+            });
+            var repository = new Repository();
+            var discover = new DiscoverDevicesCommand(_fakes, repository, new RcGetDeviceInfoQuery(
+                new HttpRc.RcGetDeviceInfoQuery(_fakes, _indicator, _fakes, _fakes), null), new BuildConfiguration(HttpUrn));
+
+            await discover.Execute();
+            Environment.SetEnvironmentVariable("BRIROLIN_SSDP_PORT", searchPort);
+            await Until(() => repository.Rows.Count == 2);
+
+            Assert.Equal(_box.HttpBase, Assert.Single(repository.Rows, r => r.DeviceId == DeviceId).LastSeenUri);
+            Assert.Equal(second.Settings.Location(HttpUrn), Assert.Single(repository.Rows, r => r.DeviceId == "STB-TWO").LastSeenUri);
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -243,16 +285,20 @@ namespace Brirolin.Tests
             public List<RemoteControlDeviceRow> Rows { get; } = new List<RemoteControlDeviceRow>();
 
             public Task<RemoteControlDeviceRow> GetByUuid(string uuid) => Task.FromResult(Rows.FirstOrDefault(r => r.LastSeenUuid == uuid));
-            public Task<RemoteControlDeviceRow> GetByDeviceId(string deviceId) => Task.FromResult(Rows.FirstOrDefault(r => r.DeviceId == deviceId));
+            /// <summary>Answers a little later, as the app's database does.</summary>
+            public async Task<RemoteControlDeviceRow> GetByDeviceId(string deviceId)
+            {
+                await Task.Delay(200);
+                return Rows.FirstOrDefault(r => r.DeviceId == deviceId);
+            }
             public Task<RemoteControlDeviceRow> GetDefaultDevice() => Task.FromResult(Rows.FirstOrDefault(r => r.IsDefault));
             public Task<List<RemoteControlDeviceRow>> GetDevicesSeenSince(DateTime seenSinceUtc) => Task.FromResult(Rows.Where(r => r.LastSeenAtUtc >= seenSinceUtc).ToList());
 
+            /// <summary>Keyed by device id, as the app's table is.</summary>
             public Task AddOrUpdate(RemoteControlDeviceRow device)
             {
-                if (!Rows.Contains(device))
-                {
-                    Rows.Add(device);
-                }
+                Rows.RemoveAll(r => r.DeviceId == device.DeviceId);
+                Rows.Add(device);
                 return Task.CompletedTask;
             }
         }

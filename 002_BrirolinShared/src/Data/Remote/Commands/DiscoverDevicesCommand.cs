@@ -24,8 +24,9 @@ namespace Brirolin.Shared.Data.Remote.Commands
         private readonly UsnMatcher _usnMatcher;
 
         /// <summary>
-        /// These are static and are set per found device, so the event handler saves whichever
-        /// device was found last, and all instances share them.
+        /// These are static and are set per found device, and all instances share them. The event
+        /// handler copies them before its first await: an HTTP reply comes in while its device's
+        /// query runs, so it gets that device; a WSS reply comes later and gets the last one found.
         /// </summary>
         private static string _baseUrl;
         private static string _uuid;
@@ -192,6 +193,8 @@ namespace Brirolin.Shared.Data.Remote.Commands
         private async void OnDeviceInfoReceived(object sender, Models.RcDeviceInfo e)
         {
             var info = e;
+            var baseUrl = _baseUrl;
+            var uuid = _uuid;
             // Without a device id the reply cannot be matched to a stored device, so it is
             // dropped.
             if (info == null || info.Id == null)
@@ -213,8 +216,8 @@ namespace Brirolin.Shared.Data.Remote.Commands
                 System.Console.WriteLine("DiscoverDevicesCommand:OnDeviceInfoReceived - Updating existing device '{0}'", info.Id);
             }
             device.Postcode = info.Postcode;
-            device.LastSeenUri = _baseUrl;
-            device.LastSeenUuid = _uuid;
+            device.LastSeenUri = baseUrl;
+            device.LastSeenUuid = uuid;
             device.LastSeenAtUtc = DateTime.UtcNow;
             // The SupportsWss value from the reply is stored, not the flag worked out during
             // discovery.
