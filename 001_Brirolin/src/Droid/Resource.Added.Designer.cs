@@ -1,8 +1,8 @@
 #pragma warning disable 1591
 
 // Constants the app code uses that the four generated pieces lack; values are new and unique,
-// except where the code hard-codes a resource id (ThemingUtilities, MySimpleImageLoadingListener,
-// HomeMyTvFragment), whose values are reproduced here.
+// except the ids that ThemingUtilities, MySimpleImageLoadingListener and HomeMyTvFragment named
+// by number, whose values are kept here.
 namespace Brirolin.Droid
 {
     public partial class Resource

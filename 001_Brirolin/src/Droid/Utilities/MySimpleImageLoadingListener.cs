@@ -91,13 +91,13 @@ namespace Brirolin.Droid.Utilities
 			switch (theme)
 			{
 				case CynotixTheme.MyTv:
-					return 2131230976;
+					return Resource.Drawable.placeholder_mytv;
 				case CynotixTheme.Showcase:
-					return 2131230978;
+					return Resource.Drawable.placeholder_showcase;
 				case CynotixTheme.TvGuide:
-					return 2131230979;
+					return Resource.Drawable.placeholder_tvguide;
 				case CynotixTheme.OnDemand:
-					return 2131230975;
+					return Resource.Drawable.ondemand_placeholder;
 				default:
 					return -1;
 			}

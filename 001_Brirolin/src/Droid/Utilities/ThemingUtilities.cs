@@ -15,40 +15,40 @@ namespace Brirolin.Droid.Utilities
 
             // Theme ids are checked in pairs, and both ids of a pair get the same drawables. Any
             // unlisted id falls through to the final branch.
-            if (themeId == 2131886110 || themeId == 2131886112)
+            if (themeId == Resource.Style.Theme_Cynotix_Showcase || themeId == Resource.Style.ShowcaseThemeDialog)
             {
-                normalRes = 2131230829;
-                highlightRes = 2131230816;
+                normalRes = Resource.Drawable.button_text_primary_showcase;
+                highlightRes = Resource.Drawable.button_background_primary_showcase;
             }
-            else if (themeId == 2131886092 || themeId == 2131886096)
+            else if (themeId == Resource.Style.BrirolinAlertDialog || themeId == Resource.Style.Theme_Brirolin_Dialog)
             {
-                normalRes = 2131230824;
-                highlightRes = 2131230814;
+                normalRes = Resource.Drawable.button_text_primary_brirolin;
+                highlightRes = Resource.Drawable.button_background_primary;
             }
-            else if (themeId == 2131886114 || themeId == 2131886116)
+            else if (themeId == Resource.Style.Theme_Cynotix_TvGuide || themeId == Resource.Style.TvGuideThemeDialog)
             {
-                normalRes = 2131230830;
-                highlightRes = 2131230814;
+                normalRes = Resource.Drawable.button_text_primary_tvguide;
+                highlightRes = Resource.Drawable.button_background_primary;
             }
-            else if (themeId == 2131886106 || themeId == 2131886108)
+            else if (themeId == Resource.Style.Theme_Cynotix_Search || themeId == Resource.Style.SearchThemeDialog)
             {
-                normalRes = 2131230828;
-                highlightRes = 2131230814;
+                normalRes = Resource.Drawable.button_text_primary_search;
+                highlightRes = Resource.Drawable.button_background_primary;
             }
-            else if (themeId == 2131886100)
+            else if (themeId == Resource.Style.Theme_Cynotix_Settings)
             {
-                normalRes = 2131230825;
-                highlightRes = 2131230814;
+                normalRes = Resource.Drawable.button_text_primary_settings;
+                highlightRes = Resource.Drawable.button_background_primary;
             }
-            else if (themeId == 2131886102 || themeId == 2131886104)
+            else if (themeId == Resource.Style.Theme_Cynotix_SavedItems || themeId == Resource.Style.MyTvThemeDialog)
             {
-                normalRes = 2131230827;
-                highlightRes = 2131230814;
+                normalRes = Resource.Drawable.button_text_primary_mytv;
+                highlightRes = Resource.Drawable.button_background_primary;
             }
             else
             {
-                normalRes = 2131230831;
-                highlightRes = 2131230814;
+                normalRes = Resource.Drawable.button_text_primary_default;
+                highlightRes = Resource.Drawable.button_background_primary;
             }
 
             res = new int[2] { highlightRes, normalRes };
@@ -62,40 +62,40 @@ namespace Brirolin.Droid.Utilities
         {
             int normalRes, highlightRes;
 
-            if (themeId == 2131886110 || themeId == 2131886112)
+            if (themeId == Resource.Style.Theme_Cynotix_Showcase || themeId == Resource.Style.ShowcaseThemeDialog)
             {
-                normalRes = 2131230837;
-                highlightRes = 2131230817;
+                normalRes = Resource.Drawable.button_text_secondary_showcase;
+                highlightRes = Resource.Drawable.button_background_secondary_showcase;
             }
-            else if (themeId == 2131886092 || themeId == 2131886096)
+            else if (themeId == Resource.Style.BrirolinAlertDialog || themeId == Resource.Style.Theme_Brirolin_Dialog)
             {
-                normalRes = 2131230832;
-                highlightRes = 2131230815;
+                normalRes = Resource.Drawable.button_text_secondary_brirolin;
+                highlightRes = Resource.Drawable.button_background_secondary;
             }
-            else if (themeId == 2131886114 || themeId == 2131886116)
+            else if (themeId == Resource.Style.Theme_Cynotix_TvGuide || themeId == Resource.Style.TvGuideThemeDialog)
             {
-                normalRes = 2131230838;
-                highlightRes = 2131230815;
+                normalRes = Resource.Drawable.button_text_secondary_tvguide;
+                highlightRes = Resource.Drawable.button_background_secondary;
             }
-            else if (themeId == 2131886106 || themeId == 2131886108)
+            else if (themeId == Resource.Style.Theme_Cynotix_Search || themeId == Resource.Style.SearchThemeDialog)
             {
-                normalRes = 2131230836;
-                highlightRes = 2131230815;
+                normalRes = Resource.Drawable.button_text_secondary_search;
+                highlightRes = Resource.Drawable.button_background_secondary;
             }
-            else if (themeId == 2131886100)
+            else if (themeId == Resource.Style.Theme_Cynotix_Settings)
             {
-                normalRes = 2131230833;
-                highlightRes = 2131230815;
+                normalRes = Resource.Drawable.button_text_secondary_settings;
+                highlightRes = Resource.Drawable.button_background_secondary;
             }
-            else if (themeId == 2131886102 || themeId == 2131886104)
+            else if (themeId == Resource.Style.Theme_Cynotix_SavedItems || themeId == Resource.Style.MyTvThemeDialog)
             {
-                normalRes = 2131230835;
-                highlightRes = 2131230815;
+                normalRes = Resource.Drawable.button_text_secondary_mytv;
+                highlightRes = Resource.Drawable.button_background_secondary;
             }
             else
             {
-                normalRes = 2131230831;
-                highlightRes = 2131230814;
+                normalRes = Resource.Drawable.button_text_primary_default;
+                highlightRes = Resource.Drawable.button_background_primary;
             }
 
             res = new int[2] { highlightRes, normalRes };

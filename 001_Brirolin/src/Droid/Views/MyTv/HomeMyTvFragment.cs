@@ -244,8 +244,8 @@ namespace Brirolin.Droid.Views.MyTv
             var rpdata = groupedItem.First;
 
             var zoomIntent = new Intent(Activity, typeof(ZoomActivity));
-            zoomIntent.PutExtra("themeId", 2131886102);
-            zoomIntent.PutExtra("titleId", 2131820868);
+            zoomIntent.PutExtra("themeId", Enums.ThemeFlags.SavedItems);
+            zoomIntent.PutExtra("titleId", Resource.String.saved_items_title);
             zoomIntent.PutExtra("eventId", rpdata.metaData.evtId);
             zoomIntent.PutExtra("serviceId", rpdata.metaData.svcId);
             zoomIntent.PutExtra("localId", rpdata.metaData.localId);
