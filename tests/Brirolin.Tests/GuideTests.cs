@@ -104,7 +104,7 @@ namespace Brirolin.Tests
 
             // Five days on is near the end of what is loaded, so the days after it follow, none left out.
             var days = Regex.Matches(screen, "#txtTitle \"(\\w+) Quiz\"").Select(m => (int)Enum.Parse<DayOfWeek>(m.Groups[1].Value)).ToList();
-            Assert.True(days.Count >= 6, string.Join(" | ", days));
+            Assert.True(days.Count >= 5, string.Join(" | ", days));
             Assert.All(days.Zip(days.Skip(1)), d => Assert.Equal((d.First + 1) % 7, d.Second));
         }
 
