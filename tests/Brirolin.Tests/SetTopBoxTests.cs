@@ -61,17 +61,7 @@ namespace Brirolin.Tests
         [Fact]
         public async Task DiscoveryStoresEachOfTwoBoxesWithItsOwnAddress()
         {
-            int ssdp, http, wss;
-            using (var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-            using (var tcp1 = new TcpListener(IPAddress.Loopback, 0))
-            using (var tcp2 = new TcpListener(IPAddress.Loopback, 0))
-            {
-                tcp1.Start();
-                tcp2.Start();
-                (ssdp, http, wss) = (((IPEndPoint)udp.Client.LocalEndPoint).Port, ((IPEndPoint)tcp1.LocalEndpoint).Port, ((IPEndPoint)tcp2.LocalEndpoint).Port);
-            }
-            await using var second = await Box.StartAsync(new[] { "--BRIROLIN_STB_HOST=127.0.0.1", "--BRIROLIN_SSDP_PORT=" + ssdp,
-                "--BRIROLIN_STB_HTTP_PORT=" + http, "--BRIROLIN_STB_WSS_PORT=" + wss, "--BRIROLIN_STB_DEVICE_ID=STB-TWO", "--BRIROLIN_STB_URN=" + HttpUrn });
+            await using var second = await BoxFixture.StartBox("STB-TWO", HttpUrn);
             // One search that both boxes answer, as on a home network with two of them.
             using var network = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
             var searchPort = Environment.GetEnvironmentVariable("BRIROLIN_SSDP_PORT");
@@ -235,6 +225,16 @@ namespace Brirolin.Tests
 
             public async Task InitializeAsync()
             {
+                Box = await StartBox(DeviceId, HttpUrn + "," + WssUrn, "--BRIROLIN_STB_POSTCODE=" + Postcode);
+                // The app's Rssdp stand-in reads the SSDP port from this variable.
+                Environment.SetEnvironmentVariable("BRIROLIN_SSDP_PORT", Box.Settings.SsdpPort.ToString());
+                HttpBase = $"http://{Host}:{Box.Settings.HttpPort}/rc/";
+                WssBase = $"wss://{Host}:{Box.Settings.WssPort}/remote";
+            }
+
+            /// <summary>A box stand-in on free loopback ports, answering searches for the given URNs.</summary>
+            public static async Task<Box> StartBox(string deviceId, string urns, params string[] settings)
+            {
                 int ssdp, http, wss;
                 using (var udp = new UdpClient(new IPEndPoint(IPAddress.Parse(Host), 0)))
                 using (var tcp1 = new TcpListener(IPAddress.Parse(Host), 0))
@@ -246,16 +246,11 @@ namespace Brirolin.Tests
                     http = ((IPEndPoint)tcp1.LocalEndpoint).Port;
                     wss = ((IPEndPoint)tcp2.LocalEndpoint).Port;
                 }
-                // The app's Rssdp stand-in reads the SSDP port from this variable.
-                Environment.SetEnvironmentVariable("BRIROLIN_SSDP_PORT", ssdp.ToString());
-                Box = await Box.StartAsync(new[]
+                return await Box.StartAsync(new[]
                 {
                     "--BRIROLIN_STB_HOST=" + Host, "--BRIROLIN_SSDP_PORT=" + ssdp, "--BRIROLIN_STB_HTTP_PORT=" + http,
-                    "--BRIROLIN_STB_WSS_PORT=" + wss, "--BRIROLIN_STB_DEVICE_ID=" + DeviceId, "--BRIROLIN_STB_POSTCODE=" + Postcode,
-                    "--BRIROLIN_STB_URN=" + HttpUrn + "," + WssUrn
-                });
-                HttpBase = $"http://{Host}:{http}/rc/";
-                WssBase = $"wss://{Host}:{wss}/remote";
+                    "--BRIROLIN_STB_WSS_PORT=" + wss, "--BRIROLIN_STB_DEVICE_ID=" + deviceId, "--BRIROLIN_STB_URN=" + urns
+                }.Concat(settings).ToArray());
             }
 
             public async Task DisposeAsync()
